@@ -1,0 +1,12 @@
+using NorleTia.TweenAnimations2D;
+using UnityEngine;
+
+namespace Tutorial {
+
+  /// <summary>
+  /// Marker component; the tutorial view only instantiates, moves, rotates and toggles it.
+  /// </summary>
+  public class TutorialArrowView : MonoBehaviour {
+  }
+
+}
