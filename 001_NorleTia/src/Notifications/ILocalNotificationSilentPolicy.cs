@@ -1,0 +1,9 @@
+namespace NorleTia.Notifications
+{
+    using System;
+
+    public interface ILocalNotificationSilentPolicy
+    {
+        bool IsNotificationShouldBeSilent(DateTime when);
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorleTia.Notifications
+{
+    using System.Collections.Generic;
+
+    public interface INotificationFilter
+    {
+        IEnumerable<Notification> Filter(IEnumerable<Notification> notifications);
+    }
+}

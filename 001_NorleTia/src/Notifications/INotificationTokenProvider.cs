@@ -1,0 +1,9 @@
+namespace NorleTia.Notifications
+{
+    public interface INotificationTokenProvider
+    {
+        string token { get; }
+
+        void AskForPermissions();
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorleTia.Schedule
+{
+    public interface IEventScheduleHolder
+    {
+        EventSchedule eventSchedule { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorleTia.Schedule
+{
+    using System.Collections.Generic;
+
+    public interface IScheduler
+    {
+        void Schedule(IList<IEventScheduleHolder> tasks);
+    }
+}

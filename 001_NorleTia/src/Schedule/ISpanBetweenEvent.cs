@@ -1,0 +1,9 @@
+namespace NorleTia.Schedule
+{
+    using System;
+
+    public interface ISpanBetweenEvent
+    {
+        TimeSpan GetSpanForTime(DateTime time);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine (UnityEngine.Serialization): FormerlySerializedAs, honoured by Resources when it reads field names.
+using System;
+
+namespace UnityEngine.Serialization;
+
+[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+public class FormerlySerializedAsAttribute : Attribute
+{
+    public FormerlySerializedAsAttribute(string oldName) => this.oldName = oldName;
+
+    public string oldName { get; }
+}

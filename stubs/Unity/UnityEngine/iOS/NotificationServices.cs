@@ -1,0 +1,85 @@
+// Stand-in for the iOS device's local notifications (UnityEngine.iOS): the scheduled list is kept in memory, and a
+// notification counts as delivered once its fire date has passed.
+namespace UnityEngine.iOS
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+
+    public enum CalendarUnit
+    {
+        Era = 2,
+        Year = 4,
+        Month = 8,
+        Day = 16,
+        Hour = 32,
+        Minute = 64,
+        Week = 8192,
+    }
+
+    public sealed class LocalNotification
+    {
+        public static string defaultSoundName = "default";
+
+        public DateTime fireDate;
+        public string alertTitle;
+        public string alertBody;
+        public string soundName;
+        public CalendarUnit repeatInterval;
+        public IDictionary userInfo = new Dictionary<string, object>();
+    }
+
+    public static class NotificationServices
+    {
+        private static readonly List<LocalNotification> _scheduled = new List<LocalNotification>();
+        private static readonly List<LocalNotification> _delivered = new List<LocalNotification>();
+
+        public static LocalNotification[] scheduledLocalNotifications
+        {
+            get
+            {
+                Deliver();
+                return _scheduled.ToArray();
+            }
+        }
+
+        public static LocalNotification[] localNotifications
+        {
+            get
+            {
+                Deliver();
+                return _delivered.ToArray();
+            }
+        }
+
+        public static void ScheduleLocalNotification(LocalNotification notification)
+        {
+            _scheduled.Add(notification);
+        }
+
+        public static void CancelLocalNotification(LocalNotification notification)
+        {
+            _scheduled.Remove(notification);
+        }
+
+        public static void CancelAllLocalNotifications()
+        {
+            _scheduled.Clear();
+        }
+
+        public static void ClearLocalNotifications()
+        {
+            _delivered.Clear();
+        }
+
+        private static void Deliver()
+        {
+            var now = DateTime.Now;
+            foreach (var n in _scheduled.FindAll(x => x.fireDate <= now && x.repeatInterval == 0))
+            {
+                _scheduled.Remove(n);
+                _delivered.Add(n);
+            }
+        }
+    }
+}
