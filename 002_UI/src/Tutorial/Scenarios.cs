@@ -1,17 +1,13 @@
 using Main;
-using Model.QuestSystem;
 using Tutorial.Base;
 using Tutorial.Base.Triggers;
 using Tutorial.EventTriggers;
-using Tutorial.EventTriggers.Arena;
 
 using Tutorial.EventTriggers.Cards;
 
 using Tutorial.EventTriggers.Common;
 
 using Tutorial.EventTriggers.Lobby;
-using Tutorial.EventTriggers.ModeSelection;
-using Tutorial.EventTriggers.Pve;
 using Tutorial.Script;
 using UI.Chest;
 using UI.Lobby;

@@ -1,4 +1,3 @@
-using NorleTia.TweenAnimations2D;
 using UnityEngine;
 
 namespace Tutorial {

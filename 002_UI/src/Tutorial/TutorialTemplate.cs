@@ -15,7 +15,10 @@ namespace Tutorial {
       ScenarioBuilder scenarioBuilder, 
       int priority = 0, 
       bool substituteTutorialsWithLowerPriority = false,
-      bool allowRecurring = false
+      bool allowRecurring = false,
+      int globalStepLimit = -1,
+      bool cancellable = false,
+      bool unclosable = false
     ) 
     {
       this.name = name;
@@ -24,6 +27,9 @@ namespace Tutorial {
       this.allowRecurring = allowRecurring;
       this.priority = priority;
       this.substituteTutorialsWithLowerPriority = substituteTutorialsWithLowerPriority;
+      this.globalStepLimit = globalStepLimit;
+      this.cancellable = cancellable;
+      this.unclosable = unclosable;
       // Every template defaults to debug-skippable and first-stage; both setters are public and
       // can be changed after construction.
       skippableFromDebugMenu = true;
@@ -40,6 +46,13 @@ namespace Tutorial {
     public bool substituteTutorialsWithLowerPriority { get; private set; }
     public int priority { get; private set; }
     public bool allowRecurring { get; private set; }
+
+    /// <summary>
+    /// How many times the lesson may run; -1 means until it is marked completed.
+    /// </summary>
+    public int globalStepLimit { get; private set; }
+    public bool cancellable { get; private set; }
+    public bool unclosable { get; private set; }
     
     public ITutorialCondition additionalCondition { get; set; }
     
@@ -107,6 +120,10 @@ namespace Tutorial {
       /// </summary>
       string tutorCompletedSettingsKey { get { return "tc." + tutorialName; } }
       
+      public int globalStepLimit { get { return _template.globalStepLimit; } }
+      public bool cancellable { get { return _template.cancellable; } }
+      public bool unclosable { get { return _template.unclosable; } }
+
       public IGameEventTriger whenStart { get { return _template.whenStart; } }
       public ITutorialCondition additionalStartCondition { get; private set; }
       public ScenarioBuilder scenarioBuilder { get { return _template.scenarioBuilder; } }

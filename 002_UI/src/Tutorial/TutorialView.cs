@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorleTia;
-using Candlelight.UI;
 using JetBrains.Annotations;
-using M3.Views;
 using Tutorial.Base;
 using UI.Windows.Match3.View.HighlightedObject;
 using UnityEngine;
-using Vectrosity;
 
 namespace Tutorial {
     /// <summary>

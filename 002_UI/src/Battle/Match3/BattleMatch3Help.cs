@@ -7,7 +7,6 @@ using System.Linq;
 using JetBrains.Annotations;
 
 using M3;
-using M3.AI;
 using M3.AI.API;
 using M3.Components;
 

@@ -10,7 +10,6 @@ using Tutorial.EventTriggers;
 using Tutorial.EventTriggers.Common;
 using UI.Chest;
 using UI.Lobby;
-using UI.Tutorial;
 using UI.Windows.Match3;
 using UnityEngine;
 

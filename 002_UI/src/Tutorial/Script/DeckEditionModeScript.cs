@@ -1,7 +1,6 @@
 using Model;
 using Tutorial.Base;
 using Tutorial.Base.Conditions;
-using Tutorial.Common.UI;
 using Tutorial.Conditions;
 using Tutorial.Deck;
 using Tutorial.DeckEditionTutorial;

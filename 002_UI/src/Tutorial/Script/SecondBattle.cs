@@ -2,13 +2,8 @@ using Model;
 using Tutorial.Base;
 using Tutorial.Base.Triggers;
 using Tutorial.Battle;
-using Tutorial.Common;
-using Tutorial.Dialog;
 using Tutorial.EventTriggers;
 using Tutorial.EventTriggers.Common;
-using Tutorial.EventTriggers.Dialog;
-using Tutorial.GameInterface;
-using Tutorial.Map;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Tutorial.Script;
 using UI.Windows.Match3.Wnd.MessageBox;
 using System.Collections;
 using UI.Windows.Match3.Wnd.SelectFaction;
-using Wnd.CommonTutorial;
 
 namespace Tutorial.TutorPrize
 {

@@ -46,7 +46,7 @@ namespace UI.Chest
             {
                 // A ready chest opens at once; otherwise a hint is shown, and tapping it runs the
                 // base click.
-                if (_chestInSlot.state == Model.Chest.ChestInSlotState.Ready)
+                if (_chestInSlot.state == global::Model.Chest.ChestInSlotState.Ready)
                 {
                     base.OnButtonClick();
                 }
@@ -79,7 +79,7 @@ namespace UI.Chest
 
         protected override void UpdateChestPosAndScale()
         {
-            var isIdle = _chestInSlot.state == Model.Chest.ChestInSlotState.Idle;
+            var isIdle = _chestInSlot.state == global::Model.Chest.ChestInSlotState.Idle;
             var hasBattleEvents = model.eventManager.GetEvents<Model.Impl.EventSystemEvents.ChestBattle>().Any(x => !x.IsCompleted() && x.IsActive());
             // An idle chest collapses only when no battle event is active and not completed.
             _chestContainer.SetPosY(isIdle && !hasBattleEvents ? collapsedChestPositionY : normalChestPositionY);

@@ -1,6 +1,5 @@
 using Main;
 using Model.Profile;
-using UI.Windows.Match3.MatchResult;
 using UnityEngine;
 
 namespace UI.Lobby

@@ -1,5 +1,4 @@
 using System;
-using CodingConventions;
 using JetBrains.Annotations;
 using Model.Chest;
 using Model.Events;

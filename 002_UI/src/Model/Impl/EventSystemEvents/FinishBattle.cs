@@ -1,5 +1,4 @@
 using System;
-using CodingConventions;
 using NorleTia;
 using NorleTia.WinSystem;
 using JetBrains.Annotations;
@@ -9,8 +8,6 @@ using Model.Chest;
 using System.Linq;
 using Model.Events;
 using Model.Impl.Events;
-using Model.Impl.Notifications;
-using Model.Notifications;
 
 namespace Model.Impl.EventSystemEvents
 {

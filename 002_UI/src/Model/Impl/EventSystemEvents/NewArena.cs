@@ -1,4 +1,3 @@
-using CodingConventions;
 using Model.Events;
 
 namespace Model.Impl.EventSystemEvents

@@ -1,6 +1,4 @@
 using NorleTia;
-using NorleTia.Configs;
-using CodingConventions;
 using Model.Events;
 
 namespace Model.Impl.EventSystemEvents

@@ -1,0 +1,24 @@
+using System;
+using System.Collections;
+using jsonrpc.v2;
+
+namespace Model
+{
+    /// <summary>
+    /// The game's calls to the server.
+    /// </summary>
+    public interface ICommunicator
+    {
+        /// <summary>
+        /// A notification: nothing waits for an answer.
+        /// </summary>
+        void Send(string method, object parameters);
+
+        /// <summary>
+        /// A routine that sends the method, then waits until the server calls responseMethod back and hands its params to
+        /// onResult; on a timeout or error it calls onError, if given. It ends either way.
+        /// </summary>
+        IEnumerator SendMessage(string method, string responseMethod, object parameters, Action<ObjectOrArray> onResult,
+            Action<string> onError, double timeoutSeconds);
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace Model
+{
+    /// <summary>
+    /// A battle unit on a board cell.
+    /// </summary>
+    public interface IUnit
+    {
+        int id { get; }
+        IUnitInfo prototypeUnit { get; }
+        IEnumerable<IUnitEffect> effects { get; }
+        int attack { get; }
+        AttackType attackType { get; }
+    }
+
+    public interface IUnitEffect
+    {
+        EffectTypes type { get; }
+    }
+}

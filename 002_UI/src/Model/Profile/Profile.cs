@@ -1,0 +1,74 @@
+using System;
+using System.Collections;
+using User;
+
+namespace Model.Profile
+{
+    public interface IUserProfile
+    {
+        int moneyHard { get; }
+        int moneySoft { get; }
+
+        /// <summary>
+        /// Arena ids are 1-based and consecutive.
+        /// </summary>
+        int arenaId { get; }
+
+        int cups { get; }
+
+        /// <summary>
+        /// 0 means no deck is selected.
+        /// </summary>
+        int currentDeckId { get; }
+
+        bool isTester { get; }
+        event Action<IUserProfile> OnUserProfileUpdate;
+    }
+
+    public interface IUserProfileController
+    {
+        /// <summary>
+        /// Null until the profile is loaded.
+        /// </summary>
+        IUserProfile profile { get; }
+
+        bool isReady { get; }
+        IUserDeckController deckController { get; }
+        UserCollectionInfo collectionInfo { get; }
+        IPuzzleController puzzleController { get; }
+        IEnumerator Init();
+    }
+
+    public interface IUserDeckController
+    {
+        /// <summary>
+        /// May be null.
+        /// </summary>
+        IUserDeck[] decks { get; }
+
+        event Action OnDecksUpdate;
+
+        /// <summary>
+        /// Null when there is no such deck.
+        /// </summary>
+        IUserDeck GetDeckById(int id);
+
+        /// <summary>
+        /// Null when there is no current deck.
+        /// </summary>
+        IUserDeck GetCurrentDeck(IUserProfileController profileController);
+
+        void CreateDefaultDeck();
+    }
+
+    public interface IUserDeck
+    {
+        bool isCorrect { get; }
+        int factionId { get; }
+    }
+
+    public interface IPuzzleController
+    {
+        void RequestData();
+    }
+}

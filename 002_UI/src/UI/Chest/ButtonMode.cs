@@ -1,0 +1,9 @@
+namespace UI.Chest
+{
+    public enum ButtonMode
+    {
+        OpenNowPay,
+        OpenFree,
+        Buy,
+    }
+}

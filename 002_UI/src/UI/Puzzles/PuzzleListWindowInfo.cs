@@ -1,0 +1,25 @@
+using Model;
+using Model.Profile;
+using NorleTia.WinSystem;
+using UI.Windows.Match3;
+
+namespace UI.Puzzles
+{
+    /// <summary>
+    /// The puzzle (training) list.
+    /// </summary>
+    public class PuzzleListWindowInfo : WindowInfo
+    {
+        public PuzzleListWindowInfo(IPuzzlesCollection puzzles, IPuzzleController puzzleController, ICatalog catalog)
+            : base((M3WindowType)EWindowType.PuzzleList)
+        {
+            this.puzzles = puzzles;
+            this.puzzleController = puzzleController;
+            this.catalog = catalog;
+        }
+
+        public IPuzzlesCollection puzzles { get; }
+        public IPuzzleController puzzleController { get; }
+        public ICatalog catalog { get; }
+    }
+}

@@ -1,0 +1,30 @@
+using M3;
+using Model;
+using NorleTia.WinSystem;
+
+namespace UI.Windows.Match3.Wnd.NewArena
+{
+    /// <summary>
+    /// Announces a new arena with the field colours it adds and its units; closing acknowledges event eventId.
+    /// </summary>
+    public class NewArenaWindowInfo : WindowInfo
+    {
+        public NewArenaWindowInfo(IArena arena, ICatalog catalog, Colors[] newColors, IUnitInfo[] arenaUnits, ICommunicator communicator, int eventId)
+            : base((M3WindowType)EWindowType.NewArena)
+        {
+            this.arena = arena;
+            this.catalog = catalog;
+            this.newColors = newColors;
+            this.arenaUnits = arenaUnits;
+            this.communicator = communicator;
+            this.eventId = eventId;
+        }
+
+        public IArena arena { get; }
+        public ICatalog catalog { get; }
+        public Colors[] newColors { get; }
+        public IUnitInfo[] arenaUnits { get; }
+        public ICommunicator communicator { get; }
+        public int eventId { get; }
+    }
+}

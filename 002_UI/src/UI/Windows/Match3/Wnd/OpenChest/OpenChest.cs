@@ -1,0 +1,38 @@
+using System;
+using Model.Impl.Chest;
+using NorleTia.WinSystem;
+using UI.Windows.Match3.Wnd.WinLooseBattle;
+
+namespace UI.Windows.Match3.Wnd.OpenChest
+{
+    /// <summary>
+    /// The content of an opened chest.
+    /// </summary>
+    public class OpenChestInfo
+    {
+        public string title;
+        public ChestVisualTypes ChestVisual;
+        public ChestContent[] Contents;
+    }
+
+    /// <summary>
+    /// Shows the chest while its content is on its way; the content may arrive before the window exists, so it is kept here.
+    /// </summary>
+    public class OpenChestWindowInfo : WindowInfo
+    {
+        public OpenChestWindowInfo(ChestVisualTypes chestVisual) : base((M3WindowType)EWindowType.OpenChest)
+        {
+            this.chestVisual = chestVisual;
+        }
+
+        public ChestVisualTypes chestVisual { get; }
+        public OpenChestInfo content { get; private set; }
+        public Action onGetPressed { get; private set; }
+
+        public void OnChestContentRecieved(OpenChestInfo content, Action onGetPressed)
+        {
+            this.content = content;
+            this.onGetPressed = onGetPressed;
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stand-in for DOTween (DG.Tweening): transform tweens advanced by the frame loop, eased, calling OnComplete at the end. A tween
+// whose target is destroyed is dropped without completing, as DOTween's safe mode does.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace DG.Tweening;
+
+public delegate void TweenCallback();
+
+public enum Ease
+{
+    Unset,
+    Linear,
+    InCirc,
+    OutCirc,
+    OutQuad,
+}
+
+public abstract class Tween
+{
+    internal Object _target;
+    internal float _duration, _elapsed;
+    internal Action<float> _apply;
+    internal Ease _ease = Ease.OutQuad;
+    internal TweenCallback _onComplete;
+
+    internal float Eased(float t) => _ease switch
+    {
+        Ease.Linear => t,
+        Ease.InCirc => 1 - MathF.Sqrt(1 - t * t),
+        Ease.OutCirc => MathF.Sqrt(1 - (t - 1) * (t - 1)),
+        _ => t * (2 - t),
+    };
+}
+
+public sealed class Tweener : Tween
+{
+}
+
+// Runs the live tweens on a hidden object that survives scene loads.
+internal sealed class TweenRunner : MonoBehaviour
+{
+    private static TweenRunner _runner;
+    private static readonly List<Tween> _tweens = new();
+
+    internal static Tweener Add(Object target, float duration, Action<float> apply)
+    {
+        if (!_runner)
+        {
+            _tweens.Clear();
+            var go = new GameObject("[DOTween]");
+            DontDestroyOnLoad(go);
+            _runner = go.AddComponent<TweenRunner>();
+        }
+        var t = new Tweener { _target = target, _duration = duration, _apply = apply };
+        _tweens.Add(t);
+        return t;
+    }
+
+    private void Update()
+    {
+        foreach (var t in _tweens.ToArray())
+        {
+            if (!t._target)
+            {
+                _tweens.Remove(t);
+                continue;
+            }
+            t._elapsed += Time.deltaTime;
+            float f = t._duration > 0 ? Math.Min(1, t._elapsed / t._duration) : 1;
+            t._apply(t.Eased(f));
+            if (f < 1)
+                continue;
+            _tweens.Remove(t);
+            t._onComplete?.Invoke();
+        }
+    }
+}
+
+public static class ShortcutExtensions
+{
+    public static Tweener DOScale(this Transform target, float endValue, float duration)
+    {
+        var from = target.localScale;
+        return TweenRunner.Add(target, duration, t => target.localScale = Lerp(from, new Vector3(endValue, endValue, endValue), t));
+    }
+
+    public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+    {
+        float from = target.localPosition.x;
+        return TweenRunner.Add(target, duration, t =>
+        {
+            var p = target.localPosition;
+            p.x = Snap(from + (endValue - from) * t, snapping);
+            target.localPosition = p;
+        });
+    }
+
+    public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+    {
+        var from = target.localPosition;
+        return TweenRunner.Add(target, duration, t =>
+        {
+            var p = Lerp(from, endValue, t);
+            target.localPosition = new Vector3(Snap(p.x, snapping), Snap(p.y, snapping), Snap(p.z, snapping));
+        });
+    }
+
+    private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+
+    private static float Snap(float v, bool snapping) => snapping ? MathF.Round(v) : v;
+}
+
+public static class TweenSettingsExtensions
+{
+    public static T SetEase<T>(this T t, Ease ease) where T : Tween
+    {
+        t._ease = ease;
+        return t;
+    }
+
+    public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+    {
+        t._onComplete = action;
+        return t;
+    }
+}

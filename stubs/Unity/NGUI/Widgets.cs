@@ -1,0 +1,109 @@
+// Stand-in for NGUI's widgets and input (UIWidget, UILabel, UISprite, UIProgressBar, UIToggle, UIInput, EventDelegate, UICamera,
+// buttons): they hold their values; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    [field: SerializeField]
+    public Color color { get; set; } = new Color(1, 1, 1, 1);
+}
+
+public class UILabel : UIWidget
+{
+    [field: SerializeField]
+    public string text { get; set; }
+}
+
+public class UISprite : UIWidget
+{
+    [field: SerializeField]
+    public string spriteName { get; set; }
+}
+
+public class UIProgressBar : MonoBehaviour
+{
+    [SerializeField]
+    private float _value = 1;
+
+    public float value
+    {
+        get => _value;
+        set => _value = Mathf.Clamp01(value);
+    }
+}
+
+public class UIToggle : MonoBehaviour
+{
+    public bool value;
+}
+
+// Setting a new value shows it on the label (the default text when empty) and runs onChange.
+public class UIInput : MonoBehaviour
+{
+    public UILabel label;
+    public List<EventDelegate> onChange = new();
+    [SerializeField]
+    private string _value = "";
+
+    [field: SerializeField]
+    public string defaultText { get; set; }
+
+    public string value
+    {
+        get => _value;
+        set
+        {
+            value ??= "";
+            if (value == _value)
+                return;
+            _value = value;
+            if (label)
+                label.text = value.Length > 0 ? value : defaultText;
+            foreach (var d in onChange.ToArray())
+                d.Execute();
+        }
+    }
+}
+
+// Calls the target's method by name, private ones included; equal when target and method name are.
+public class EventDelegate
+{
+    private readonly MonoBehaviour _target;
+    private readonly string _methodName;
+
+    public EventDelegate(MonoBehaviour target, string methodName) => (_target, _methodName) = (target, methodName);
+
+    public void Execute()
+    {
+        if (_target)
+            _target.GetType().GetMethod(_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
+                ?.Invoke(_target, null);
+    }
+
+    public override bool Equals(object obj) => obj is EventDelegate d && ReferenceEquals(d._target, _target) && d._methodName == _methodName;
+
+    public override int GetHashCode() => HashCode.Combine(_target, _methodName);
+}
+
+// NGUI raises onClick with the clicked object; no input device exists here.
+public class UICamera : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+
+    public static VoidDelegate onClick;
+}
+
+public class UIButton : MonoBehaviour
+{
+}
+
+public class UIEventTrigger : MonoBehaviour
+{
+}
+
+public class UIButtonScale : MonoBehaviour
+{
+}
