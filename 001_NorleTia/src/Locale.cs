@@ -15,6 +15,20 @@ public class Locale
 
     public string locale { get; private set; }
 
+    /// <summary>
+    /// Makes the texts of that locale current, then raises OnLocaleSwitch.
+    /// </summary>
+    public static void Switch(string locale, IDictionary<string, string> texts)
+    {
+        currentLocale = new Locale { locale = locale };
+        foreach (var text in texts)
+        {
+            currentLocale._texts[text.Key] = text.Value;
+        }
+
+        OnLocaleSwitch.Fire();
+    }
+
     public static string GetText(string key)
     {
         return currentLocale != null ? currentLocale.GetText(key, null) : key;

@@ -1,5 +1,7 @@
 namespace NorleTia.WinSystem
 {
+    using UnityEngine;
+
     /// <summary>
     /// The manager's key for a kind of window; two keys with the same value are equal.
     /// </summary>
@@ -24,7 +26,7 @@ namespace NorleTia.WinSystem
     }
 
     /// <summary>
-    /// What a window is opened with; it names the window by its type.
+    /// What a window is opened with; it names the window by its type. Its window is a plain Window.
     /// </summary>
     public abstract class WindowInfo
     {
@@ -34,5 +36,30 @@ namespace NorleTia.WinSystem
         }
 
         public WindowType windowType { get; }
+
+        /// <summary>
+        /// False lets a second window of this type open over the first; by default it is ignored.
+        /// </summary>
+        public virtual bool unique => true;
+
+        internal virtual Window AddWindow(GameObject host)
+        {
+            return host.AddComponent<Window>();
+        }
+    }
+
+    /// <summary>
+    /// An info whose window is a TWindow.
+    /// </summary>
+    public class WindowInfo<TWindow> : WindowInfo where TWindow : Window
+    {
+        public WindowInfo(WindowType windowType) : base(windowType)
+        {
+        }
+
+        internal override Window AddWindow(GameObject host)
+        {
+            return host.AddComponent<TWindow>();
+        }
     }
 }

@@ -4,7 +4,8 @@ using System.Collections;
 namespace Components
 {
     /// <summary>
-    /// Picks the game server before the model is made; while not initialized, the settings address stands.
+    /// Picks the game server before the model is made: the address after the command line's -server option. While not
+    /// initialized, the settings address stands.
     /// </summary>
     public static class AnimastersServerSelectService
     {
@@ -14,7 +15,11 @@ namespace Components
 
         public static IEnumerator Initialize()
         {
-            throw new NotImplementedException("start-up");
+            var args = Environment.GetCommandLineArgs();
+            var index = Array.IndexOf(args, "-server");
+            isInitialized = index >= 0 && index + 1 < args.Length;
+            serverUrl = isInitialized ? new Uri(args[index + 1]) : null;
+            yield break;
         }
     }
 }

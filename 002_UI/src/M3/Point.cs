@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Generic;
 
 namespace M3
 {
     /// <summary>
-    /// A cell coordinate, of a match-3 field cell or of a unit board cell.
+    /// A cell coordinate, of a match-3 field cell or of a unit board cell. On the field y = 0 is the bottom row.
     /// </summary>
     public struct Point
     {
@@ -16,6 +17,14 @@ namespace M3
         public int x { get; }
         public int y { get; }
 
+        /// <summary>
+        /// Touches the other cell by a side or a corner.
+        /// </summary>
+        public bool IsNextTo(Point other)
+        {
+            return Math.Max(Math.Abs(x - other.x), Math.Abs(y - other.y)) == 1;
+        }
+
         public override string ToString()
         {
             return "(" + x + ", " + y + ")";
@@ -25,18 +34,14 @@ namespace M3
     /// <summary>
     /// An ordered finger path of cells.
     /// </summary>
-    public class PointsPath
+    public class PointsPath : List<Point>
     {
-        private readonly List<Point> _points;
-
-        public PointsPath(IEnumerable<Point> points)
+        public PointsPath()
         {
-            _points = new List<Point>(points);
         }
 
-        public int Count
+        public PointsPath(IEnumerable<Point> points) : base(points)
         {
-            get { return _points.Count; }
         }
 
         /// <summary>
@@ -44,7 +49,7 @@ namespace M3
         /// </summary>
         public PointsPath Clone()
         {
-            return new PointsPath(_points);
+            return new PointsPath(this);
         }
     }
 }

@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using Model;
 using Model.Impl;
+using Networking;
 using NorleTia;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Main
 {
@@ -12,9 +14,11 @@ namespace Main
     /// </summary>
     public static class Game
     {
+        private static GameModel _model;
+
         public static IGameModel GetModel()
         {
-            throw new NotImplementedException("runtime");
+            return _model;
         }
 
         /// <summary>
@@ -22,7 +26,8 @@ namespace Main
         /// </summary>
         public static void InitializeIfNeeded(GameSettingsInfo settings)
         {
-            throw new NotImplementedException("runtime");
+            if (_model == null)
+                Create(settings);
         }
 
         /// <summary>
@@ -30,7 +35,8 @@ namespace Main
         /// </summary>
         public static IEnumerator WaitForInitialization()
         {
-            throw new NotImplementedException("runtime");
+            while (_model == null || !_model.isInitialized)
+                yield return null;
         }
 
         /// <summary>
@@ -38,7 +44,9 @@ namespace Main
         /// </summary>
         public static void StartGame(GameSettingsInfo settings)
         {
-            throw new NotImplementedException("runtime");
+            DisposeModel();
+            Create(settings);
+            SceneManager.LoadScene(0);
         }
 
         /// <summary>
@@ -46,17 +54,25 @@ namespace Main
         /// </summary>
         public static void RestartGame()
         {
-            throw new NotImplementedException("runtime");
+            DisposeModel();
+            SceneManager.LoadScene(0);
         }
 
+        /// <summary>
+        /// Stops the running lesson and hides the tutorial view for good.
+        /// </summary>
         public static void ShutdownTutorial()
         {
-            throw new NotImplementedException("tutorial");
+            if (_model != null && _model.tutorialSystem != null)
+                _model.tutorialSystem.Shutdown();
         }
 
+        /// <summary>
+        /// Raises a named tutorial event, as WhenTutorialEvent waits for.
+        /// </summary>
         public static void TriggerTutorialEvent(string eventName)
         {
-            throw new NotImplementedException("tutorial");
+            Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.Named, eventName);
         }
 
         public static string GetVersion()
@@ -65,16 +81,36 @@ namespace Main
         }
 
         /// <summary>
-        /// The version as the number the server compares.
+        /// The version as the number the server compares: 1.2.3 gives 10203.
         /// </summary>
         public static int GetVersionInt()
         {
-            throw new NotImplementedException("start-up");
+            var version = new Version(GetVersion());
+            return version.Major * 10000 + version.Minor * 100 + Math.Max(version.Build, 0);
         }
 
         public static string GetPlatform()
         {
             return Platform.os;
+        }
+
+        private static void Create(GameSettingsInfo settings)
+        {
+            _model = new GameModel(settings);
+            NetworkApplicationDelegates.instance.ApplicationQuitting += _model.ApplicationQuitting;
+            NetworkApplicationDelegates.instance.ApplicationResumed += _model.ApplicationResumed;
+            _model.StartInitialization();
+        }
+
+        private static void DisposeModel()
+        {
+            var model = _model;
+            if (model == null)
+                return;
+            _model = null;
+            NetworkApplicationDelegates.instance.ApplicationQuitting -= model.ApplicationQuitting;
+            NetworkApplicationDelegates.instance.ApplicationResumed -= model.ApplicationResumed;
+            model.Dispose();
         }
     }
 }

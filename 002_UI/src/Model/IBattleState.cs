@@ -66,6 +66,7 @@ namespace Model
 
     public enum GameTypes
     {
-        Tutorial
+        Tutorial,
+        Bot
     }
 }

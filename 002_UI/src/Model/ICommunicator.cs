@@ -9,6 +9,8 @@ namespace Model
     /// </summary>
     public interface ICommunicator
     {
+        bool isConnected { get; }
+
         /// <summary>
         /// A notification: nothing waits for an answer.
         /// </summary>
@@ -20,5 +22,12 @@ namespace Model
         /// </summary>
         IEnumerator SendMessage(string method, string responseMethod, object parameters, Action<ObjectOrArray> onResult,
             Action<string> onError, double timeoutSeconds);
+
+        /// <summary>
+        /// The handler hears every call and notification the server sends.
+        /// </summary>
+        void Subscribe(INotificationsHandler handler);
+
+        void Unsubscribe(INotificationsHandler handler);
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using NorleTia;
 using NorleTia.JSON;
 
 namespace Networking
@@ -18,26 +20,50 @@ namespace Networking
     /// </summary>
     public class NetworkLog
     {
+        private INetworkLogHintBuilder[] _hints = new INetworkLogHintBuilder[0];
+
         public bool enable { get; set; }
 
         public void SetupHints(params INetworkLogHintBuilder[] hints)
         {
-            throw new NotImplementedException("runtime");
+            _hints = hints;
         }
 
         public void LogConnect(Uri uri)
         {
-            throw new NotImplementedException("runtime");
+            if (enable)
+                Log.Trace("[NET] connect {0}", uri);
         }
 
         public void LogRequest(string message)
         {
-            throw new NotImplementedException("runtime");
+            Write("->", message);
         }
 
         public void LogResponse(string message)
         {
-            throw new NotImplementedException("runtime");
+            Write("<-", message);
+        }
+
+        private void Write(string direction, string message)
+        {
+            if (enable)
+                Log.Trace("[NET] {0} {1}{2}", direction, message, Hint(message));
+        }
+
+        private string Hint(string message)
+        {
+            try
+            {
+                var json = JsonObject.Parse(message);
+                var method = json.GetString("method", null);
+                var hint = _hints.FirstOrDefault(x => x.method == method);
+                return hint == null ? "" : " // " + hint.BuildHint(json.GetObject("params"));
+            }
+            catch (Exception e)
+            {
+                return " // no hint: " + e.Message;
+            }
         }
     }
 

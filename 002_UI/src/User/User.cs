@@ -1,17 +1,24 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Main;
 using Model;
+using Model.Impl.Catalog;
 using Model.Inventory;
+using NorleTia;
 
 namespace User
 {
     /// <summary>
-    /// The user's decks; creating it starts loading them, and OnUpdate or OnError follows.
+    /// The user's decks; creating it starts loading them (user.decks.get, answered by client.user.decks, which the deck
+    /// controller takes too), and OnUpdate or OnError follows.
     /// </summary>
     public class UserDeckInfo
     {
         public UserDeckInfo()
         {
-            throw new NotImplementedException("lobby");
+            CoroutineHelper.Start(Game.GetModel().communicator.SendMessage("user.decks.get", "client.user.decks", null,
+                x => OnUpdate.Fire(), x => OnError.Fire(), 15));
         }
 
         public event Action OnUpdate;
@@ -19,12 +26,33 @@ namespace User
     }
 
     /// <summary>
-    /// The user's card collection.
+    /// The user's card collection, loaded by user.collection.get: {"units": [{"id", "count", "isNew"}], "dust": {factionId:
+    /// amount}, "maxByRarity": [], "dustByRarity": []}. Per rarity (from 1) the last two give the most cards of a unit
+    /// that count and the dust each card above that is worth.
     /// </summary>
     public class UserCollectionInfo
     {
-        public ICatalog catalog { get; private set; }
-        public IInventory userUnits { get; private set; }
+        private readonly IGameModel _model;
+        private Data _data;
+
+        public UserCollectionInfo(IGameModel model)
+        {
+            _model = model;
+        }
+
+        public ICatalog catalog
+        {
+            get { return _model.catalog; }
+        }
+
+        /// <summary>
+        /// Null until the collection is loaded.
+        /// </summary>
+        public IInventory userUnits
+        {
+            get { return _data; }
+        }
+
         public event Action OnUpdateCollectionInfo;
 
         /// <summary>
@@ -32,17 +60,18 @@ namespace User
         /// </summary>
         public bool AvailableByArena(IUnitInfo unit)
         {
-            throw new NotImplementedException("lobby");
+            return ((UnitInfo)unit).arenaId <= _model.profileController.profile.arenaId;
         }
 
         public int MaxCardsByRarity(int rarity)
         {
-            throw new NotImplementedException("lobby");
+            return _data.maxByRarity[rarity - 1];
         }
 
         public int GetDustAmountForFaction(int factionId)
         {
-            throw new NotImplementedException("lobby");
+            int amount;
+            return _data.dust.TryGetValue(factionId, out amount) ? amount : 0;
         }
 
         /// <summary>
@@ -50,12 +79,17 @@ namespace User
         /// </summary>
         public void UpdateCollectionInfo()
         {
-            throw new NotImplementedException("lobby");
+            CoroutineHelper.Start(_model.communicator.SendMessage("user.collection.get", "client.user.collection.get", null, x =>
+            {
+                _data = x.To<Data>();
+                OnUpdateCollectionInfo.Fire();
+            }, null, 15));
         }
 
         public void ResetNewFlag(int unitId)
         {
-            throw new NotImplementedException("lobby");
+            _data.units.First(x => x.id == unitId).isNew = false;
+            _model.communicator.Send("user.unit.seen", new {unitId});
         }
 
         /// <summary>
@@ -63,17 +97,48 @@ namespace User
         /// </summary>
         public int GetExcessOfUnitsCost(int factionId)
         {
-            throw new NotImplementedException("lobby");
+            return catalog.units.Where(x => x.factionId == factionId)
+                .Sum(x => Math.Max(0, _data.GetItemCount(x.id) - MaxCardsByRarity(x.rarity)) * _data.dustByRarity[x.rarity - 1]);
         }
 
         public int GetNewCount(int factionId)
         {
-            throw new NotImplementedException("lobby");
+            return _data.units.Count(x => x.isNew && catalog.GetUnitById(x.id).factionId == factionId);
         }
 
+        /// <summary>
+        /// The faction's cards that its dust can craft now.
+        /// </summary>
         public int GetCraftCount(int factionId)
         {
-            throw new NotImplementedException("lobby");
+            return catalog.units.Count(x => x.factionId == factionId && AvailableByArena(x) && x.isDustable &&
+                                            _data.GetItemCount(x.id) < MaxCardsByRarity(x.rarity) && x.buyPrice <= GetDustAmountForFaction(factionId));
+        }
+
+        private class Data : IInventory
+        {
+            public UnitItem[] units;
+            public Dictionary<int, int> dust;
+            public int[] maxByRarity;
+            public int[] dustByRarity;
+
+            public int GetItemCount(int itemId)
+            {
+                var unit = units.FirstOrDefault(x => x.id == itemId);
+                return unit == null ? 0 : unit.count;
+            }
+
+            public bool ContainsItem(int itemId)
+            {
+                return GetItemCount(itemId) > 0;
+            }
+        }
+
+        private class UnitItem
+        {
+            public int id;
+            public int count;
+            public bool isNew;
         }
     }
 

@@ -21,6 +21,8 @@ public class UIScrollView : MonoBehaviour
 
     // Scrolls back to where the view began.
     public void ResetPosition() => transform.localPosition = _start;
+
+    public void MoveRelative(Vector3 relative) => transform.localPosition += relative;
 }
 
 // Reposition places the active children row by row (maxPerLine to a row, 0 for one row); repositionNow does it on the next Update.

@@ -88,12 +88,14 @@ public class EventDelegate
     public override int GetHashCode() => HashCode.Combine(_target, _methodName);
 }
 
-// NGUI raises onClick with the clicked object; no input device exists here.
+// NGUI raises onClick with the clicked object; no input device exists here, so Click (the stand-in's own) is the tap.
 public class UICamera : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
 
     public static VoidDelegate onClick;
+
+    public static void Click(GameObject go) => onClick?.Invoke(go);
 }
 
 public class UIButton : MonoBehaviour

@@ -2,6 +2,7 @@
 // built-in components (Animator, SpriteRenderer, Camera). Nothing is drawn or played: there is no renderer or audio device.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine;
 
@@ -71,6 +72,9 @@ public class AssetBundle : Object
     // Objects loaded from the bundle, destroyed by Unload(true).
     internal readonly List<Object> _loaded = new();
 
+    // A bundle of the file's name, holding no assets; null when there is no such file.
+    public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+
     public void Unload(bool unloadAllLoadedObjects)
     {
         if (unloadAllLoadedObjects)
@@ -92,6 +96,10 @@ public class Animator : Behaviour
     public void SetTrigger(string name) => _parameters[name] = true;
 
     public void ResetTrigger(string name) => _parameters[name] = false;
+
+    public int GetInteger(string name) => (int)_parameters.GetValueOrDefault(name, 0);
+
+    public bool GetBool(string name) => (bool)_parameters.GetValueOrDefault(name, false);
 }
 
 public class SpriteRenderer : Component

@@ -37,3 +37,12 @@ public enum TextureFormat
 {
     RGB24 = 3,
 }
+
+public enum LogType
+{
+    Error,
+    Assert,
+    Warning,
+    Log,
+    Exception,
+}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object (destroyed objects read as null), Instantiate and the serialized-field rules it copies by.
+// Stand-in for the Unity engine (UnityEngine): Object (destroyed objects read as null), FindObjectsOfType, Instantiate and the serialized-field rules it copies by.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +38,10 @@ public class Object
 
     // Deferred to the end of the frame.
     public static void Destroy(Object obj) => Engine.Destroy(obj);
+
+    // The active behaviours of that type.
+    public static T[] FindObjectsOfType<T>() where T : Object =>
+        Engine._behaviours.Where(b => b && b.gameObject.activeInHierarchy).OfType<T>().ToArray();
 
     // Marks the root of the object's hierarchy, which scene loads then keep.
     public static void DontDestroyOnLoad(Object target)

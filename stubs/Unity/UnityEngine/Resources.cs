@@ -13,7 +13,7 @@
 //   "asset:Path" another asset, loaded like this one (a component-typed field takes that prefab root's component);
 //   any other string: a blank placeholder of the field's type with that name (missing art: Sprite, Texture2D, AudioClip).
 // Types are found by full name, then by short name, across loaded assemblies. A loaded prefab is an asset: in no scene,
-// sent no messages; Instantiate makes live copies. Loaded assets are cached until Engine.Reset.
+// sent no messages; Instantiate makes live copies. Loaded assets are cached until Engine.Reset, which destroys them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -74,7 +74,13 @@ public static class Resources
         return asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)go.GetComponent(typeof(T)) : asset as T;
     }
 
-    internal static void Reset() => _cache.Clear();
+    // A reference kept to an asset of before reads as destroyed, so it is loaded again.
+    internal static void Reset()
+    {
+        foreach (var asset in _cache.Values)
+            asset._destroyed = true;
+        _cache.Clear();
+    }
 
     // Objects and components first; their fields once the whole tree exists, so "@" paths resolve.
     private static GameObject Build(JsonElement e, string name, Transform parent, List<(object, JsonElement)> fills)

@@ -103,6 +103,13 @@ public static class Application
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", Assembly.GetEntryAssembly()?.GetName().Name ?? "Game");
     public static string unityVersion => "stand-in " + typeof(Application).Assembly.GetName().Version + " on .NET " + Environment.Version;
 
+    public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+    // Raised for each Debug.Log* message.
+    public static event LogCallback logMessageReceived;
+
+    internal static void Logged(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+
     static Application() => Reset();
 
     internal static void Reset()
@@ -118,15 +125,31 @@ public static class Debug
     // A development build; settable so a test can take the release branches (Engine.Reset sets it back).
     public static bool isDebugBuild { get; set; } = true;
 
-    public static void Log(object message) => Console.WriteLine(message);
+    public static void Log(object message)
+    {
+        Console.WriteLine(message);
+        Application.Logged(message?.ToString(), "", LogType.Log);
+    }
 
-    public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+    public static void LogWarning(object message)
+    {
+        Console.Error.WriteLine("Warning: " + message);
+        Application.Logged(message?.ToString(), "", LogType.Warning);
+    }
 
     public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 
-    public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+    public static void LogError(object message)
+    {
+        Console.Error.WriteLine("Error: " + message);
+        Application.Logged(message?.ToString(), Environment.StackTrace, LogType.Error);
+    }
 
-    public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+    public static void LogException(Exception exception)
+    {
+        Console.Error.WriteLine("Exception: " + exception);
+        Application.Logged(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
+    }
 }
 
 public static class AndroidJNIHelper

@@ -8,14 +8,14 @@ namespace NorleTia.Components.Analytics
     }
 
     /// <summary>
-    /// The funnel back-end's settings, from which the funnel's API settings are built.
+    /// The funnel back-end's settings; they are the funnel's API settings themselves.
     /// </summary>
     [Serializable]
     public class InitializationFunnelApiSettings
     {
         public InitializationFunnelApiSettings GetFunnelApi()
         {
-            throw new NotImplementedException("start-up");
+            return this;
         }
     }
 }

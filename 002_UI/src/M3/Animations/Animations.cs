@@ -1,12 +1,17 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 
 namespace M3.Animations
 {
     /// <summary>
-    /// A visual step; its play contract comes with the animation runtime.
+    /// A visual step: a routine the host runs as a coroutine.
     /// </summary>
     public interface IAnimation
     {
+        IEnumerator Play(MonoBehaviour host);
     }
 
     public interface IAnimationParameters
@@ -23,23 +28,62 @@ namespace M3.Animations
     }
 
     /// <summary>
+    /// An animation made of a routine.
+    /// </summary>
+    public class AnimationOfRoutine : IAnimation
+    {
+        private readonly Func<IEnumerator> _routine;
+
+        public AnimationOfRoutine(Func<IEnumerator> routine)
+        {
+            _routine = routine;
+        }
+
+        public IEnumerator Play(MonoBehaviour host)
+        {
+            return _routine();
+        }
+    }
+
+    /// <summary>
     /// Plays its children strictly in order: an appended action runs when reached, a wait lasts its seconds.
     /// </summary>
     public class AnimationsPlayedOneByOne : IAnimation, ICompositeOfAnimations
     {
+        private readonly List<IAnimation> _animations = new List<IAnimation>();
+
         public void AddAnimation(IAnimation animation)
         {
-            throw new NotImplementedException("match-3");
+            _animations.Add(animation);
         }
 
         public void AppendAction(Action action)
         {
-            throw new NotImplementedException("match-3");
+            AddAnimation(new AnimationOfRoutine(() => Run(action)));
         }
 
         public void AppendWaitForSeconds(float seconds)
         {
-            throw new NotImplementedException("match-3");
+            AddAnimation(new AnimationOfRoutine(() => Wait(seconds)));
+        }
+
+        public IEnumerator Play(MonoBehaviour host)
+        {
+            foreach (var animation in _animations)
+            {
+                yield return animation.Play(host);
+            }
+        }
+
+        private static IEnumerator Run(Action action)
+        {
+            action();
+            yield break;
+        }
+
+        private static IEnumerator Wait(float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
         }
     }
 
@@ -48,9 +92,19 @@ namespace M3.Animations
     /// </summary>
     public class AnimationsPlayedParallel : IAnimation, ICompositeOfAnimations
     {
+        private readonly List<IAnimation> _animations = new List<IAnimation>();
+
         public void AddAnimation(IAnimation animation)
         {
-            throw new NotImplementedException("match-3");
+            _animations.Add(animation);
+        }
+
+        public IEnumerator Play(MonoBehaviour host)
+        {
+            foreach (var routine in _animations.Select(x => host.StartCoroutine(x.Play(host))).ToList())
+            {
+                yield return routine;
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
-using System;
+using System.Collections;
+using System.Collections.Generic;
 using M3.Animations;
 using UnityEngine;
 
@@ -9,17 +10,40 @@ namespace M3.Components
     /// </summary>
     public class AnimationPlayer : MonoBehaviour, ICompositeOfAnimations
     {
+        private readonly Queue<IAnimation> _queue = new Queue<IAnimation>();
+        private bool _playing;
+
         /// <summary>
         /// True while anything is playing or queued.
         /// </summary>
         public bool isRunning
         {
-            get { throw new NotImplementedException("match-3"); }
+            get { return _playing || _queue.Count > 0; }
         }
 
         public void AddAnimation(IAnimation animation)
         {
-            throw new NotImplementedException("match-3");
+            _queue.Enqueue(animation);
+            if (!_playing)
+            {
+                StartCoroutine(PlayQueue());
+            }
+        }
+
+        private IEnumerator PlayQueue()
+        {
+            _playing = true;
+            try
+            {
+                while (_queue.Count > 0)
+                {
+                    yield return _queue.Dequeue().Play(this);
+                }
+            }
+            finally
+            {
+                _playing = false;
+            }
         }
     }
 }

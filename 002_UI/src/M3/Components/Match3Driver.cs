@@ -1,69 +1,296 @@
 using System;
+using System.Collections;
+using System.Linq;
 using M3.Animations;
+using NorleTia;
 using UnityEngine;
 
 namespace M3.Components
 {
     /// <summary>
-    /// The match-3 field on screen: builds it from the server state, turns finger input into moves and plays
-    /// the moves of others into the animation composite it is given.
+    /// The match-3 field on screen: builds it from the server state (one gem object a cell, named by its colour),
+    /// turns finger input into moves and plays the moves of others into the animation composite it is given. The
+    /// field changes when those animations play, so the compare steps see the field the earlier ones left.
     /// </summary>
     public class Match3Driver : MonoBehaviour
     {
+        [SerializeField] protected float _stepSeconds = 0.1f;
+
+        private Field _field;
+        private GameObject[,] _gems;
+        private Match3FieldPathHilite _trail;
+        private PointsPath _path;
+        private PointsPath _opponentPath = new PointsPath();
+        private int _partsToPlay;
+        private bool _completePending;
+        private bool _paused = true;
+
         public event Action<Point> OnMoveStart;
         public event Action<PointsPath> OnMove;
         public event Action<PointsPath> OnMoveEnd;
 
         public bool isInitialized { get; private set; }
 
-        public void Initialize(IMatch3State state, bool animate)
+        /// <summary>
+        /// Input stays paused until ResumeUserInteractions unless allowUserInteractions.
+        /// </summary>
+        public void Initialize(IMatch3State state, bool allowUserInteractions)
         {
-            throw new NotImplementedException("match-3");
+            Reset();
+            Build(state.field);
+            isInitialized = true;
+            _paused = !allowUserInteractions;
         }
 
         public void Reset()
         {
-            throw new NotImplementedException("match-3");
+            Build(null);
+            isInitialized = false;
+            PauseUserInteractions();
+            _opponentPath = new PointsPath();
+            _partsToPlay = 0;
+            _completePending = false;
         }
 
+        /// <summary>
+        /// Drops an open gesture; no move event comes until ResumeUserInteractions.
+        /// </summary>
         public void PauseUserInteractions()
         {
-            throw new NotImplementedException("match-3");
+            _paused = true;
+            _path = null;
+            ShowTrail(new PointsPath());
         }
 
+        public void ResumeUserInteractions()
+        {
+            _paused = !isInitialized;
+        }
+
+        /// <summary>
+        /// The finger touches a cell: a gem there starts a move.
+        /// </summary>
+        public void FingerDown(Point cell)
+        {
+            if (_paused || !_field.CanExtend(new PointsPath(), cell))
+            {
+                return;
+            }
+            _path = new PointsPath { cell };
+            ShowTrail(_path);
+            OnMoveStart.Fire(cell);
+        }
+
+        /// <summary>
+        /// The finger reaches a cell: a gem that may follow the path joins it. OnMove comes once the path is a move.
+        /// </summary>
+        public void FingerMove(Point cell)
+        {
+            if (_paused || _path == null || !_field.CanExtend(_path, cell))
+            {
+                return;
+            }
+            _path.Add(cell);
+            ShowTrail(_path);
+            if (_path.Count >= Field.MinMoveLength)
+            {
+                OnMove.Fire(_path.Clone());
+            }
+        }
+
+        /// <summary>
+        /// The finger lifts: a move is played and ends with OnMoveEnd, a shorter path is dropped.
+        /// </summary>
+        public void FingerUp()
+        {
+            if (_paused || _path == null)
+            {
+                return;
+            }
+            var path = _path;
+            _path = null;
+            ShowTrail(new PointsPath());
+            if (_field.IsMove(path))
+            {
+                _paused = true;
+                TakeGems(path);
+                Fall();
+                OnMoveEnd.Fire(path);
+            }
+        }
+
+        /// <summary>
+        /// Ends a gesture in progress as the finger's lift would, then keeps input paused.
+        /// </summary>
         public void M3TurnTimerElapsed()
         {
-            throw new NotImplementedException("match-3");
+            FingerUp();
+            PauseUserInteractions();
         }
 
+        /// <summary>
+        /// The bot's whole move: its path is drawn, then its gems are taken.
+        /// </summary>
         public void MoveWithBotAnimation(PointsPath path, ICompositeOfAnimations animations)
         {
-            throw new NotImplementedException("match-3");
+            MoveWithOpponentAnimationPartial(path, animations);
+            PendCompleteMoveAnimationForOpponentWithParts();
         }
 
+        /// <summary>
+        /// Draws these steps of the opponent's path, one a step.
+        /// </summary>
         public void MoveWithOpponentAnimationPartial(PointsPath pathPart, ICompositeOfAnimations animations)
         {
-            throw new NotImplementedException("match-3");
+            _partsToPlay++;
+            animations.AddAnimation(new AnimationOfRoutine(() => PlayOpponentPart(pathPart)));
         }
 
+        /// <summary>
+        /// Takes the gems of the opponent's path once its drawn parts have played.
+        /// </summary>
         public void PendCompleteMoveAnimationForOpponentWithParts()
         {
-            throw new NotImplementedException("match-3");
+            _completePending = true;
+            if (_partsToPlay == 0)
+            {
+                CompleteOpponentMove();
+            }
         }
 
+        /// <summary>
+        /// The gems above the holes fall, when there are any.
+        /// </summary>
         public void MakeMatch3CollapseIfNeeded(ICompositeOfAnimations animations)
         {
-            throw new NotImplementedException("match-3");
+            animations.AddAnimation(new AnimationOfRoutine(PlayFall));
         }
 
+        /// <summary>
+        /// Fills the holes from the expected state; any other difference is logged and the field rebuilt from it.
+        /// </summary>
         public void AppendCompareWithLogicState(IMatch3State expected, ICompositeOfAnimations animations)
         {
-            throw new NotImplementedException("match-3");
+            animations.AddAnimation(new AnimationOfRoutine(() => PlayRefill(expected.field)));
         }
 
+        /// <summary>
+        /// Compares the gems on screen with the expected field; a difference is logged and the field rebuilt from it.
+        /// </summary>
         public void AppendCompareFieldWithVisualState(Field expected, ICompositeOfAnimations animations)
         {
-            throw new NotImplementedException("match-3");
+            animations.AddAnimation(new AnimationOfRoutine(() => PlayCompare(expected)));
+        }
+
+        private IEnumerator PlayOpponentPart(PointsPath part)
+        {
+            foreach (var p in part)
+            {
+                _opponentPath.Add(p);
+                ShowTrail(_opponentPath);
+                yield return new WaitForSeconds(_stepSeconds);
+            }
+            if (--_partsToPlay == 0 && _completePending)
+            {
+                CompleteOpponentMove();
+            }
+        }
+
+        private void CompleteOpponentMove()
+        {
+            _completePending = false;
+            TakeGems(_opponentPath);
+            ShowTrail(_opponentPath = new PointsPath());
+        }
+
+        private IEnumerator PlayFall()
+        {
+            if (Fall() > 0)
+            {
+                yield return new WaitForSeconds(_stepSeconds);
+            }
+        }
+
+        private IEnumerator PlayRefill(Field expected)
+        {
+            var filled = _field.FillHoles(expected);
+            filled.ForEach(PutGem);
+            Compare(_field.ToString(), expected);
+            if (filled.Count > 0)
+            {
+                yield return new WaitForSeconds(_stepSeconds);
+            }
+        }
+
+        private IEnumerator PlayCompare(Field expected)
+        {
+            Compare(string.Concat(_field.cells.Select(p => _gems[p.x, p.y] ? _gems[p.x, p.y].name[0] : '.')), expected);
+            yield break;
+        }
+
+        private void Compare(string actual, Field expected)
+        {
+            if (actual != expected.ToString())
+            {
+                Log.Error("Match-3 field {0} differs from the server's {1}", actual, expected);
+                Build(expected);
+            }
+        }
+
+        private void Build(Field field)
+        {
+            if (_gems != null)
+            {
+                foreach (var gem in _gems)
+                {
+                    Destroy(gem);
+                }
+            }
+            _field = field == null ? null : field.Clone();
+            _gems = field == null ? null : new GameObject[field.width, field.height];
+            _field?.cells.ForEach(PutGem);
+        }
+
+        private void PutGem(Point p)
+        {
+            var gem = new GameObject(_field[p].ToString());
+            gem.transform.parent = transform;
+            gem.transform.localPosition = new Vector3(p.x, p.y, 0);
+            _gems[p.x, p.y] = gem;
+        }
+
+        private void TakeGems(PointsPath path)
+        {
+            _field.Remove(path);
+            foreach (var p in path)
+            {
+                Destroy(_gems[p.x, p.y]);
+                _gems[p.x, p.y] = null;
+            }
+        }
+
+        private int Fall()
+        {
+            var falls = _field.Collapse();
+            foreach (var fall in falls)
+            {
+                var gem = _gems[fall.Key.x, fall.Key.y];
+                _gems[fall.Key.x, fall.Key.y] = null;
+                _gems[fall.Value.x, fall.Value.y] = gem;
+                gem.transform.localPosition = new Vector3(fall.Value.x, fall.Value.y, 0);
+            }
+            return falls.Count;
+        }
+
+        private void ShowTrail(PointsPath path)
+        {
+            if (!_trail)
+            {
+                _trail = new GameObject("trail").AddComponent<Match3FieldPathHilite>();
+                _trail.transform.parent = transform;
+            }
+            _trail.Setup(path);
+            _trail.ShowEffect();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace M3.Controller
 {
@@ -8,6 +9,8 @@ namespace M3.Controller
     /// </summary>
     public class FingerPathForLiveView
     {
+        private int _sent;
+
         public event Action<PointsPath> OnContinueMove;
         public event Action<PointsPath> OnEndMove;
 
@@ -15,17 +18,24 @@ namespace M3.Controller
 
         public void StartMove(Point start)
         {
-            throw new NotImplementedException("match-3");
+            isStarted = true;
+            _sent = 0;
         }
 
         public void ContinueMove(PointsPath path)
         {
-            throw new NotImplementedException("match-3");
+            if (path.Count > _sent)
+            {
+                var steps = new PointsPath(path.Skip(_sent));
+                _sent = path.Count;
+                OnContinueMove.Fire(steps);
+            }
         }
 
         public void EndMove(PointsPath overallPath)
         {
-            throw new NotImplementedException("match-3");
+            isStarted = false;
+            OnEndMove.Fire(new PointsPath(overallPath.Skip(_sent)));
         }
 
         /// <summary>
@@ -33,7 +43,7 @@ namespace M3.Controller
         /// </summary>
         public void InterruptStartMove()
         {
-            throw new NotImplementedException("match-3");
+            isStarted = false;
         }
     }
 }

@@ -28,6 +28,13 @@ namespace Model.Bank
         /// The store's product id.
         /// </summary>
         string productId { get; }
+
+        /// <summary>
+        /// What the card sells: the chest prototype's id, or the amount of hard currency.
+        /// </summary>
+        int chestId { get; }
+
+        int amount { get; }
     }
 
     public interface IPurchaseConfig

@@ -34,6 +34,11 @@ namespace Model.Events
         /// Loads the user's current events; the catalog must be loaded first.
         /// </summary>
         IEnumerator UpdateEvents();
+
+        /// <summary>
+        /// Server events of that kind are wrapped by create.
+        /// </summary>
+        void RegisterHandler(string kind, Func<IEvent, Event> create);
     }
 
     /// <summary>

@@ -1,32 +1,59 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Model.Profile;
+using NorleTia;
+using NorleTia.Components;
+using UnityEngine;
 
 namespace Model.Impl
 {
+    /// <summary>
+    /// Each view is the scene of its name; a scene replaces the one before, so unloadOthers and additive change nothing.
+    /// </summary>
     public class ViewController : IViewController
     {
+        private GameViews _previous;
+
         public GameViews current { get; private set; }
 
         public event Action<GameViews, GameViews> OnCurrentViewChanged;
 
         public void SetView(GameViews view, bool unloadOthers, bool additive, Action onLoaded)
         {
-            throw new NotImplementedException("start-up");
+            LoadScene.Load(view.ToString(), () =>
+            {
+                SetCurrent(view);
+                onLoaded.Fire();
+            });
         }
 
         public void SetSceneAndUnloadUnused(GameViews activeView, GameViews viewToUnload, Action onReady)
         {
-            throw new NotImplementedException("start-up");
+            SetCurrent(activeView);
+            onReady.Fire();
         }
 
         public void Back()
         {
-            throw new NotImplementedException("start-up");
+            SetView(_previous, true, false, null);
+        }
+
+        private void SetCurrent(GameViews view)
+        {
+            if (view == current)
+                return;
+            _previous = current;
+            current = view;
+            OnCurrentViewChanged?.Invoke(_previous, view);
         }
     }
 
+    /// <summary>
+    /// The balance values, loaded from the server by config.get: {"battle": {"manaAdd"}, "chest":
+    /// {"timeForOneHardMoney"}, "startEpicUnits": []}.
+    /// </summary>
     public class Configuration : IConfig
     {
         private readonly IGameModel _model;
@@ -42,10 +69,36 @@ namespace Model.Impl
 
         public IEnumerator UpdateConfig()
         {
-            throw new NotImplementedException("start-up");
+            yield return _model.communicator.SendMessage("config.get", "client.config.get", null, x =>
+            {
+                var values = x.To<Values>();
+                battle = values.battle;
+                chest = values.chest;
+                startEpicUnits = values.startEpicUnits;
+            }, null, 15.0);
+        }
+
+        private class Values
+        {
+            public BattleConfig battle;
+            public ChestConfig chest;
+            public int[] startEpicUnits;
+        }
+
+        private class BattleConfig : IBattleConfig
+        {
+            public int manaAdd { get; set; }
+        }
+
+        private class ChestConfig : IChestConfig
+        {
+            public int timeForOneHardMoney { get; set; }
         }
     }
 
+    /// <summary>
+    /// Loaded by user.settings.get as one object of strings; SetValue sends user.settings.set {"key", "value"}.
+    /// </summary>
     public class UserSettings : IUserSettings
     {
         private readonly ICommunicator _communicator;
@@ -67,15 +120,24 @@ namespace Model.Impl
         /// </summary>
         public void SetValue(string key, string value)
         {
-            throw new NotImplementedException("start-up");
+            _values[key] = value;
+            _communicator.Send("user.settings.set", new {key, value});
         }
 
         public IEnumerator UpdateUserSettings()
         {
-            throw new NotImplementedException("start-up");
+            yield return _communicator.SendMessage("user.settings.get", "client.user.settings.get", null, x =>
+            {
+                foreach (var pair in x.To<Dictionary<string, string>>())
+                    _values[pair.Key] = pair.Value;
+            }, null, 15.0);
         }
     }
 
+    /// <summary>
+    /// Loads the texts of the device's language with locale.get {"locale"}; the server answers {"locale", "texts"},
+    /// with the locale it has when it has not that one.
+    /// </summary>
     public class LocalizationController : ILocalizationController
     {
         private readonly IUserProfileController _profileController;
@@ -89,34 +151,50 @@ namespace Model.Impl
 
         public string currentLocaleId
         {
-            get { throw new NotImplementedException("start-up"); }
+            get { return Locale.currentLocale != null ? Locale.currentLocale.locale : CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
         }
 
         public IEnumerator Init()
         {
-            throw new NotImplementedException("start-up");
+            yield return _communicator.SendMessage("locale.get", "client.locale.get", new {locale = currentLocaleId}, x =>
+            {
+                var texts = x.To<Texts>();
+                Locale.Switch(texts.locale, texts.texts);
+            }, null, 15.0);
+        }
+
+        private class Texts
+        {
+            public string locale;
+            public Dictionary<string, string> texts;
         }
     }
 
     /// <summary>
-    /// A stable identifier of this device.
+    /// A stable identifier of this device: made once and kept in PlayerPrefs.
     /// </summary>
     public static class DeviceId
     {
         public static string id
         {
-            get { throw new NotImplementedException("start-up"); }
+            get
+            {
+                if (!PlayerPrefs.HasKey("deviceId"))
+                    PlayerPrefs.SetString("deviceId", Guid.NewGuid().ToString("N"));
+                return PlayerPrefs.GetString("deviceId");
+            }
         }
     }
 
     /// <summary>
-    /// The Play Store install referrer on Android.
+    /// The Play Store install referrer on Android. It reaches the game through the store's plug-in, which no build here
+    /// has, so none is known.
     /// </summary>
     public static class AndroidInstallReferrer
     {
         public static string referrer
         {
-            get { throw new NotImplementedException("start-up"); }
+            get { return ""; }
         }
     }
 }

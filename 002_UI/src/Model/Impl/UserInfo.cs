@@ -1,39 +1,68 @@
-using System;
+using System.Globalization;
 using jsonrpc.v2;
+using UnityEngine;
 
 namespace Model.Impl
 {
     /// <summary>
-    /// The stored user id and token, kept per server host (Context), so each server has its own account.
+    /// The stored user id and token, kept in PlayerPrefs per server host (Context), so each server has its own account.
     /// </summary>
     public static class UserInfo
     {
+        private static readonly Stored _info = new Stored();
+        private static string _context;
+
         public static string Context
         {
-            set { throw new NotImplementedException("runtime"); }
+            set { _context = value; }
         }
 
         public static IUserInfo Info
         {
-            get { throw new NotImplementedException("runtime"); }
+            get { return _info; }
         }
 
         public static long userId
         {
-            get { throw new NotImplementedException("runtime"); }
+            get { return _info.userId; }
         }
 
         public static void Initialize(long userId, string token)
         {
-            throw new NotImplementedException("runtime");
+            PlayerPrefs.SetString(Key("token"), token);
+            PlayerPrefs.SetString(Key("id"), userId.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
-        /// Stores the id and token from the params of client.user.create.
+        /// Stores the id and token from the params of client.user.create: {"userId", "token"}.
         /// </summary>
         public static void Initialize(ObjectOrArray data)
         {
-            throw new NotImplementedException("runtime");
+            var user = data.asObject;
+            Initialize(user.GetInt64("userId"), user.GetString("token"));
+        }
+
+        private static string Key(string name)
+        {
+            return "user." + _context + "." + name;
+        }
+
+        private class Stored : IUserInfo
+        {
+            public long userId
+            {
+                get { return long.Parse(PlayerPrefs.GetString(Key("id"), "0"), CultureInfo.InvariantCulture); }
+            }
+
+            public string token
+            {
+                get { return PlayerPrefs.GetString(Key("token"), null); }
+            }
+
+            public bool isUserCreated
+            {
+                get { return PlayerPrefs.HasKey(Key("id")); }
+            }
         }
     }
 }

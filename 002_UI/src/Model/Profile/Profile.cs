@@ -22,6 +22,13 @@ namespace Model.Profile
         int currentDeckId { get; }
 
         bool isTester { get; }
+
+        /// <summary>
+        /// Battles finished, and the losses since the last win.
+        /// </summary>
+        int battles { get; }
+
+        int losesInRow { get; }
         event Action<IUserProfile> OnUserProfileUpdate;
     }
 
@@ -63,6 +70,7 @@ namespace Model.Profile
 
     public interface IUserDeck
     {
+        int id { get; }
         bool isCorrect { get; }
         int factionId { get; }
     }

@@ -21,7 +21,11 @@ namespace Tutorial.Base
         /// </summary>
         int globalStepLimit { get; }
 
+        /// <summary>
+        /// While it plays, a pended lesson of higher priority cancels it; an urgent one does unless it is unclosable.
+        /// </summary>
         bool cancellable { get; }
+
         bool unclosable { get; }
         void MarkAsPlayed();
         IGameEventTriger whenStart { get; }
@@ -47,6 +51,11 @@ namespace Tutorial.Base
     /// </summary>
     public interface IGameEventTriger
     {
+        /// <summary>
+        /// Whether it holds at this game event (see TutorialEvents); with a null event, whether it holds now
+        /// without one: edge triggers never do.
+        /// </summary>
+        bool IsFired(string eventName, object arg);
     }
 
     public interface ITutorialSystem

@@ -56,17 +56,18 @@ namespace Tutorial.Base
         public ScenarioBuilder WaitForSeconds(float seconds) => Queue(s => Wait(seconds));
 
         /// <summary>
-        /// Waits until the trigger fires, then calls onTriggered and records stepId ("{0}" in it is the run's number).
+        /// Waits until the trigger fires (or the lesson is cancelled), then calls onTriggered and records stepId ("{0}" in
+        /// it is the run's number).
         /// </summary>
         public ScenarioBuilder WaitForTrigger(IGameEventTriger trigger, string stepId = null, Action onTriggered = null) =>
-            Queue(s => throw new NotImplementedException("tutorial"));
+            Queue(s => Wait(s, trigger, stepId, onTriggered));
 
         public ScenarioBuilder MarkAsCompletedTutorial(string tutorialName) =>
-            Do(s => s.context.tutorialSystemData.MarkTutorialAsCompleted(tutorialName));
+            Do(s => s.system.MarkTutorialAsCompleted(tutorialName));
 
-        public ScenarioBuilder PostFunnelState(string state) => Queue(s => throw new NotImplementedException("tutorial"));
-        public ScenarioBuilder PostFunnelStateWithSuccess(string state) => Queue(s => throw new NotImplementedException("tutorial"));
-        public ScenarioBuilder PostTutorialCompleteAnalytics() => Queue(s => throw new NotImplementedException("tutorial"));
+        public ScenarioBuilder PostFunnelState(string state) => Do(s => Post("tutorial." + state));
+        public ScenarioBuilder PostFunnelStateWithSuccess(string state) => Do(s => Post("tutorial." + state + ".success"));
+        public ScenarioBuilder PostTutorialCompleteAnalytics() => Do(s => Post("tutorial.initialCompleted"));
 
         private ScenarioBuilder Add(Action<Scenario> step)
         {
@@ -87,6 +88,40 @@ namespace Tutorial.Base
         private static IEnumerator Wait(float seconds)
         {
             yield return new UnityEngine.WaitForSeconds(seconds);
+        }
+
+        private static IEnumerator Wait(Scenario scenario, IGameEventTriger trigger, string stepId, Action onTriggered)
+        {
+            var fired = TutorialEvents.Holds(trigger, () => trigger.IsFired(null, null));
+            Action<string, object> check = (eventName, arg) =>
+                fired = fired || TutorialEvents.Holds(trigger, () => trigger.IsFired(eventName, arg));
+            TutorialEvents.OnEvent += check;
+            try
+            {
+                while (!fired && !scenario.isCancelled)
+                {
+                    yield return null;
+                }
+            }
+            finally
+            {
+                TutorialEvents.OnEvent -= check;
+            }
+
+            if (onTriggered != null && fired)
+            {
+                onTriggered();
+            }
+
+            if (stepId != null && fired)
+            {
+                Post(string.Format(stepId, scenario.run));
+            }
+        }
+
+        private static void Post(string state)
+        {
+            Funnel.InitializationFunnel.PostBreadcrumb(state);
         }
 
         private static TutorialObject Find(Scenario scenario, string objectName) => scenario.context.GetTutorialObject(objectName);

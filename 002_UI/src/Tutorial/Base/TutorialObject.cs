@@ -1,25 +1,45 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Tutorial.Base
 {
     /// <summary>
-    /// A scene marker the lessons find by name; several objects may share a name.
+    /// A scene marker the lessons find by name; several objects may share a name. It stays findable while
+    /// inactive, from its Awake until it is destroyed.
     /// </summary>
     public class TutorialObject : MonoBehaviour
     {
+        private static readonly List<TutorialObject> _objects = new List<TutorialObject>();
+
+        public string objectName;
+
+        /// <summary>
+        /// The object this one stands in for, if any (see Battle.ActivateProxiedObject).
+        /// </summary>
+        public GameObject proxiedObject;
+
         /// <summary>
         /// Null when there is none.
         /// </summary>
         public static TutorialObject GetTutorialObject(string objectName)
         {
-            throw new NotImplementedException("tutorial");
+            return GetTutorialObjects(objectName).FirstOrDefault();
         }
 
         public static IEnumerable<TutorialObject> GetTutorialObjects(string objectName)
         {
-            throw new NotImplementedException("tutorial");
+            return _objects.Where(x => x != null && x.objectName == objectName).ToList();
+        }
+
+        private void Awake()
+        {
+            _objects.Add(this);
+        }
+
+        private void OnDestroy()
+        {
+            _objects.Remove(this);
         }
     }
 

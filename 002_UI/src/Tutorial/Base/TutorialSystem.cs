@@ -1,18 +1,30 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Model;
+using NorleTia.WinSystem;
+using UI.Windows.Match3;
+using UnityEngine;
 
 namespace Tutorial.Base
 {
     /// <summary>
     /// Holds the registered lessons of one model, starts them when their triggers fire and runs their scenarios
-    /// in the scene's execution context.
+    /// in the scene's execution context, one at a time.
     /// </summary>
     public class TutorialSystem<T> : ITutorialSystem, IDisposable
     {
         private readonly List<ITutorialTemplate<T>> _templates = new List<ITutorialTemplate<T>>();
         private readonly List<ITutorial> _tutorials = new List<ITutorial>();
+        private readonly List<ITutorial> _pended = new List<ITutorial>();
+        private readonly HashSet<ITutorial> _held = new HashSet<ITutorial>();
+        private readonly Dictionary<ITutorial, int> _runs = new Dictionary<ITutorial, int>();
         private ITutorialExecutionContext _context;
+        private IGameModel _model;
+        private ITutorial _playing;
+        private Scenario _scenario;
+        private bool _tracking;
+        private bool _disposed;
 
         /// <summary>
         /// Registration order is kept; it decides between lessons of equal priority.
@@ -24,37 +36,110 @@ namespace Tutorial.Base
 
         public void Initialize(T controller)
         {
+            _model = (IGameModel)controller;
             _tutorials.AddRange(_templates.Select(x => x.CreateTutorial(controller)));
         }
 
+        /// <summary>
+        /// Null forgets the context; a scenario that played in it counts as ended.
+        /// </summary>
         public void SetupExecutionContext(ITutorialExecutionContext context)
         {
-            _context = context;
+            if (context == null)
+            {
+                StopScenario();
+            }
+
+            _context = _disposed ? null : context;
         }
 
+        /// <summary>
+        /// Every state trigger counts as new once tracking starts, so lessons whose state already holds start.
+        /// </summary>
         public void StartTrackEvents()
         {
-            throw new NotImplementedException("tutorial");
+            if (_disposed || _tracking)
+            {
+                return;
+            }
+
+            _tracking = true;
+            _held.Clear();
+            TutorialEvents.OnEvent += OnEvent;
+            UICamera.onClick += OnClick;
+            WinManager.instance.OnWindowOpened += OnWindowOpened;
+            WinManager.instance.OnWindowClosed += OnWindowClosed;
+            _model.viewController.OnCurrentViewChanged += OnViewChanged;
+            _model.eventManager.OnEventsChanged += OnModelEvents;
+
+            TutorialEvents.Raise(TutorialEvents.Started);
         }
 
         public void StopTrackEvents()
         {
-            throw new NotImplementedException("tutorial");
+            if (!_tracking)
+            {
+                return;
+            }
+
+            _tracking = false;
+            TutorialEvents.OnEvent -= OnEvent;
+            UICamera.onClick -= OnClick;
+            WinManager.instance.OnWindowOpened -= OnWindowOpened;
+            WinManager.instance.OnWindowClosed -= OnWindowClosed;
+            _model.viewController.OnCurrentViewChanged -= OnViewChanged;
+            _model.eventManager.OnEventsChanged -= OnModelEvents;
         }
 
         public void DropPendedTutorials()
         {
-            throw new NotImplementedException("tutorial");
+            _pended.Clear();
         }
 
+        /// <summary>
+        /// Starts the best pended lesson once no scenario plays: urgent ones first and at once, the others when the
+        /// battle animations are over; then the highest priority, then registration order.
+        /// </summary>
         public void Update()
         {
-            throw new NotImplementedException("tutorial");
+            if (_context == null)
+            {
+                return;
+            }
+
+            if (_scenario != null)
+            {
+                if (!_scenario.isOver)
+                {
+                    return;
+                }
+
+                _scenario = null;
+                _playing = null;
+            }
+
+            var player = _context.actionPlayer as M3.Components.AnimationPlayer;
+            var quiet = player == null || !player.isRunning;
+            var next = _pended.Where(x => x.urgentStart || quiet)
+                .OrderByDescending(x => x.urgentStart)
+                .ThenByDescending(x => x.priority)
+                .ThenBy(x => _tutorials.IndexOf(x))
+                .FirstOrDefault();
+            if (next == null)
+            {
+                return;
+            }
+
+            _pended.Remove(next);
+            if (next.isNotCompleted && MayRun(next))
+            {
+                Play(next);
+            }
         }
 
         public bool IsTutorialPlayedNow(string tutorialName)
         {
-            throw new NotImplementedException("tutorial");
+            return _playing != null && _playing.tutorialName == tutorialName && !_scenario.isOver;
         }
 
         /// <summary>
@@ -65,9 +150,136 @@ namespace Tutorial.Base
             _tutorials.Where(x => x.tutorialName == tutorialName).ForEach(x => x.MarkAsPlayed());
         }
 
+        /// <summary>
+        /// Stops the running scenario and shuts the context's view down, for good: no lesson starts in it again.
+        /// </summary>
+        public void Shutdown()
+        {
+            StopScenario();
+            _pended.Clear();
+            if (_context != null)
+            {
+                _context.Shutdown();
+            }
+
+            _context = null;
+        }
+
+        /// <summary>
+        /// Later calls do nothing.
+        /// </summary>
         public void Dispose()
         {
-            throw new NotImplementedException("tutorial");
+            StopTrackEvents();
+            StopScenario();
+            _pended.Clear();
+            _context = null;
+            _disposed = true;
+        }
+
+        private bool MayRun(ITutorial tutorial)
+        {
+            int runs;
+            _runs.TryGetValue(tutorial, out runs);
+            return tutorial.globalStepLimit < 0 || runs < tutorial.globalStepLimit;
+        }
+
+        private void Play(ITutorial tutorial)
+        {
+            int runs;
+            _runs.TryGetValue(tutorial, out runs);
+            _runs[tutorial] = ++runs;
+            _playing = tutorial;
+            _scenario = new Scenario(_context, this, runs);
+            TutorialLog.Write("[TS] start {0}, run {1}", tutorial, runs);
+            tutorial.scenarioBuilder.steps.ForEach(x => x(_scenario));
+            _model.communicator.Send("user.tutorial.start", new { id = _tutorials.IndexOf(tutorial) });
+
+            _scenario.Play();
+        }
+
+        private void StopScenario()
+        {
+            if (_scenario != null)
+            {
+                _scenario.Stop();
+            }
+
+            _scenario = null;
+            _playing = null;
+        }
+
+        /// <summary>
+        /// A lesson is pended when its trigger fires anew (a state that holds on does not count again), its extra
+        /// condition holds at that moment, it is not completed and not already pended or playing. One that
+        /// substitutes lower priorities removes them from the queue and keeps them out. An urgent one cancels the
+        /// playing lesson unless that is unclosable, one of higher priority cancels it if it is cancellable.
+        /// </summary>
+        private void OnEvent(string eventName, object arg)
+        {
+            foreach (var tutorial in _tutorials)
+            {
+                var trigger = tutorial.whenStart;
+                var condition = tutorial.additionalStartCondition;
+                var fired = TutorialEvents.Holds(trigger, () => trigger.IsFired(eventName, arg)) &&
+                            !_held.Contains(tutorial);
+                if (TutorialEvents.Holds(trigger, () => trigger.IsFired(null, null)))
+                {
+                    _held.Add(tutorial);
+                }
+                else
+                {
+                    _held.Remove(tutorial);
+                }
+
+                if (!fired || tutorial == _playing || _pended.Contains(tutorial) || !tutorial.isNotCompleted ||
+                    !MayRun(tutorial) || !TutorialEvents.Holds(condition, condition.IsMet))
+                {
+                    continue;
+                }
+
+                if (_pended.Any(x => x.substituteTutorialsWithLowerPriority && x.priority > tutorial.priority))
+                {
+                    continue;
+                }
+
+                if (tutorial.substituteTutorialsWithLowerPriority)
+                {
+                    _pended.RemoveAll(x => x.priority < tutorial.priority);
+                }
+
+                _pended.Add(tutorial);
+                if (_scenario != null && (tutorial.urgentStart ? !_playing.unclosable
+                        : _playing.cancellable && tutorial.priority > _playing.priority))
+                {
+                    _scenario.Cancel();
+                }
+            }
+        }
+
+        private static void OnClick(GameObject clicked)
+        {
+            TutorialEvents.Raise(TutorialEvents.Click, clicked);
+        }
+
+        private static void OnWindowOpened(WindowInfo info)
+        {
+            TutorialEvents.Raise(TutorialEvents.WindowOpened, (EWindowType)info.windowType.value);
+        }
+
+        private static void OnWindowClosed(WindowInfo info)
+        {
+            TutorialEvents.Raise(TutorialEvents.WindowClosed, (EWindowType)info.windowType.value);
+        }
+
+        private static void OnViewChanged(GameViews previous, GameViews next)
+        {
+            TutorialEvents.Raise(TutorialEvents.View, new[] { previous, next });
+        }
+
+        private static void OnModelEvents()
+        {
+            TutorialEvents.Raise(TutorialEvents.ModelEvents);
         }
     }
 }

@@ -1,7 +1,9 @@
-using System;
 using System.Collections;
 using Tutorial.Base;
 using Tutorial.Base.Conditions;
+using Tutorial.EventTriggers;
+using Tutorial.EventTriggers.Cards;
+using UI.Lobby;
 
 namespace Tutorial.Battle
 {
@@ -10,8 +12,11 @@ namespace Tutorial.Battle
     /// </summary>
     public class SetRedManaOnCards : TutorialStep
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            TutorialBattle.current.SetRedManaOnCards();
+            yield break;
+        }
     }
 
     /// <summary>
@@ -19,11 +24,11 @@ namespace Tutorial.Battle
     /// </summary>
     public class SetManaValue(int mana, bool animate) : TutorialStep
     {
-        public int mana { get; } = mana;
-        public bool animate { get; } = animate;
-
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            TutorialBattle.current.SetManaValue(mana, animate);
+            yield break;
+        }
     }
 
     /// <summary>
@@ -31,10 +36,16 @@ namespace Tutorial.Battle
     /// </summary>
     public class HiliteFirstCardToChoose(params string[] cardSlotObjectNames) : TutorialStep
     {
-        public string[] cardSlotObjectNames { get; } = cardSlotObjectNames;
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            var index = TutorialBattle.firstCardToChoose;
+            if (index >= 0)
+            {
+                executionContext.view.StartHighlight(executionContext.GetTutorialObject(cardSlotObjectNames[index]));
+            }
 
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+            yield break;
+        }
     }
 
     /// <summary>
@@ -43,12 +54,17 @@ namespace Tutorial.Battle
     public class PositionArrowOnFirstCardToChoose(float angle, string arrowName, params string[] arrowAnchorObjectNames)
         : TutorialStep
     {
-        public float angle { get; } = angle;
-        public string arrowName { get; } = arrowName;
-        public string[] arrowAnchorObjectNames { get; } = arrowAnchorObjectNames;
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            var index = TutorialBattle.firstCardToChoose;
+            if (index >= 0)
+            {
+                var anchor = executionContext.GetTutorialObject(arrowAnchorObjectNames[index]);
+                executionContext.view.ShowArrow(arrowName, anchor.transform, angle, 0);
+            }
 
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+            yield break;
+        }
     }
 
     public class StopAllHighlights : TutorialStep
@@ -65,11 +81,12 @@ namespace Tutorial.Battle
     /// </summary>
     public class ActivateProxiedObject(string objectName, bool active) : TutorialStep
     {
-        public string objectName { get; } = objectName;
-        public bool active { get; } = active;
-
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            var proxy = executionContext.GetTutorialObject(objectName);
+            (proxy.proxiedObject ? proxy.proxiedObject : proxy.gameObject).SetActive(active);
+            yield break;
+        }
     }
 
     /// <summary>
@@ -77,11 +94,11 @@ namespace Tutorial.Battle
     /// </summary>
     public class BlockMatch3FielsToMove(string battleHintName, float value) : TutorialStep
     {
-        public string battleHintName { get; } = battleHintName;
-        public float value { get; } = value;
-
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            TutorialBattle.current.BlockMatch3Field(battleHintName, value);
+            yield break;
+        }
     }
 
     /// <summary>
@@ -89,6 +106,7 @@ namespace Tutorial.Battle
     /// </summary>
     public class IsInStreakOfLooses : ITutorialCondition
     {
+        public bool IsMet() => Main.Game.GetModel().profileController.profile.losesInRow > 1;
     }
 
     /// <summary>
@@ -97,7 +115,7 @@ namespace Tutorial.Battle
     public class SwitchToFactionPageThatHaveExcessCards : TutorialStep
     {
         protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+            CollectionPage.SetToFaction(CardCollection.factionWithExcessCards.id);
     }
 
     /// <summary>
@@ -106,18 +124,53 @@ namespace Tutorial.Battle
     public class SwitchToFactionPageThatHasCardCanBeCraftedFromDust : TutorialStep
     {
         protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+            CollectionPage.SetToFaction(CardCollection.cardToCraft.factionId);
     }
 
+    /// <summary>
+    /// Scrolls the collection page so that the card (tutorial object "collection.card.{unit id}") is at its start.
+    /// </summary>
     public class ScrollToCardThatCanBeCrafted : TutorialStep
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            var scrollView = CollectionPage.screen.collectionsController.GetCurrentPage().scrollView;
+            scrollView.ResetPosition();
+            var card = CollectionPage.Card(executionContext).transform.localPosition;
+            scrollView.MoveRelative(new UnityEngine.Vector3(-card.x, -card.y, 0));
+            yield break;
+        }
     }
 
     public class HighlightCardThatCanBeCrafted : TutorialStep
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext) =>
-            throw new NotImplementedException("tutorial");
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            executionContext.view.StartHighlight(CollectionPage.Card(executionContext));
+            yield break;
+        }
+    }
+
+    internal static class CollectionPage
+    {
+        public static LobbyScreen screen
+        {
+            get { return (LobbyScreen)TutorialEvents.Last(TutorialEvents.LobbyTab); }
+        }
+
+        public static TutorialObject Card(ITutorialExecutionContext context)
+        {
+            return context.GetTutorialObject("collection.card." + CardCollection.cardToCraft.id);
+        }
+
+        public static IEnumerator SetToFaction(int factionId)
+        {
+            var done = false;
+            screen.collectionsController.SetToFaction(factionId, () => done = true);
+            while (!done)
+            {
+                yield return null;
+            }
+        }
     }
 }

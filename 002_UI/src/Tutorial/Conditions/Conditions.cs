@@ -1,4 +1,7 @@
+using System.Linq;
+using NorleTia.WinSystem;
 using Tutorial.Base.Conditions;
+using Tutorial.EventTriggers.Lobby;
 using UI.Lobby;
 using UI.Windows.Match3;
 
@@ -9,17 +12,20 @@ namespace Tutorial.Conditions
     /// </summary>
     public class ConflictsWithM3Windows : ITutorialCondition
     {
+        private readonly EWindowType[] _allowedWindows;
+
         private ConflictsWithM3Windows(EWindowType[] allowedWindows)
         {
-            this.allowedWindows = allowedWindows;
+            _allowedWindows = allowedWindows;
         }
-
-        public EWindowType[] allowedWindows { get; }
 
         public static ConflictsWithM3Windows AllWindowsExcept(params EWindowType[] allowedWindows)
         {
             return new ConflictsWithM3Windows(allowedWindows);
         }
+
+        public bool IsMet() =>
+            WinManager.instance.windows.All(x => _allowedWindows.Contains((EWindowType)x.info.windowType.value));
     }
 
     /// <summary>
@@ -27,15 +33,16 @@ namespace Tutorial.Conditions
     /// </summary>
     public class LobbyScreenTabCondition(LobbyScreen.CurrentScreenState tab) : ITutorialCondition
     {
-        public LobbyScreen.CurrentScreenState tab { get; } = tab;
+        public bool IsMet() => LobbyTab.Is(tab);
     }
 
     public class LobbyScreenExcludeTabCondition(LobbyScreen.CurrentScreenState tab) : ITutorialCondition
     {
-        public LobbyScreen.CurrentScreenState tab { get; } = tab;
+        public bool IsMet() => LobbyTab.Is(null) && !LobbyTab.Is(tab);
     }
 
     public class ThreeBattlesComplete : ITutorialCondition
     {
+        public bool IsMet() => Main.Game.GetModel().profileController.profile.battles >= 3;
     }
 }

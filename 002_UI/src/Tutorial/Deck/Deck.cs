@@ -6,21 +6,23 @@ namespace Tutorial.Deck
     /// <summary>
     /// The player picks a deck in the deck-selection window.
     /// </summary>
-    public class TriggerDeckSelected : IGameEventTriger
-    {
-    }
+    public class TriggerDeckSelected() : TutorialEventTrigger(TutorialEvents.DeckSelected);
 
     /// <summary>
     /// The current deck is opened for editing from the selection window.
     /// </summary>
-    public class TriggerCurrentDeckSelected : IGameEventTriger
-    {
-    }
+    public class TriggerCurrentDeckSelected() : TutorialEventTrigger(TutorialEvents.CurrentDeckSelected);
 
     /// <summary>
-    /// Met when the current deck holds a card newly added by a chest.
+    /// Met when the current deck's faction has cards newly added by a chest.
     /// </summary>
     public class DeckHasNewCard : ITutorialCondition
     {
+        public bool IsMet()
+        {
+            var profile = Main.Game.GetModel().profileController;
+            var deck = profile.deckController.GetCurrentDeck(profile);
+            return deck != null && profile.collectionInfo.GetNewCount(deck.factionId) > 0;
+        }
     }
 }

@@ -1,33 +1,45 @@
-using System;
+using System.Collections.Generic;
+using System.Linq;
+using NorleTia.WinSystem;
 using Tutorial.Base;
 using Tutorial.Base.Conditions;
+using UI.Windows.Match3.Deck;
+using UnityEngine;
 
 namespace Tutorial.DeckEditionTutorial
 {
     /// <summary>
     /// While a deck card is highlighted, lets it accept only a short tap (add or remove) or only a long tap (card
-    /// info); the other two restore normal input.
+    /// info); the other two restore normal input. The deck edition window asks AcceptsTap before it acts on a tap.
     /// </summary>
     public static class DeckEditionModeTutorial
     {
+        private static readonly Dictionary<GameObject, bool> _longTapOnly = new Dictionary<GameObject, bool>();
+
+        public static bool AcceptsTap(GameObject card, bool longTap)
+        {
+            bool longTapOnly;
+            return !_longTapOnly.TryGetValue(card, out longTapOnly) || longTapOnly == longTap;
+        }
+
         public static void EnableShortTapTutorialModeForCard(TutorialObject card)
         {
-            throw new NotImplementedException("tutorial");
+            _longTapOnly[card.gameObject] = false;
         }
 
         public static void EnableLongTapTutorialModeForCard(TutorialObject card)
         {
-            throw new NotImplementedException("tutorial");
+            _longTapOnly[card.gameObject] = true;
         }
 
         public static void DisableInfoTutorialModeForCard(TutorialObject card)
         {
-            throw new NotImplementedException("tutorial");
+            _longTapOnly.Remove(card.gameObject);
         }
 
         public static void OnHighlightFinished(TutorialObject card)
         {
-            throw new NotImplementedException("tutorial");
+            _longTapOnly.Remove(card.gameObject);
         }
     }
 
@@ -36,21 +48,29 @@ namespace Tutorial.DeckEditionTutorial
     /// </summary>
     public class DeckCreationModeCondition(bool isCreation) : ITutorialCondition
     {
-        public bool isCreation { get; } = isCreation;
+        public bool IsMet() => DeckEdition.window != null && DeckEdition.window.isNew == isCreation;
     }
 
-    public class FirstCardRemovedTrigger : IGameEventTriger
-    {
-    }
+    public class FirstCardRemovedTrigger() : TutorialEventTrigger(TutorialEvents.DeckCardRemoved);
 
-    public class CardAddedTrigger : IGameEventTriger
-    {
-    }
+    public class CardAddedTrigger() : TutorialEventTrigger(TutorialEvents.DeckCardAdded);
 
     /// <summary>
-    /// Holds once the deck edition window has finished starting.
+    /// Holds once the open deck edition window has finished starting (it raises TutorialEvents.DeckEditionStarted
+    /// with its info).
     /// </summary>
-    public class TriggerDeckEditionStarted : IGameEventTriger
+    public class TriggerDeckEditionStarted() : TutorialStateTrigger(() =>
+        DeckEdition.window != null &&
+        ReferenceEquals(DeckEdition.window, TutorialEvents.Last(TutorialEvents.DeckEditionStarted)));
+
+    internal static class DeckEdition
     {
+        public static DeckEditionWindowInfo window
+        {
+            get
+            {
+                return WinManager.instance.windows.Select(x => x.info).OfType<DeckEditionWindowInfo>().LastOrDefault();
+            }
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using NorleTia;
+using Tutorial.Base;
 
 namespace Tutorial.PuzzleWindow
 {
@@ -7,12 +10,21 @@ namespace Tutorial.PuzzleWindow
     /// </summary>
     public static class PuzzleTutorial
     {
+        private const string TRAINING = "urgeTrainingWindow";
+
         /// <summary>
         /// Runs openListWindow at once when no training lesson plays, else when that lesson lets go.
         /// </summary>
         public static void SyncWithTutorial(Action openListWindow)
         {
-            throw new NotImplementedException("tutorial");
+            if (Main.Game.GetModel().tutorialSystem.IsTutorialPlayedNow(TRAINING))
+            {
+                CoroutineHelper.Start(OpenAfterTraining(openListWindow));
+            }
+            else
+            {
+                openListWindow();
+            }
         }
 
         /// <summary>
@@ -20,7 +32,18 @@ namespace Tutorial.PuzzleWindow
         /// </summary>
         public static void ReportSolveWindowPended()
         {
-            throw new NotImplementedException("tutorial");
+            Main.Game.TriggerTutorialEvent("SELECT_WINDOW_PENDED");
+        }
+
+        private static IEnumerator OpenAfterTraining(Action openListWindow)
+        {
+            var system = Main.Game.GetModel().tutorialSystem;
+            while (system.IsTutorialPlayedNow(TRAINING))
+            {
+                yield return null;
+            }
+
+            openListWindow();
         }
     }
 }

@@ -1,5 +1,5 @@
-using System;
 using Model;
+using NorleTia;
 using UnityEngine;
 
 namespace UI.Battle
@@ -9,44 +9,63 @@ namespace UI.Battle
     /// </summary>
     public class UnitCard : MonoBehaviour
     {
+        [SerializeField] public GameObject _selection;
+        [SerializeField] public GameObject _engaged;
+        [SerializeField] public GameObject _hint;
+
         /// <summary>
         /// Switches the card's visual effects on and off: shown or hidden, selection frame, "engaged" state, hint glow.
         /// </summary>
         public class UnitCardEffectsController
         {
+            private readonly UnitCard _card;
+
+            public UnitCardEffectsController(UnitCard card)
+            {
+                _card = card;
+            }
+
             public void ResetCardAndSwitchOn()
             {
-                throw new NotImplementedException("battle");
+                ResetCard(true);
             }
 
             public void ResetCardAndSwitchOff()
             {
-                throw new NotImplementedException("battle");
+                ResetCard(false);
             }
 
             public void ShowSelection()
             {
-                throw new NotImplementedException("battle");
+                _card._selection.SetActive(true);
             }
 
             public void HideSelection()
             {
-                throw new NotImplementedException("battle");
+                _card._selection.SetActive(false);
             }
 
             public void EngageOn()
             {
-                throw new NotImplementedException("battle");
+                _card._engaged.SetActive(true);
             }
 
             public void EngageOff()
             {
-                throw new NotImplementedException("battle");
+                _card._engaged.SetActive(false);
             }
 
             public void ShowHint(bool show)
             {
-                throw new NotImplementedException("battle");
+                _card._hint.SetActive(show);
+            }
+
+            private void ResetCard(bool on)
+            {
+                HideSelection();
+                EngageOff();
+                ShowHint(false);
+                _card.gameObject.SetActive(on);
             }
         }
     }
@@ -57,15 +76,22 @@ namespace UI.Battle
     public class UnitCardVisual : UnitCard
     {
         public ColorDemandsView ColorDemands;
+        [SerializeField] public UILabel _title;
+        [SerializeField] public UILabel _attack;
+        [SerializeField] public GameObject _nextTurnMark;
+        private UnitCardEffectsController _actions;
 
+        /// <summary>
+        /// Only a card on show takes the mark.
+        /// </summary>
         public bool canActivateTurnMark
         {
-            get { throw new NotImplementedException("battle"); }
+            get { return gameObject.activeInHierarchy; }
         }
 
         public UnitCardEffectsController GetActionsPlayer()
         {
-            throw new NotImplementedException("battle");
+            return _actions ?? (_actions = new UnitCardEffectsController(this));
         }
 
         /// <summary>
@@ -73,22 +99,23 @@ namespace UI.Battle
         /// </summary>
         public void Set(IUnit unit)
         {
-            throw new NotImplementedException("battle");
+            _title.text = Locale.GetText(unit.prototypeUnit.title);
+            _attack.text = unit.attack.ToString();
         }
 
         public void EnableGrayScale(bool enable)
         {
-            throw new NotImplementedException("battle");
+            this.GetOrAddComponent<SetBW>().BWOnOff(enable);
         }
 
         public void ActivateNextTurn()
         {
-            throw new NotImplementedException("battle");
+            _nextTurnMark.SetActive(true);
         }
 
         public void DeactivateNextTurn()
         {
-            throw new NotImplementedException("battle");
+            _nextTurnMark.SetActive(false);
         }
     }
 

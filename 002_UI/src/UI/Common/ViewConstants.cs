@@ -7,7 +7,7 @@ namespace UI.Common
     {
         public static string GetArenaName(int arenaId)
         {
-            throw new NotImplementedException("lobby");
+            return string.Format(Locale.GetText("ET_ARENA_ID"), arenaId);
         }
 
         public static EFaction GetFactionById(int factionId)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Audio;
 using UnityEngine;
 
@@ -13,7 +14,21 @@ namespace UI.Components
 
         protected static void ShowHint(HintView hint, Action onHide, EAudioEventTag hintShowSoundTag = EAudioEventTag.None)
         {
-            throw new NotImplementedException("lobby");
+            M3AudioController.PlayEvent(hintShowSoundTag);
+            hint.gameObject.SetActive(true);
+            hint.StartCoroutine(hint.HideLater(onHide));
+        }
+
+        private IEnumerator HideLater(Action onHide)
+        {
+            // Read every frame: the time may be changed after the hint is shown.
+            for (float shown = 0; shown < defaultTimeToHide; shown += Time.deltaTime)
+            {
+                yield return null;
+            }
+
+            Destroy(gameObject);
+            onHide.Fire();
         }
     }
 
@@ -28,9 +43,12 @@ namespace UI.Components
             FlyingText,
         }
 
-        public static T CreatePrefab<T>(Prefabs prefab, Transform parent, bool worldPositionStays) where T : Component
+        /// <summary>
+        /// Instantiates the prefab of that name from Resources under the parent.
+        /// </summary>
+        public static T CreatePrefab<T>(Prefabs prefab, Transform parent, bool resetTransform) where T : Component
         {
-            throw new NotImplementedException("lobby");
+            return parent.AddChildSimple(Resources.Load<T>(prefab.ToString()), resetTransform);
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Model;
 
 namespace UI.Components
 {
@@ -8,10 +10,14 @@ namespace UI.Components
     public class ItemsFilter
     {
         /// <summary>
-        /// The values are the rarity checkboxes' indexes.
+        /// The values are the rarity checkboxes' indexes, one below the card's rarity.
         /// </summary>
         public enum Rarity
         {
+            Common,
+            Uncommon,
+            Rare,
+            Epic,
         }
 
         private readonly HashSet<Rarity> _rarities = new HashSet<Rarity>();
@@ -58,6 +64,18 @@ namespace UI.Components
         public void RemoveManaFromFilter(int mana)
         {
             _manas.Remove(mana);
+        }
+
+        /// <summary>
+        /// A card of the faction whose name holds the search text; with rarities or manas checked, of one of them.
+        /// </summary>
+        public bool IsSuitable(IUnitInfo unit)
+        {
+            return unit.factionId == fractionId &&
+                   (_rarities.Count == 0 || _rarities.Contains((Rarity)(unit.rarity - 1))) &&
+                   (_manas.Count == 0 || _manas.Contains(unit.mana)) &&
+                   (string.IsNullOrEmpty(searchString) ||
+                    Locale.GetText(unit.title).IndexOf(searchString, StringComparison.CurrentCultureIgnoreCase) >= 0);
         }
     }
 }

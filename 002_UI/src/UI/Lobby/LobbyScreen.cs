@@ -71,11 +71,13 @@ namespace UI.Lobby
         {
             get { return _currentScreenState; }
 
-            // Every assignment fires OnScreenStateChanged, even when the value is unchanged.
+            // Every assignment fires OnScreenStateChanged and the tutorials' lobby tab event, even when the value is
+            // unchanged.
             private set
             {
                 _currentScreenState = value;
                 this.OnScreenStateChanged.Fire();
+                Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.LobbyTab, this);
             }
         }
 

@@ -36,16 +36,23 @@ namespace M3.AI.API
     }
 
     /// <summary>
-    /// The solver's search limits, in the order the solver reads them.
+    /// The solver's search limits: the longest path, the search steps in thousands, the seconds, and how many goal
+    /// sets (from the first) are tried.
     /// </summary>
     public class AISettings
     {
-        public AISettings(params int[] limits)
+        public AISettings(int maxPathLength, int thousandsOfSteps, int maxSeconds, int maxGoalSets)
         {
-            this.limits = limits;
+            this.maxPathLength = maxPathLength;
+            maxSteps = thousandsOfSteps * 1000;
+            this.maxSeconds = maxSeconds;
+            this.maxGoalSets = maxGoalSets;
         }
 
-        public int[] limits { get; }
+        public int maxPathLength { get; }
+        public int maxSteps { get; }
+        public int maxSeconds { get; }
+        public int maxGoalSets { get; }
     }
 
     /// <summary>
@@ -53,6 +60,15 @@ namespace M3.AI.API
     /// </summary>
     public class Token
     {
+        public Token(long id)
+        {
+            this.id = id;
+        }
+
+        /// <summary>
+        /// The server's task id.
+        /// </summary>
+        public long id { get; }
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using jsonrpc.v2;
 
 namespace Model.Impl.Battle
@@ -10,7 +9,7 @@ namespace Model.Impl.Battle
     {
         public ActiveBattleInfo(ObjectOrArray data, ICatalog catalog)
         {
-            throw new NotImplementedException("battle");
+            arena = catalog.GetArenaById(data.asObject.GetInt("arenaId"));
         }
 
         public IArena arena { get; private set; }

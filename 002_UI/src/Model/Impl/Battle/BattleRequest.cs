@@ -1,22 +1,32 @@
 using System;
+using System.Collections.Generic;
+using jsonrpc.v2;
 using M3;
+using NorleTia;
+using UnityEngine;
 
 namespace Model.Impl.Battle
 {
     /// <summary>
     /// One matchmaking request and, once accepted, the running battle it sends the user's actions for.
     /// </summary>
-    public class BattleRequest : IBattleRequest
+    public class BattleRequest : IBattleRequest, INotificationsHandler
     {
         private readonly ICommunicator _communicator;
         private readonly ICatalog _catalog;
         private readonly IUserSettings _userSettings;
+        private readonly Queue<object> _events = new Queue<object>();
+        private IActiveBattleInfo _activeBattleInfo;
+        private TimerState _timerState;
+        private float _timerReceived;
+        private float _timerTaken;
 
         public BattleRequest(ICommunicator communicator, ICatalog catalog, IUserSettings userSettings)
         {
             _communicator = communicator;
             _catalog = catalog;
             _userSettings = userSettings;
+            _communicator.Subscribe(this);
         }
 
         /// <summary>
@@ -31,41 +41,111 @@ namespace Model.Impl.Battle
         public event Action<IActiveBattleInfo> RequestAccepted;
         public event Action RequestCancelled;
 
-        public IActiveBattleInfo activeBattleInfo { get; set; }
+        /// <summary>
+        /// Set when the server's battle info arrives: the request is accepted.
+        /// </summary>
+        public IActiveBattleInfo activeBattleInfo
+        {
+            get { return _activeBattleInfo; }
+            set
+            {
+                _activeBattleInfo = value;
+                RequestAccepted.Fire(value);
+            }
+        }
 
         public void StartRequest()
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.request", null);
         }
 
         public void CancelRequest()
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.request.cancel", null);
         }
 
         public void Match3FinalMove(PointsPath pathRemainings)
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.action.match3Final", new {path = pathRemainings});
         }
 
         public void Match3PartialMove(PointsPath pathSteps)
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.action.match3Partial", new {path = pathSteps});
         }
 
+        /// <summary>
+        /// Tells how long the last timers waited for the battle scene and how long ago it took them.
+        /// </summary>
         public void StartMatch3Timer()
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.action.beginTurn", new
+            {
+                previous = _timerState.ToString(),
+                current = TimerState.Match3.ToString(),
+                timeFromLastTimerAction = Time.time - _timerTaken,
+                timeInQueue = _timerTaken - _timerReceived
+            });
         }
 
         public void SendUserIsActive()
         {
-            throw new NotImplementedException("battle");
+            _communicator.Send("battle.action.userActivity", new {action = "iAmHere"});
+        }
+
+        /// <summary>
+        /// The next battle notification, parsed, or null: an IBattleState, IDoAction, ITimerInfo, a match-3 turn
+        /// (IUserMatch3FinalTurn or IUserMatch3PatrialTurn) or the battle's end (a BattleEnd). They wait here until
+        /// the battle scene takes them.
+        /// </summary>
+        public object TakeEvent(long userId)
+        {
+            if (_events.Count == 0)
+                return null;
+            var e = _events.Dequeue();
+            var timers = e as TimerInfo;
+            if (timers != null)
+            {
+                _timerTaken = Time.time;
+                _timerReceived = timers.received;
+                _timerState = timers.timers.Find(x => x.userId == userId)?.state ?? TimerState.Disabled;
+            }
+            return e;
+        }
+
+        public void OnNotification(string method, ObjectOrArray parameters, IJsonRpc context)
+        {
+            switch (method)
+            {
+                case "client.battle.requestCancelled":
+                    RequestCancelled.Fire();
+                    break;
+                case "client.battle.battleState":
+                    _events.Enqueue(new BattleState(parameters.asObject, _catalog));
+                    break;
+                case "client.battle.doAction":
+                    _events.Enqueue(parameters.To<DoAction>());
+                    break;
+                case "client.battle.timers":
+                    var timers = parameters.To<TimerInfo>();
+                    timers.received = Time.time;
+                    _events.Enqueue(timers);
+                    break;
+                case "client.battle.turnPart":
+                    _events.Enqueue(new Match3PartTurn(parameters.asObject));
+                    break;
+                case "client.battle.turnFinish":
+                    _events.Enqueue(new Match3Turn(parameters.asObject));
+                    break;
+                case "client.battle.finish":
+                    _events.Enqueue(new BattleEnd());
+                    break;
+            }
         }
 
         public void Dispose()
         {
-            throw new NotImplementedException("battle");
+            _communicator.Unsubscribe(this);
         }
     }
 }

@@ -41,6 +41,7 @@ namespace Model.Impl.EventSystemEvents
             // The request carries only this event's id; the server resolves which chest content is
             // claimed.
             _model.communicator.Send("user.chest.content", new {id});
+            Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.ChestCollected);
         }
 
         protected override void OnUpdate()

@@ -1,16 +1,32 @@
+using jsonrpc.v2;
 using Model.News;
 
 namespace Model.Impl.News
 {
-    public class NewsSystem : INewsSystem
+    /// <summary>
+    /// Keeps the news the server pushes with client.news: {"appUpdateType"} tells of an app update.
+    /// </summary>
+    public class NewsSystem : INewsSystem, INotificationsHandler
     {
         private readonly ICommunicator _communicator;
 
         public NewsSystem(ICommunicator communicator)
         {
             _communicator = communicator;
+            _communicator.Subscribe(this);
         }
 
         public INewsAboutUpdate newsAboutUpdate { get; private set; }
+
+        public void OnNotification(string method, ObjectOrArray parameters, IJsonRpc context)
+        {
+            if (method == "client.news")
+                newsAboutUpdate = parameters.To<NewsAboutUpdate>();
+        }
+
+        private class NewsAboutUpdate : INewsAboutUpdate
+        {
+            public UpdateType appUpdateType { get; set; }
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Model.Chest;
+using NorleTia.Notifications;
 
 namespace Model.Impl.Notifications
 {
@@ -7,11 +10,17 @@ namespace Model.Impl.Notifications
     /// </summary>
     public class NotificationEmitterContainer
     {
+        /// <summary>
+        /// Due when each chest being unlocked gets ready; the name is its text's locale key.
+        /// </summary>
+        private const string ChestReady = "NOTIF_CHEST_READY";
+
         private readonly IGameModel _model;
 
         public NotificationEmitterContainer(IGameModel model)
         {
             _model = model;
+            _model.eventManager.OnEventsChanged += OnEventsChanged;
         }
 
         /// <summary>
@@ -19,7 +28,16 @@ namespace Model.Impl.Notifications
         /// </summary>
         public void Restart()
         {
-            throw new NotImplementedException("ui");
+            _model.eventManager.OnEventsChanged -= OnEventsChanged;
+            Notification.DeleteNotification(ChestReady);
+        }
+
+        private void OnEventsChanged()
+        {
+            var now = DateTime.Now;
+            Notification.UpdateNotificationTime(ChestReady, _model.eventManager
+                .GetEvents<IChestInSlot>(x => x.state == ChestInSlotState.Active && x.remaining > TimeSpan.Zero)
+                .Select(x => now + x.remaining).ToArray());
         }
     }
 }

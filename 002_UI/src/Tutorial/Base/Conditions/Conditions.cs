@@ -5,15 +5,17 @@ namespace Tutorial.Base.Conditions
     /// </summary>
     public interface ITutorialCondition
     {
+        bool IsMet();
     }
 
     public class TutorialConditionAlwaysTrue : ITutorialCondition
     {
+        public bool IsMet() => true;
     }
 
     public class AllConditionsAreMet(params ITutorialCondition[] conditions) : ITutorialCondition
     {
-        public ITutorialCondition[] conditions { get; } = conditions;
+        public bool IsMet() => System.Array.TrueForAll(conditions, x => x.IsMet());
     }
 
     /// <summary>
@@ -21,11 +23,11 @@ namespace Tutorial.Base.Conditions
     /// </summary>
     public class TutorialCompleted(string tutorialName) : ITutorialCondition
     {
-        public string tutorialName { get; } = tutorialName;
+        public bool IsMet() => Main.Game.GetModel().userSettings.GetValue("tc." + tutorialName, null) == "1";
     }
 
     public class TutorialNotCompleted(string tutorialName) : ITutorialCondition
     {
-        public string tutorialName { get; } = tutorialName;
+        public bool IsMet() => !new TutorialCompleted(tutorialName).IsMet();
     }
 }

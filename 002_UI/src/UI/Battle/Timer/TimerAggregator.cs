@@ -1,5 +1,5 @@
-using System;
 using Model;
+using UI.TimerView;
 using UnityEngine;
 
 namespace UI.Battle.Timer
@@ -9,19 +9,26 @@ namespace UI.Battle.Timer
     /// </summary>
     public class TimerAggregator : MonoBehaviour
     {
+        [SerializeField] public UITimer _units;
+        [SerializeField] public UITimer _match3;
+        private UITimer _current;
+
         public void Show(TimerState state)
         {
-            throw new NotImplementedException("battle");
+            Hide();
+            _current = state == TimerState.Units ? _units : _match3;
+            _current.gameObject.SetActive(true);
         }
 
         public void SetValue(float progress01, float secondsRemaining)
         {
-            throw new NotImplementedException("battle");
+            _current.Set(progress01, secondsRemaining);
         }
 
         public void Hide()
         {
-            throw new NotImplementedException("battle");
+            _units.gameObject.SetActive(false);
+            _match3.gameObject.SetActive(false);
         }
     }
 }

@@ -17,6 +17,11 @@ namespace UI.Windows.Match3
         ArenasInfo,
         LookingForOpponent,
         RateUs,
+        MessageBox,
+        Wait,
+        WinLooseBattle,
+        InGameMenu,
+        SelectFaction,
     }
 
     /// <summary>
@@ -50,7 +55,7 @@ namespace UI.Windows.Match3
         }
     }
 
-    public class WndAreYouHereInfo : WindowInfo
+    public class WndAreYouHereInfo : WindowInfo<WndAreYouHere>
     {
         public WndAreYouHereInfo(Action onIAmHerePressed) : base((M3WindowType)EWindowType.AreYouHere)
         {
@@ -58,5 +63,14 @@ namespace UI.Windows.Match3
         }
 
         public Action onIAmHerePressed { get; }
+    }
+
+    public class WndAreYouHere : Window<WndAreYouHereInfo>
+    {
+        public void IAmHere()
+        {
+            info.onIAmHerePressed.Fire();
+            Close();
+        }
     }
 }

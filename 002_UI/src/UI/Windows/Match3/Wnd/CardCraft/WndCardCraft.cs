@@ -1,15 +1,22 @@
 using System;
+using Main;
 using Model;
+using NorleTia;
+using NorleTia.WinSystem;
+using Tutorial.Script;
 using User;
-using UnityEngine;
 
 namespace UI.Windows.Match3.Wnd.CardCraft
 {
     /// <summary>
     /// Card details and crafting; from battle it shows battleUnit and has no deck info.
     /// </summary>
-    public class WndCardCraftInfo
+    public class WndCardCraftInfo : WindowInfo<WndCardCraft>
     {
+        public WndCardCraftInfo() : base((M3WindowType)EWindowType.CollectionCardCraft)
+        {
+        }
+
         public int unitId;
         public UserCollectionInfo userCollectionInfo;
         public UserDeckInfo userDeckInfo;
@@ -17,11 +24,22 @@ namespace UI.Windows.Match3.Wnd.CardCraft
         public IUnit battleUnit;
     }
 
-    public class WndCardCraft : MonoBehaviour
+    public class WndCardCraft : Window<WndCardCraftInfo>
     {
         public static void Show(WndCardCraftInfo info)
         {
-            throw new NotImplementedException("windows");
+            WinManager.instance.ShowWindow(info);
+        }
+
+        /// <summary>
+        /// Crafts the card on the server; onCraftComplete runs once it is done.
+        /// </summary>
+        public void Craft()
+        {
+            Game.TriggerTutorialEvent(CanCraftCard.CRAFT_UNIT_PRESSED);
+            CoroutineHelper.Start(Game.GetModel().communicator.SendMessage("user.unit.craft", "client.ok",
+                new {info.unitId}, result => info.onCraftComplete.Fire(), null, 15));
+            Close();
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using JetBrains.Annotations;
 using Model.Profile;
 using NorleTia.WinSystem;
+using UI.Common;
 using User;
 using UnityEngine;
 
@@ -22,18 +24,28 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
     }
 
     /// <summary>
-    /// The lobby's current-deck button; it calls back with a deck id.
+    /// The lobby's current-deck button; its description names the deck's faction, and a tap calls back with the deck id (0
+    /// when it shows no deck).
     /// </summary>
     public class DeckSelectionButton : MonoBehaviour
     {
+        public GameObject description;
+        public UILabel factionName;
+
+        private int _deckId;
+        private Action<int> _onClick;
+
         public void SetData(IUserDeck deck, Action<int> onClick, Action onAction)
         {
-            throw new NotImplementedException("lobby");
+            _deckId = deck.id;
+            _onClick = onClick;
+            factionName.text = Locale.GetText("ET_" + ViewConstants.GetFactionById(deck.factionId).ToString().ToUpperInvariant());
         }
 
         public void SetCustomCallback(Action<int> onClick)
         {
-            throw new NotImplementedException("lobby");
+            _deckId = 0;
+            _onClick = onClick;
         }
 
         /// <summary>
@@ -41,7 +53,13 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
         /// </summary>
         public void SetMode(bool isAvailable)
         {
-            throw new NotImplementedException("lobby");
+            description.SetActive(isAvailable);
+        }
+
+        [UsedImplicitly]
+        public void OnClick()
+        {
+            _onClick(_deckId);
         }
     }
 }

@@ -1,15 +1,18 @@
-using System;
+using Main;
+using NorleTia;
+using NorleTia.WinSystem;
+using Tutorial.Script;
 using User;
-using UnityEngine;
 
 namespace UI.Windows.Match3.Wnd.Disenchant
 {
     /// <summary>
     /// Disenchanting all surplus cards of a faction, worth excessOfUnitsCost dust.
     /// </summary>
-    public class DisenchantWindowInfo
+    public class DisenchantWindowInfo : WindowInfo<DisenchantWindow>
     {
         public DisenchantWindowInfo(int excessOfUnitsCost, UserCollectionInfo collectionInfo)
+            : base((M3WindowType)EWindowType.Disenchant)
         {
             this.excessOfUnitsCost = excessOfUnitsCost;
             this.collectionInfo = collectionInfo;
@@ -19,11 +22,22 @@ namespace UI.Windows.Match3.Wnd.Disenchant
         public UserCollectionInfo collectionInfo { get; }
     }
 
-    public class DisenchantWindow : MonoBehaviour
+    public class DisenchantWindow : Window<DisenchantWindowInfo>
     {
         public static void Show(DisenchantWindowInfo info)
         {
-            throw new NotImplementedException("windows");
+            WinManager.instance.ShowWindow(info);
+        }
+
+        /// <summary>
+        /// Disenchants the surplus on the server; the collection is then updated.
+        /// </summary>
+        public void Disenchant()
+        {
+            CanDisenchantCard.TriggerDisenchantAllButtonPressed();
+            CoroutineHelper.Start(Game.GetModel().communicator.SendMessage("user.units.disenchant", "client.ok",
+                null, result => info.collectionInfo.UpdateCollectionInfo(), null, 15));
+            Close();
         }
     }
 }

@@ -1,12 +1,11 @@
-using System;
 using Model;
-using UnityEngine;
+using NorleTia.WinSystem;
 
 namespace UI.Windows.Match3.Wnd.InGameMenu
 {
-    public class InGameMenuWindowInfo
+    public class InGameMenuWindowInfo : WindowInfo<InGameMenuWindow>
     {
-        public InGameMenuWindowInfo(IGameModel model)
+        public InGameMenuWindowInfo(IGameModel model) : base((M3WindowType)EWindowType.InGameMenu)
         {
             this.model = model;
         }
@@ -17,11 +16,11 @@ namespace UI.Windows.Match3.Wnd.InGameMenu
     /// <summary>
     /// The lobby's options menu.
     /// </summary>
-    public class InGameMenuWindow : MonoBehaviour
+    public class InGameMenuWindow : Window<InGameMenuWindowInfo>
     {
         public static void Show(InGameMenuWindowInfo info)
         {
-            throw new NotImplementedException("windows");
+            WinManager.instance.ShowWindow(info);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using UnityEngine;
+using NorleTia.WinSystem;
 
 namespace UI.Windows.Match3.Wnd.MessageBox
 {
@@ -24,14 +24,31 @@ namespace UI.Windows.Match3.Wnd.MessageBox
         public string customButtonTitle;
     }
 
-    public class WndMessageBox : MonoBehaviour
+    public class MessageBoxInfo : WindowInfo<WndMessageBox>
+    {
+        public MessageBoxInfo(string text, MessageBoxButtonInfo[] buttons) : base((M3WindowType)EWindowType.MessageBox)
+        {
+            this.text = text;
+            this.buttons = buttons;
+        }
+
+        public string text { get; }
+        public MessageBoxButtonInfo[] buttons { get; }
+
+        /// <summary>
+        /// Boxes stack: a second one opens over the first.
+        /// </summary>
+        public override bool unique => false;
+    }
+
+    public class WndMessageBox : Window<MessageBoxInfo>
     {
         /// <summary>
         /// textKey is a locale key.
         /// </summary>
         public static void ShowLocalized(string textKey, MessageBoxButtonInfo[] buttons)
         {
-            throw new NotImplementedException("windows");
+            ShowMessage(Locale.GetText(textKey), buttons);
         }
 
         /// <summary>
@@ -39,12 +56,21 @@ namespace UI.Windows.Match3.Wnd.MessageBox
         /// </summary>
         public static void ShowMessage(string text, Action onClose)
         {
-            throw new NotImplementedException("windows");
+            ShowMessage(text, new[] {new MessageBoxButtonInfo {type = MessageBoxButtonType.Close, onPressButton = onClose}});
         }
 
         public static void ShowMessage(string text, MessageBoxButtonInfo[] buttons)
         {
-            throw new NotImplementedException("windows");
+            WinManager.instance.ShowWindow(new MessageBoxInfo(text, buttons));
+        }
+
+        /// <summary>
+        /// The player's press of the button at that index.
+        /// </summary>
+        public void Press(int button)
+        {
+            Close();
+            info.buttons[button].onPressButton.Fire();
         }
     }
 }

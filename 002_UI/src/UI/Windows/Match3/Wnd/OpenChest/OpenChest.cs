@@ -18,7 +18,7 @@ namespace UI.Windows.Match3.Wnd.OpenChest
     /// <summary>
     /// Shows the chest while its content is on its way; the content may arrive before the window exists, so it is kept here.
     /// </summary>
-    public class OpenChestWindowInfo : WindowInfo
+    public class OpenChestWindowInfo : WindowInfo<OpenChestWindow>
     {
         public OpenChestWindowInfo(ChestVisualTypes chestVisual) : base((M3WindowType)EWindowType.OpenChest)
         {
@@ -33,6 +33,18 @@ namespace UI.Windows.Match3.Wnd.OpenChest
         {
             this.content = content;
             this.onGetPressed = onGetPressed;
+        }
+    }
+
+    /// <summary>
+    /// Shows info.content once it has arrived.
+    /// </summary>
+    public class OpenChestWindow : Window<OpenChestWindowInfo>
+    {
+        public void Get()
+        {
+            info.onGetPressed.Fire();
+            Close();
         }
     }
 }

@@ -7,7 +7,7 @@ namespace UI.Windows.Match3.Wnd.RateUs
     /// <summary>
     /// The rate/like prompt of a pending RateUsEvent; answering acknowledges event eventId.
     /// </summary>
-    public class RateUsWindowInfo : WindowInfo
+    public class RateUsWindowInfo : WindowInfo<RateUsWindow>
     {
         public RateUsWindowInfo(ICommunicator communicator, int eventId, RateUsEvent.Action type, int stage)
             : base((M3WindowType)EWindowType.RateUs)
@@ -22,5 +22,17 @@ namespace UI.Windows.Match3.Wnd.RateUs
         public int eventId { get; }
         public RateUsEvent.Action type { get; }
         public int stage { get; }
+    }
+
+    public class RateUsWindow : Window<RateUsWindowInfo>
+    {
+        /// <summary>
+        /// The player's answer to the prompt acknowledges the event.
+        /// </summary>
+        public void Answer(bool accepted)
+        {
+            info.communicator.Send("user.rateUs", new {id = info.eventId, accepted});
+            Close();
+        }
     }
 }

@@ -1,11 +1,11 @@
 using System;
-using UnityEngine;
+using NorleTia.WinSystem;
 
 namespace UI.Windows.Match3.Wnd.SelectFaction
 {
-    public class WndSelectFactioninfo
+    public class WndSelectFactioninfo : WindowInfo<WndSelectFaction>
     {
-        public WndSelectFactioninfo(Action<int> onUnitSelected, int[] unitIds)
+        public WndSelectFactioninfo(Action<int> onUnitSelected, int[] unitIds) : base((M3WindowType)EWindowType.SelectFaction)
         {
             this.onUnitSelected = onUnitSelected;
             this.unitIds = unitIds;
@@ -18,11 +18,17 @@ namespace UI.Windows.Match3.Wnd.SelectFaction
     /// <summary>
     /// The tutorial prize: the player picks one of unitIds.
     /// </summary>
-    public class WndSelectFaction : MonoBehaviour
+    public class WndSelectFaction : Window<WndSelectFactioninfo>
     {
         public static void Show(WndSelectFactioninfo info)
         {
-            throw new NotImplementedException("windows");
+            WinManager.instance.ShowWindow(info);
+        }
+
+        public void Select(int unitId)
+        {
+            info.onUnitSelected.Fire(unitId);
+            Close();
         }
     }
 }

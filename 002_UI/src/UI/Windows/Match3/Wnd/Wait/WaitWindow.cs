@@ -1,16 +1,16 @@
 using System;
-using UnityEngine;
+using NorleTia.WinSystem;
 
 namespace UI.Windows.Match3.Wnd.Wait
 {
-    public class WaitWindow : MonoBehaviour
+    public class WaitWindow : Window
     {
         /// <summary>
         /// Shows a modal wait window; the returned action closes it.
         /// </summary>
         public static Action Show()
         {
-            throw new NotImplementedException("windows");
+            return WinManager.instance.ShowWindow(new WindowInfo<WaitWindow>((M3WindowType)EWindowType.Wait)).Close;
         }
     }
 }

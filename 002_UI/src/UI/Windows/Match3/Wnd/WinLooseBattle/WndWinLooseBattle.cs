@@ -1,5 +1,5 @@
 using System;
-using UnityEngine;
+using NorleTia.WinSystem;
 
 namespace UI.Windows.Match3.Wnd.WinLooseBattle
 {
@@ -9,10 +9,18 @@ namespace UI.Windows.Match3.Wnd.WinLooseBattle
     public enum ChestVisualTypes
     {
         None,
+        Wooden,
+        Silver,
+        Golden,
     }
 
-    public class WinLooseBattleInfo
+    public class WinLooseBattleInfo : WindowInfo<WndWinLooseBattle>
     {
+        public WinLooseBattleInfo() : base((M3WindowType)EWindowType.WinLooseBattle)
+        {
+        }
+
+        public Action onGetPressed;
         public bool IsVictory;
         public int CupsEarned;
         public ChestVisualTypes ChestVisualType;
@@ -31,11 +39,18 @@ namespace UI.Windows.Match3.Wnd.WinLooseBattle
     /// <summary>
     /// The battle result; pressing Get runs onGetPressed and closes the window.
     /// </summary>
-    public class WndWinLooseBattle : MonoBehaviour
+    public class WndWinLooseBattle : Window<WinLooseBattleInfo>
     {
         public static void Show(WinLooseBattleInfo info, Action onGetPressed)
         {
-            throw new NotImplementedException("windows");
+            info.onGetPressed = onGetPressed;
+            WinManager.instance.ShowWindow(info);
+        }
+
+        public void Get()
+        {
+            info.onGetPressed.Fire();
+            Close();
         }
     }
 }

@@ -1,0 +1,118 @@
+// Stand-in for the game server (see Server.cs): each user's chest slots, chestHourly events {"state", "slot", "chestId"}
+// unlocked one at a time, and the content of an opened chest, a chestContent event {"chestId", "bonuses": [{"res",
+// "amount", "cardId", "isNovelty"}]} credited to the user's cards by user.chest.content.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+
+namespace GameServer;
+
+public partial class User
+{
+    // Card id → count.
+    public readonly Dictionary<int, int> units = new();
+}
+
+public partial class Server
+{
+    private JsonNode ChestPrototype(int id) => data["catalog"]["chestPrototypes"].AsArray().First(x => (int)x["id"] == id);
+
+    private static IEnumerable<JsonObject> Events(User user, string kind) => user.events.Where(x => (string)x["kind"] == kind);
+
+    // The user's event of that kind with the id of the params.
+    private static JsonObject Event(User user, JsonNode p, string kind) =>
+        Events(user, kind).FirstOrDefault(x => (int)x["id"] == (int)p["id"]) ?? throw new RpcException(-32602, "No " + kind + " event " + p["id"]);
+
+    // An event that lasts until the client answers it.
+    private void AddEvent(User user, string kind, JsonObject parameters) => AddEvent(user, kind, parameters, DateTime.UtcNow, DateTime.UtcNow);
+
+    private void RemoveEvent(User user, JsonObject evt)
+    {
+        user.events.Remove(evt);
+        PushEvents(user, new JsonObject[0], (int)evt["id"]);
+    }
+
+    // Puts the chest idle into the lowest free slot; the slot, or 0 when all are taken.
+    private int AddChest(User user, int chestId)
+    {
+        var taken = Events(user, "chestHourly").Select(x => (int)x["parameters"]["slot"]).ToList();
+        var slot = Enumerable.Range(1, (int)data["chestSlots"]).FirstOrDefault(x => !taken.Contains(x));
+        if (slot != 0)
+        {
+            AddEvent(user, "chestHourly", new JsonObject { ["state"] = "idle", ["slot"] = slot, ["chestId"] = chestId });
+            StartUnlock(user);
+        }
+        return slot;
+    }
+
+    // With no chest active, the idle one in the lowest slot becomes active; its prototype's unlockSeconds later, ready.
+    private void StartUnlock(User user)
+    {
+        var chests = Events(user, "chestHourly").ToList();
+        var next = chests.Where(x => (string)x["parameters"]["state"] == "idle").MinBy(x => (int)x["parameters"]["slot"]);
+        if (next == null || chests.Any(x => (string)x["parameters"]["state"] == "active"))
+            return;
+        var seconds = (int)ChestPrototype((int)next["parameters"]["chestId"])["unlockSeconds"];
+        next["parameters"]["state"] = "active";
+        next["startTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        next["endTime"] = (long)next["startTime"] + seconds;
+        PushEvents(user, new[] { next });
+        Task.Delay(TimeSpan.FromSeconds(seconds)).ContinueWith(_ =>
+        {
+            lock (_sync)
+            {
+                if (!user.events.Contains(next))
+                    return;
+                next["parameters"]["state"] = "ready";
+                PushEvents(user, new[] { next });
+                StartUnlock(user);
+            }
+        });
+    }
+
+    // A ready chest (or an active one whose time is up) leaves its slot for its content.
+    [Rpc(Methods.UserChestOpen)]
+    private object UserChestOpen(Client client, User user, JsonNode p)
+    {
+        var chest = Event(user, p, "chestHourly");
+        if ((string)chest["parameters"]["state"] == "idle" || (long)chest["endTime"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            throw new RpcException(-32602, "Chest not ready");
+        RemoveEvent(user, chest);
+        var chestId = (int)chest["parameters"]["chestId"];
+        AddEvent(user, "chestContent", new JsonObject { ["chestId"] = chestId, ["bonuses"] = Content(user, ChestPrototype(chestId)) });
+        StartUnlock(user);
+        return null;
+    }
+
+    [Rpc(Methods.UserChestContent)]
+    private object UserChestContent(Client client, User user, JsonNode p)
+    {
+        var content = Event(user, p, "chestContent");
+        foreach (var bonus in content["parameters"]["bonuses"].AsArray())
+            user.units[(int)bonus["cardId"]] = user.units.GetValueOrDefault((int)bonus["cardId"]) + (int)bonus["amount"];
+        RemoveEvent(user, content);
+        return null;
+    }
+
+    // cardsCount cards of the units up to the chest's arena, cardsMin of them ({rarity: count}) of those rarities; equal
+    // cards make one bonus.
+    private JsonArray Content(User user, JsonNode chest)
+    {
+        var pool = data["catalog"]["units"].AsArray().Where(x => (int)x["arenaId"] <= (int)chest["arenaId"]).ToList();
+        var min = chest["cardsMin"].AsObject().ToDictionary(x => int.Parse(x.Key), x => (int)x.Value);
+        var cards = min.SelectMany(x => Draw(pool.Where(u => (int)u["rarity"] == x.Key).ToList(), x.Value))
+            .Concat(Draw(pool, (int)chest["cardsCount"] - min.Values.Sum()));
+        return new JsonArray(cards.GroupBy(x => (int)x["id"]).Select(x => (JsonNode)new JsonObject
+        {
+            ["res"] = "card",
+            ["amount"] = x.Count(),
+            ["cardId"] = x.Key,
+            ["isNovelty"] = !user.units.ContainsKey(x.Key),
+        }).ToArray());
+    }
+
+    private static IEnumerable<JsonNode> Draw(List<JsonNode> pool, int count) =>
+        Enumerable.Range(0, count).Select(_ => pool[Random.Shared.Next(pool.Count)]);
+}

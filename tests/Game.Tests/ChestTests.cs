@@ -1,0 +1,186 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using Components;
+using Model.Events;
+using Model.Impl.EventSystemEvents;
+using Model.Impl.Chest;
+using NorleTia.WinSystem;
+using UI.Chest;
+using UI.Windows.Match3.Wnd.MessageBox;
+using UI.Windows.Match3.Wnd.NewArena;
+using UI.Windows.Match3.Wnd.OpenChest;
+using UI.Windows.Match3.Wnd.RateUs;
+using UI.Windows.Match3.Wnd.WinLooseBattle;
+using UnityEngine;
+using Xunit;
+using Node = System.Text.Json.Nodes.JsonObject;
+
+namespace Game.Tests
+{
+    public class ChestTests
+    {
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private static WinManager Manager => WinManager.instance;
+
+        private static IEventManager Events => Main.Game.GetModel().eventManager;
+
+        private static GameServer.User User(TestServer test) => test.server.users.Values.Single();
+
+        // The lobby's chest controller with a slot per index, each with an object per chest visual.
+        private static (LobbyChestController, LobbyChestSlot[]) Lobby(params int[] indexes)
+        {
+            var model = new GameObject("model").AddComponent<GameModelProvider>();
+            Engine.RunFrame();
+            var root = new GameObject("chests");
+            root.SetActive(false);
+            var lobby = TestEngine.Build<LobbyChestController>(root.transform, model);
+            var slots = indexes.Select(_ => TestEngine.Build<LobbyChestSlot>(root.transform, model)).ToArray();
+            foreach (var (slot, i) in slots.Zip(indexes))
+            {
+                slot.SlotIndex = i;
+                slot.hintPrefab.defaultTimeToHide = 1;
+                slot.hintPrefab.parents = new LobbyChestHint.HintParentWithDirection[0];
+                slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
+                    new LobbyChestVisualSetUp.ChestVisualConfig {type = x, chest = new GameObject(x.ToString())}).ToList();
+            }
+            typeof(LobbyChestController).GetField("chests", Fields).SetValue(lobby, slots.Cast<LobbyChestSlotBase>().ToList());
+            root.SetActive(true);
+            return (lobby, slots);
+        }
+
+        private static bool Shows(LobbyChestSlot slot, ChestVisualTypes type) => slot.chestVisual.config.All(x => x.chest.activeSelf == (x.type == type));
+
+        private static WinLooseBattleInfo BattleResult()
+        {
+            Assert.True(Engine.RunUntil(() => Manager.GetActiveWindow() is WinLooseBattleInfo, 5));
+            return (WinLooseBattleInfo)Manager.GetActiveWindow();
+        }
+
+        [Fact]
+        public void G3_ServerEvents()
+        {
+            using var test = TestEngine.MainMenu(x =>
+            {
+                x["profile"]["cups"] = 390;
+                x["rateUs"]["afterWins"] = 1;
+            });
+            var (lobby, _) = Lobby(1);
+            test.server.FinishBattle(User(test), true);
+            var info = BattleResult();
+            Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800),
+                (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena));
+            RateUsEvent rateUs = null;
+            Assert.True(Engine.RunUntil(() => (rateUs = Events.GetEvent<RateUsEvent>()) != null, 5));
+            var model = Main.Game.GetModel();
+            Assert.Equal(2, model.profileController.profile.arenaId);
+            Assert.Equal((1, RateUsEvent.Action.Rate), (rateUs.stage, rateUs.type));
+            Manager.ShowWindow(new NewArenaWindowInfo(null, null, null, null, model.communicator, Events.GetEvent<NewArena>().id));
+            ((NewArenaWindow)Manager.windows[^1]).Ok();
+            Manager.ShowWindow(new RateUsWindowInfo(model.communicator, rateUs.id, rateUs.type, rateUs.stage));
+            ((RateUsWindow)Manager.windows[^1]).Answer(false);
+            Assert.True(Engine.RunUntil(() => Events.GetEvent<NewArena>() == null && Events.GetEvent<RateUsEvent>() == null, 5));
+
+            // Get acknowledges the result, then the won chest drops into its slot once no window is open.
+            var animator = (Animator)typeof(LobbyChestController).GetField("animator", Fields).GetValue(lobby);
+            ((WndWinLooseBattle)Manager.windows.Single()).Get();
+            Assert.True(Engine.RunUntil(() => Events.GetEvent<FinishBattle>() == null && animator.GetBool("chestDrop"), 5));
+            Assert.Equal(1, animator.GetInteger("chestNumber"));
+        }
+
+        [Fact]
+        public void G5_Chests()
+        {
+            using var test = TestEngine.MainMenu(x => x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1);
+            var user = User(test);
+            var (_, slots) = Lobby(1, 2);
+            test.server.FinishBattle(user, true);
+            test.server.FinishBattle(user, true);
+
+            // The wooden chest unlocks first; the silver one waits in its slot with its unlock time.
+            Assert.True(Engine.RunUntil(() => slots[1].WaitLabel.text == "3h", 5));
+            Assert.True(Shows(slots[1], ChestVisualTypes.Silver) && slots[1].WaitGameObject.activeSelf);
+            Assert.Equal("Arena 1", slots[1].ArenaLabel.text);
+            Assert.True(Engine.RunUntil(() => Shows(slots[0], ChestVisualTypes.Wooden) && !slots[0].RemainingGameObject.activeSelf && slots[0].OpenGameObject.activeSelf, 5));
+
+            slots[0].OnButtonClick();
+            var window = Manager.windows.OfType<OpenChestWindow>().Single();
+            Assert.Equal(ChestVisualTypes.Wooden, window.info.chestVisual);
+            Assert.True(Engine.RunUntil(() => window.info.content != null, 5));
+            Assert.Equal(3, window.info.content.Contents.Sum(x => x.Count));
+            Assert.True(slots[0].chestVisual.emptyContainer.activeSelf);
+
+            // Then the silver one unlocks, its timer running.
+            Assert.True(Engine.RunUntil(() => slots[1].RemainingLabel.text == "2h 59m", 5));
+            Assert.True(slots[1].RemainingGameObject.activeSelf && !slots[1].WaitGameObject.activeSelf);
+
+            var cards = user.units.Values.Sum();
+            window.Get();
+            Assert.True(Engine.RunUntil(() => Events.GetEvent<ChestContentEvent>() == null, 5));
+            Assert.Equal(cards + 3, user.units.Values.Sum());
+        }
+
+        [Fact]
+        public void Chest_content_rejects_unknown_ids_and_stacks_cards()
+        {
+            using var test = TestEngine.MainMenu();
+            var changes = 0;
+            Events.OnEventsChanged += () => changes++;
+            var now = DateTime.UtcNow;
+            foreach (var (chestId, bonus) in new[] {(99, "card 1 1"), (1, "card 99 1"), (1, "gems 0 5"), (1, "card 2 2"), (1, "card 1 1")})
+            {
+                var b = bonus.Split(' ');
+                var node = new Node {["res"] = b[0], ["cardId"] = int.Parse(b[1]), ["amount"] = int.Parse(b[2]), ["isNovelty"] = true};
+                test.server.AddEvent(User(test), "chestContent", new Node {["chestId"] = chestId, ["bonuses"] = new JsonArray(node)}, now, now);
+            }
+            Assert.True(Engine.RunUntil(() => changes == 5, 5));
+            var contents = Events.GetEvents<ChestContentEvent>().Select(x => x.chestInfo.Contents.Single()).ToArray();
+            Assert.Equal(new[] {(ChestContentTypes.ManyCards, 2, 2), (ChestContentTypes.Card, 1, 1)}, contents.Select(x => (x.ChestContentType, x.Count, x.Card.id)));
+        }
+
+        [Fact]
+        public void Lost_battle_on_the_last_arena_fills_the_cups_bar()
+        {
+            using var test = TestEngine.MainMenu(x =>
+            {
+                x["profile"]["cups"] = 900;
+                x["profile"]["arenaId"] = 3;
+            });
+            Lobby();
+            test.server.FinishBattle(User(test), false);
+            var info = BattleResult();
+            Assert.Equal((false, -20, true, true, 1f, 80, 800, "ARENA_3", "ARENA_3"),
+                (info.IsVictory, info.CupsEarned, info.IsChestSlotsNotAvailable, info.IsLastArena, info.CupsProgressBar, info.Cups,
+                    info.CupsNeededToNextArena, info.CurrentArenaName, info.NextArenaName));
+        }
+
+        [Fact]
+        public void Idle_slot_hint_offers_paid_opening_at_its_price()
+        {
+            using var test = TestEngine.MainMenu(x => x["profile"]["moneyHard"] = 5);
+            var user = User(test);
+            var (_, slots) = Lobby(1, 2);
+            var now = DateTime.UtcNow;
+            test.server.AddEvent(user, "chestBattle", new Node(), now, now.AddHours(1));
+            test.server.FinishBattle(user, true);
+            test.server.FinishBattle(user, true);
+            Assert.True(Engine.RunUntil(() => slots[1].WaitLabel.text == "3h", 5));
+
+            // A running unlock is priced by its time left; an idle chest by its whole unlock time.
+            slots[0].OnButtonClick();
+            slots[1].OnButtonClick();
+            Engine.RunFrame();
+            var hints = slots.Select(x => x.hintPlaceholder.GetComponentInChildren<LobbyChestHint>()).ToArray();
+            Assert.Equal(new[] {"2", "18"}, hints.Select(x => x.hintContent.openPayValue.text));
+            Assert.True(hints[1].hintContent.openPayButton.activeSelf);
+
+            hints[0].Tap();
+            Assert.IsNotType<WndMessageBox>(Manager.windows[^1]);
+            hints[1].Tap();
+            Assert.Equal("ET_NO_ENOUGH_GOLD", ((WndMessageBox)Manager.windows[^1]).info.text);
+            Assert.True(Engine.RunUntil(() => hints[0] == null && hints[1] == null, 3));
+        }
+    }
+}

@@ -1,0 +1,237 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using Components.StartBattle;
+using Model;
+using Model.Bank;
+using Model.Impl.EventSystemEvents;
+using NorleTia.WinSystem;
+using UI.Bank;
+using UI.Collection;
+using UI.Lobby;
+using UI.Windows.Match3;
+using UI.Windows.Match3.Wnd.CardCraft;
+using UI.Windows.Match3.Wnd.DeckSelection;
+using UI.Windows.Match3.Wnd.Disenchant;
+using UI.Windows.Match3.Wnd.MessageBox;
+using UnityEngine;
+using User;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LobbyTests
+    {
+        private static IGameModel Model => Main.Game.GetModel();
+
+        private static WinManager Manager => WinManager.instance;
+
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
+
+        private static GameServer.User User(TestServer test) => test.server.users.Values.Single();
+
+        private static void PushProfile(TestServer test) => test.server.Push(User(test), "client.user.profile", new { User(test).profile });
+
+        // The lobby screen with its parts, once started after the scene's model provider.
+        private static LobbyScreen Lobby()
+        {
+            var provider = new GameObject("models").AddComponent<Components.GameModelProvider>();
+            Engine.RunFrame();
+            var lobby = TestEngine.Build<LobbyScreen>(null, provider);
+            lobby.collectionsController.scrollItem.scrollView.gameObject.AddComponent<UIPanel>();
+            var arenas = Field<ArenaViewInitializer>(lobby, "arenaViewInitializer");
+            arenas.GetType().GetField("views", Fields).SetValue(arenas, Enumerable.Range(0, 3).Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
+            var gui = lobby.collectionWindow.gui;
+            gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("rarity").AddComponent<UIToggle>()).ToList();
+            gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("mana").AddComponent<UIToggle>()).ToList();
+            Assert.True(Engine.RunUntil(() => lobby.currentScreenState == LobbyScreen.CurrentScreenState.MainLobby, 5));
+            return lobby;
+        }
+
+        private static string Progress(LobbyScreen lobby) => Field<UILabel>(Field<CupsProgressView>(lobby, "progressView"), "progress").text;
+
+        private static CollectionCard[] Cards(CollectionWindowItems page) => page.grid.GetComponentsInChildren<CollectionCard>();
+
+        private static string[] Titles(CollectionWindowItems page) => Cards(page).Select(x => x.title.text).ToArray();
+
+        [Fact]
+        public void G4_Lobby()
+        {
+            using var test = TestEngine.MainMenu();
+            var lobby = Lobby();
+            var deckButton = Field<DeckSelectionButton>(lobby, "deckButton");
+            Assert.Equal("Arena 1", Field<UILabel>(lobby, "currentArenaName").text);
+            Assert.Equal("0/400", Progress(lobby));
+            Assert.True(Field<GameObject>(lobby, "createDeckButton").activeSelf);
+            Assert.False(deckButton.gameObject.activeSelf);
+
+            Model.profileController.deckController.CreateDefaultDeck();
+            Assert.True(Engine.RunUntil(() => deckButton.gameObject.activeSelf && deckButton.description.activeSelf, 5));
+            Assert.Equal("ET_KNIGHTS", deckButton.factionName.text);
+            deckButton.OnClick();
+            Assert.True(Manager.IsWindowOpened(EWindowType.DeckSelection));
+
+            User(test).profile["cups"] = 600;
+            User(test).profile["arenaId"] = 2;
+            PushProfile(test);
+            Assert.True(Engine.RunUntil(() => Progress(lobby) == "600/800", 5));
+            Assert.Equal(0.5f, Field<UIProgressBar>(Field<CupsProgressView>(lobby, "progressView"), "progressBar").value);
+
+            lobby.ScrollToBank();
+            Assert.Equal(LobbyScreen.CurrentScreenState.Bank, lobby.currentScreenState);
+            lobby.ScrollToCollections();
+            Assert.Equal(LobbyScreen.CurrentScreenState.Collection, lobby.currentScreenState);
+        }
+
+        [Fact]
+        public void Lobby_top_arena_and_broken_current_deck()
+        {
+            using var test = TestEngine.MainMenu(data =>
+            {
+                data["profile"]["arenaId"] = 3;
+                data["profile"]["cups"] = 900;
+                data["profile"]["currentDeckId"] = 7;
+                data["decks"] = JsonNode.Parse("[{\"id\": 1, \"factionId\": 2, \"units\": [3, 3, 4, 4]}]");
+            });
+            var lobby = Lobby();
+            var deckButton = Field<DeckSelectionButton>(lobby, "deckButton");
+            Assert.Equal("900", Progress(lobby));
+            Assert.False(Field<GameObject>(Field<CupsProgressView>(lobby, "progressView"), "cupsIcon").activeSelf);
+
+            // The current deck is gone: the button stays, without a description, and a battle is refused.
+            Assert.True(deckButton.gameObject.activeSelf);
+            Assert.False(deckButton.description.activeSelf);
+
+            // A deck whose cards the user lacks is not correct, and a battle is refused, until the user has them.
+            User(test).profile["currentDeckId"] = 1;
+            PushProfile(test);
+            Assert.True(Engine.RunUntil(() => deckButton.description.activeSelf, 5));
+            var controller = Model.profileController;
+            Assert.False(controller.deckController.GetCurrentDeck(controller).isCorrect);
+            new BattleRequestor(Model).MakeRequest();
+            Assert.Equal("ET_BROKEN_DECK_WARNING", Manager.windows.OfType<WndMessageBox>().Single().info.text);
+            User(test).units[4] = 2;
+            var loaded = false;
+            new UserDeckInfo().OnUpdate += () => loaded = true;
+            Assert.True(Engine.RunUntil(() => loaded, 5));
+            Assert.True(controller.deckController.GetCurrentDeck(controller).isCorrect);
+        }
+
+        [Fact]
+        public void G6_Collection()
+        {
+            using var test = TestEngine.MainMenu();
+            var lobby = Lobby();
+            var gui = lobby.collectionWindow.gui;
+            var page = lobby.collectionsController.scrollItem;
+            Assert.True(Engine.RunUntil(() => Cards(page).Length > 0, 5));
+            Assert.Equal(new[] { "UNIT_SQUIRE", "UNIT_ARCHER", "UNIT_KNIGHT", "UNIT_PALADIN" }, Titles(page));
+            Assert.Equal(new[] { "Arena 1", "Arena 2", "Arena 3" },
+                page.grid.GetComponentsInChildren<UILabel>().Where(x => x.transform.parent == page.grid.transform).Select(x => x.text));
+            Assert.Equal("3/2", Cards(page)[0].count.text);
+
+            gui.FractionRight();
+            Assert.True(Engine.RunUntil(() => lobby.mainScrollDragger.scrollView != null, 5));
+            page = lobby.collectionsController.GetCurrentPage();
+            Assert.Same(page.scrollView, lobby.mainScrollDragger.scrollView);
+            Assert.Equal(new[] { "UNIT_APPRENTICE", "UNIT_FIRE_ADEPT", "UNIT_SORCERER", "UNIT_ARCHMAGE" }, Titles(page));
+            Assert.Equal("1", gui.craftMarkerValue.text);
+
+            // A tap opens the card's craft window; crafting spends the faction's dust and updates the page.
+            Cards(page)[1].OnClick();
+            ((WndCardCraft)Manager.windows.Single()).Craft();
+            Assert.True(Engine.RunUntil(() => Cards(page)[1].count.text == "2/2", 5));
+            Assert.Equal("0", gui.craftMarkerValue.text);
+
+            gui.searchInput.value = "adept";
+            Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_FIRE_ADEPT" }), 2));
+            gui.searchInput.value = "";
+            gui.rarityCheckBoxes[2].value = true;
+            gui.ToggleRarityCheckBox();
+            Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_SORCERER" }), 2));
+            gui.rarityCheckBoxes[2].value = false;
+            gui.ToggleRarityCheckBox();
+            gui.manaCheckBoxes[3].value = true;
+            gui.ToggleManaCheckBox();
+            Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_ARCHMAGE" }), 2));
+        }
+
+        [Fact]
+        public void Disenchant_and_the_card_crafted_by_default()
+        {
+            using var test = TestEngine.MainMenu();
+            var info = Model.profileController.collectionInfo;
+            var loads = 0;
+            info.OnUpdateCollectionInfo += () => loads++;
+            void Load(Action change)
+            {
+                var n = loads;
+                change();
+                info.UpdateCollectionInfo();
+                Assert.True(Engine.RunUntil(() => loads > n, 5));
+            }
+
+            Load(() => { });
+            Assert.Equal(4, info.GetCardThatCanBeCraftedByDefault().id);
+            Assert.Equal(10, info.GetExcessOfUnitsCost(1));
+            DisenchantWindow.Show(new DisenchantWindowInfo(10, info));
+            ((DisenchantWindow)Manager.windows.Single()).Disenchant();
+            Assert.True(Engine.RunUntil(() => info.userUnits.GetItemCount(1) == 2, 5));
+            Assert.Equal(10, info.GetDustAmountForFaction(1));
+            Assert.Equal(0, info.GetExcessOfUnitsCost(1));
+
+            // The cheapest card by mana that the dust buys, below its limit, of the user's arena, and dustable.
+            Load(() => User(test).dust[2] = 99);
+            Assert.Null(info.GetCardThatCanBeCraftedByDefault());
+            Load(() => User(test).dust[2] = 5000);
+            Assert.Equal(4, info.GetCardThatCanBeCraftedByDefault().id);
+            Load(() => User(test).units[4] = 2);
+            Assert.Null(info.GetCardThatCanBeCraftedByDefault());
+            User(test).profile["arenaId"] = 3;
+            PushProfile(test);
+            Assert.True(Engine.RunUntil(() => Model.profileController.profile.arenaId == 3, 5));
+            Assert.Equal(6, info.GetCardThatCanBeCraftedByDefault().id);
+            Load(() => User(test).units[6] = 2);
+            Assert.Null(info.GetCardThatCanBeCraftedByDefault());
+        }
+
+        [Fact]
+        public void CompareUnitsByManaRarityAndName()
+        {
+            IUnitInfo Unit(int mana, int rarity, string title) => Fake.Of<IUnitInfo>(new { mana, rarity, title });
+            var units = new[] { Unit(2, 1, "a"), Unit(1, 2, "a"), Unit(1, 1, "b"), Unit(1, 1, "a") };
+            Assert.Equal(units.Reverse(), units.OrderBy(x => x, new ComparisonToComparerAdapter<IUnitInfo>(UnitsSortRules.CompareUnitsByManaRarityAndName)));
+            Assert.Throws<ArgumentNullException>(() => UnitsSortRules.CompareUnitsByManaRarityAndName(units[0], null));
+        }
+
+        [Fact]
+        public void G7_Bank()
+        {
+            using var test = TestEngine.MainMenu();
+            var bank = TestEngine.Build<LobbyBankItem>();
+            bank.cardInstances = new[] { CurrencyType.Chest, CurrencyType.HardCurrency }
+                .Select(x => new LobbyBankItem.BankCardPrefabConfig { cardPrefab = TestEngine.Build<UIBankCard>(), type = x }).ToList();
+            UIBankCard[] cards = null;
+            Assert.True(Engine.RunUntil(() => (cards = bank.groupOfCardsTable.GetComponentsInChildren<UIBankCard>()).Length > 0, 5));
+            Assert.Equal(new[] { "CHEST_WOODEN 100", "CHEST_SILVER 40", "100 99" }, cards.Select(x => x.title.text + " " + x.price.text));
+
+            var profile = Model.profileController.profile;
+            cards[0].OnClick();
+            Assert.True(Engine.RunUntil(() => profile.moneySoft == 400 && Model.eventManager.GetEvent<ChestContentEvent>() != null, 5));
+            cards[1].OnClick();
+            Assert.True(Engine.RunUntil(() => profile.moneyHard == 10, 5));
+            cards[1].OnClick();
+            Assert.Equal("ET_NO_ENOUGH_GOLD", Manager.windows.OfType<WndMessageBox>().Single().info.text);
+
+            // A purchase with real money stays unpaid until the store's payment has been made.
+            cards[2].OnClick();
+            Assert.False(Engine.RunUntil(() => profile.moneyHard != 10, 1));
+            test.server.Pay(User(test), "hard_100");
+            cards[2].OnClick();
+            Assert.True(Engine.RunUntil(() => profile.moneyHard == 110, 5));
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A fresh engine for each test: a new persistent data folder, and frames of a fixed 0.05 s unless a test
+    /// needs the wall clock (a real socket's timeouts).
+    /// </summary>
+    internal static class TestEngine
+    {
+        public static void Fresh(bool wallClock = false)
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Engine.Reset();
+            Engine.fixedStep = wallClock ? null : 0.05f;
+            // The audio controller starts once a process; the next game starts it again.
+            typeof(Audio.M3AudioController).GetField("s_container", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, null);
+        }
+
+        /// <summary>
+        /// Loads the host's first scene, as the game's start does.
+        /// </summary>
+        public static void StartGame()
+        {
+            Host.Program.SetUpScenes();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        }
+
+        /// <summary>
+        /// The game's model once initialized, when it is not the one given.
+        /// </summary>
+        public static Model.Impl.GameModel Initialized(Model.IGameModel previous = null)
+        {
+            Model.Impl.GameModel model = null;
+            Assert.True(Engine.RunUntil(() => (model = Main.Game.GetModel() as Model.Impl.GameModel) != null && model != previous && model.isInitialized, 10));
+            return model;
+        }
+
+        /// <summary>
+        /// Ends the game's model as a restart does, in a reset engine where the first scene loads empty.
+        /// </summary>
+        public static void EndGame()
+        {
+            Engine.Reset();
+            Engine.buildScenes = Host.Program.scenes;
+            Main.Game.RestartGame();
+        }
+
+        /// <summary>
+        /// The game in the main menu against the server stand-in, its data changed first.
+        /// </summary>
+        public static TestServer MainMenu(Action<System.Text.Json.Nodes.JsonObject> change = null)
+        {
+            Fresh(wallClock: true);
+            var test = new TestServer();
+            change?.Invoke(test.server.data);
+            StartGame();
+            Initialized();
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu", 10));
+            return test;
+        }
+
+        /// <summary>
+        /// A scene object with the component, as the editor's scene has it: each unset serialized field of an engine type
+        /// gets an object of its own below it, except that the game's components are one of each type, shared, and the
+        /// parts given stand for their types.
+        /// </summary>
+        public static T Build<T>(Transform parent = null, params Component[] parts) where T : Component =>
+            (T)Build(typeof(T), parent, System.Linq.Enumerable.ToDictionary(parts, x => x.GetType(), x => (object)x));
+
+        private static object Build(Type type, Transform parent, System.Collections.Generic.Dictionary<Type, object> parts)
+        {
+            if (parts.TryGetValue(type, out var part))
+                return part;
+            var go = new GameObject(type.Name);
+            go.transform.parent = parent;
+            if (type == typeof(GameObject) || type == typeof(Transform))
+                return type == typeof(GameObject) ? go : go.transform;
+            var c = go.AddComponent(type);
+            if (type.Assembly != typeof(Main.Game).Assembly)
+                return c;
+            parts[type] = c;
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    f.SetValue(c, Build(f.FieldType, go.transform, parts));
+            return c;
+        }
+    }
+
+    /// <summary>
+    /// The game-server stand-in on a free loopback port, with the GameSettings asset pointing at it. Dispose ends the
+    /// game and stops the server.
+    /// </summary>
+    internal sealed class TestServer : IDisposable
+    {
+        public readonly GameServer.Server server = GameServer.Server.Start(0);
+
+        public TestServer() => Host.Program.UseServer(server);
+
+        public void Dispose()
+        {
+            TestEngine.EndGame();
+            server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// An interface answered from an anonymous object's properties (a delegate is called with the arguments);
+    /// other members return their default. Every call is recorded.
+    /// </summary>
+    public class Fake : System.Reflection.DispatchProxy
+    {
+        public readonly System.Collections.Generic.List<(string name, object[] args)> calls = new();
+        private object _values;
+
+        public static T Of<T>(object values = null) where T : class
+        {
+            var fake = Create<T, Fake>();
+            ((Fake)(object)fake)._values = values;
+            return fake;
+        }
+
+        public static Fake Calls(object fake) => (Fake)fake;
+
+        protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+        {
+            var name = method.Name.StartsWith("get_") ? method.Name.Substring(4) : method.Name;
+            calls.Add((name, args));
+            var value = _values?.GetType().GetProperty(name)?.GetValue(_values);
+            if (value is Delegate d)
+                return d.DynamicInvoke(args);
+            return value ?? (method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null);
+        }
+    }
+}
