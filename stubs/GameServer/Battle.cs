@@ -2,7 +2,8 @@
 // take turns of one match-3 move, the user with a units timer (ended early by battle.action.beginTurn) and a match-3
 // timer, the bot after botSeconds with the game's solver. A user who lets a turn pass gets short, sped-up timers until
 // a move or battle.action.userActivity. After the given turns each, more gems taken wins; the end is a finishBattle
-// event and client.battle.finish.
+// event and client.battle.finish. A user's first battle is a tutorial one: until the user's first move, the user's
+// states carry data.json's tutorialHints, each with a legal path. A session started mid-battle gets its info again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +19,7 @@ public sealed class Battle
 {
     public const long botId = -1;
     public int id, round, current, turns, step;
-    public bool started, idle;
+    public bool started, idle, tutorial;
     public string phase = "disabled";
     public DateTime phaseEnd;
     public float phaseSeconds;
@@ -56,6 +57,7 @@ public partial class Server
         {
             id = ++_lastBattleId,
             players = new[] { user.id, Battle.botId },
+            tutorial = (int)user.profile["battles"] == 0,
             colors = arena["fieldColors"].AsArray().Select(x => Enum.Parse<Colors>((string)x)).ToArray(),
         };
         var size = (int)rules["boardSize"];
@@ -69,7 +71,7 @@ public partial class Server
         Later(user, Seconds("match"), () =>
         {
             battle.started = true;
-            Push(user, Methods.ClientBattleBattleActiveInfo, new { arenaId = (int)arena["id"] });
+            PushActiveInfo(user);
             BeginTurn(user, 0);
         });
         return null;
@@ -142,7 +144,7 @@ public partial class Server
         {
             Phase(user, "match3", Seconds("bot"), () =>
             {
-                var path = Solver.Solve(battle.field, new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+                var path = Solve(battle.field);
                 if (path != null)
                     Play(user, path, path);
                 EndTurn(user);
@@ -227,20 +229,29 @@ public partial class Server
             battle.field[p] = battle.colors[battle.random.Next(battle.colors.Length)];
     }
 
+    private static PointsPath Solve(Field field) =>
+        Solver.Solve(field, new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+
     private static object Match3(Battle battle) =>
         new { field = new { battle.field.width, battle.field.height, cells = battle.field.ToString() } };
+
+    private void PushActiveInfo(User user) =>
+        Push(user, Methods.ClientBattleBattleActiveInfo, new { arenaId = (int)user.profile["arenaId"] });
 
     private void PushState(User user)
     {
         var battle = user.battle;
+        var path = battle.tutorial && battle.current == 0 && battle.gems[0] == 0 ? Solve(battle.field) : null;
         Push(user, Methods.ClientBattleBattleState, new
         {
             idExternal = battle.id,
             battle.round,
             currentPlayer = battle.players[battle.current],
-            gameType = "bot",
+            gameType = battle.tutorial ? "tutorial" : "bot",
             match3 = Match3(battle),
             boards = battle.players.Select((x, i) => new { playerId = x, cells = battle.boards[i] }),
+            tutorialHints = (path == null ? new JsonArray() : rules["tutorialHints"].AsArray())
+                .Select(x => new { name = (string)x, path = path.Select(p => new { p.x, p.y }) }),
         });
     }
 

@@ -27,6 +27,8 @@ public partial class Server
     private object SessionStart(Client client, User user, JsonNode p)
     {
         SendNews(client, p);
+        if (user.battle?.started == true)
+            PushActiveInfo(user);
         return null;
     }
 

@@ -131,6 +131,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void First_battle_teaches_a_match3_move()
+        {
+            using var test = WithDeck();
+            var user = test.server.users.Values.Single();
+            TimerController timers = null;
+            GameObject settings = null;
+            Engine.RegisterScene("Battle", () =>
+            {
+                var scene = new GameObject("scene").transform;
+                scene.gameObject.SetActive(false);
+                timers = TestEngine.Build<TimerController>(scene);
+                scene.gameObject.SetActive(true);
+                settings = TutorialTests.Mark("battle.settings").gameObject;
+                new[] { "battle.m3Field", "battle.match3Result", "battle.hint.center" }.ToList().ForEach(x => TutorialTests.Mark(x));
+                TutorialTests.Context(new GameObject("model").AddComponent<GameModelProvider>());
+            });
+            new BattleRequestor(Model).MakeRequest();
+
+            // The user's first state hints a path: the tutorial blocks every other cell.
+            Assert.True(Engine.RunUntil(() => settings && !settings.activeSelf && user.battle.phase == "units"
+                && !timers._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
+            var driver = timers._match3Component.Match3Driver;
+            var path = Solver.Solve(user.battle.field.Clone(), new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+            var starts = 0;
+            driver.OnMoveStart += _ => starts++;
+            driver.FingerDown(user.battle.field.cells.First(x => !path.Contains(x)));
+            Assert.Equal(0, starts);
+            driver.FingerDown(path[0]);
+            path.Skip(1).ToList().ForEach(driver.FingerMove);
+            driver.FingerUp();
+            Assert.True(Engine.RunUntil(() => Model.userSettings.GetValue("tc.battleMakeExactMoveShow", null) == "1" && user.battle.gems[0] == 3, 3));
+
+            // A restart mid-battle goes back to the battle.
+            var model = Model;
+            Main.Game.RestartGame();
+            Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle(), 10));
+            // The scene's end, which the engine's reset skips, clears the tutorial's battle.
+            Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.Battle);
+        }
+
+        [Fact]
         public void Requests_one_at_a_time_cancelled_or_refused()
         {
             using var test = WithDeck();

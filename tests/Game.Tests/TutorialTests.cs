@@ -16,7 +16,7 @@ namespace Game.Tests
 {
     public class TutorialTests
     {
-        private static TutorialObject Mark(string name, float x = 0)
+        internal static TutorialObject Mark(string name, float x = 0)
         {
             var mark = new GameObject(name).AddComponent<TutorialObject>();
             mark.objectName = name;
@@ -24,7 +24,7 @@ namespace Game.Tests
             return mark;
         }
 
-        private static TutorialExecutionContext Context(Components.GameModelProvider model)
+        internal static TutorialExecutionContext Context(Components.GameModelProvider model)
         {
             var context = new GameObject("tutorial").AddComponent<TutorialExecutionContext>();
             context.View = TestEngine.Build<TutorialView>();

@@ -1,18 +1,23 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Annotations;
 using M3.Animations;
 using M3.Components;
 using Model;
 using Model.Impl.Battle;
 using NorleTia;
+using Tutorial.Base;
+using Tutorial.EventTriggers;
 using UnityEngine;
 
 namespace Battle
 {
     /// <summary>
-    /// The scene hub that takes battle-request events and calls the BattleHandler callbacks.
+    /// The scene hub that takes battle-request events and calls the BattleHandler callbacks. It is the battle the
+    /// tutorial sees, raised with each state.
     /// </summary>
-    public class BattleModelEventsHandler : MonoBehaviour
+    public class BattleModelEventsHandler : MonoBehaviour, ITutorialBattle
     {
         [SerializeField] public Match3Driver _driver;
         private IGameModel _model;
@@ -20,6 +25,8 @@ namespace Battle
         private BattleHandler[] _handlers;
         private AnimationPlayer _player;
         private bool _hasState;
+        private IBattleState _state;
+        private TimerState _stage;
 
         /// <summary>
         /// Every BattleHandler in the scene gets the model's active request.
@@ -72,6 +79,17 @@ namespace Battle
                     handler.OnTimers(timers, animations);
             }
             _hasState |= state != null;
+            if (state != null)
+            {
+                _state = state;
+                TutorialEvents.Raise(TutorialEvents.Battle, this);
+            }
+            if (action != null)
+                this.action = action.action;
+            // The local user's turn moves between its units and match-3 stages.
+            var stage = timers == null ? _stage : timers.timers.First(x => x.userId == _model.userInfo.userId).state;
+            if (stage != _stage)
+                TutorialEvents.Raise(TutorialEvents.BattleStage, _stage = stage);
             // The local user's own move is on screen already; the holes it left fill from the server's state.
             if (turn != null && turn.userId == _model.userInfo.userId)
                 _driver.AppendCompareWithLogicState(turn.resultingState, animations);
@@ -99,6 +117,45 @@ namespace Battle
         public void OnUserTurnTimeElapsed()
         {
             _request.StartMatch3Timer();
+        }
+
+        /// <summary>
+        /// The tutorial's battle ends with the scene.
+        /// </summary>
+        [UsedImplicitly]
+        private void OnDestroy()
+        {
+            TutorialEvents.Raise(TutorialEvents.Battle);
+        }
+
+        public bool isTutorialTurn =>
+            _state.gameType == GameTypes.Tutorial && _state.currentPlayer == _model.userInfo.userId;
+
+        public IEnumerable<string> hints => _state.tutorialHints.Keys;
+
+        public BattleAction action { get; private set; }
+
+        /// <summary>
+        /// The battle has no card choose row, mana or hero ability: there is nothing to choose, apply or show.
+        /// </summary>
+        public (UnitType? type, bool canApply)[] chooseRow => new (UnitType?, bool)[0];
+
+        public bool canApplyAbility => false;
+
+        public void SetRedManaOnCards()
+        {
+        }
+
+        public void SetManaValue(int mana, bool animate)
+        {
+        }
+
+        /// <summary>
+        /// The gems have no look to dim, so the value is not used.
+        /// </summary>
+        public void BlockMatch3Field(string hintName, float value)
+        {
+            _driver.BlockMatch3Field(_state.tutorialHints[hintName]);
         }
     }
 }

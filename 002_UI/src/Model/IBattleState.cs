@@ -12,6 +12,11 @@ namespace Model
         long currentPlayer { get; }
         GameTypes gameType { get; }
         IEnumerable<IPlayerBoard> playersBoards { get; }
+
+        /// <summary>
+        /// The battle's tutorial hints by name, each with its field path (empty for none).
+        /// </summary>
+        IDictionary<string, PointsPath> tutorialHints { get; }
     }
 
     public interface IPlayerBoard

@@ -75,6 +75,14 @@ namespace User
         }
 
         /// <summary>
+        /// False until the first UpdateCollectionInfo has answered.
+        /// </summary>
+        public bool isLoaded
+        {
+            get { return _data != null; }
+        }
+
+        /// <summary>
         /// Reloads the collection, then raises OnUpdateCollectionInfo.
         /// </summary>
         public void UpdateCollectionInfo()

@@ -21,6 +21,7 @@ namespace M3.Components
         private Match3FieldPathHilite _trail;
         private PointsPath _path;
         private PointsPath _opponentPath = new PointsPath();
+        private PointsPath _allowed;
         private int _partsToPlay;
         private bool _completePending;
         private bool _paused = true;
@@ -59,6 +60,7 @@ namespace M3.Components
         {
             _paused = true;
             _path = null;
+            _allowed = null;
             ShowTrail(new PointsPath());
         }
 
@@ -68,11 +70,20 @@ namespace M3.Components
         }
 
         /// <summary>
+        /// Until the next move or pause, only the cells of the path may be played; that move is the tutorial's
+        /// correct one.
+        /// </summary>
+        public void BlockMatch3Field(PointsPath allowed)
+        {
+            _allowed = allowed;
+        }
+
+        /// <summary>
         /// The finger touches a cell: a gem there starts a move.
         /// </summary>
         public void FingerDown(Point cell)
         {
-            if (_paused || !_field.CanExtend(new PointsPath(), cell))
+            if (_paused || IsBlocked(cell) || !_field.CanExtend(new PointsPath(), cell))
             {
                 return;
             }
@@ -86,7 +97,7 @@ namespace M3.Components
         /// </summary>
         public void FingerMove(Point cell)
         {
-            if (_paused || _path == null || !_field.CanExtend(_path, cell))
+            if (_paused || _path == null || IsBlocked(cell) || !_field.CanExtend(_path, cell))
             {
                 return;
             }
@@ -115,6 +126,11 @@ namespace M3.Components
                 _paused = true;
                 TakeGems(path);
                 Fall();
+                if (_allowed != null)
+                {
+                    _allowed = null;
+                    Main.Game.TriggerTutorialEvent("correctMatch3Move");
+                }
                 OnMoveEnd.Fire(path);
             }
         }
@@ -159,7 +175,7 @@ namespace M3.Components
         }
 
         /// <summary>
-        /// The gems above the holes fall, when there are any.
+        /// The gems above the holes fall, when there are any; then the tutorial hears of the collapse.
         /// </summary>
         public void MakeMatch3CollapseIfNeeded(ICompositeOfAnimations animations)
         {
@@ -209,6 +225,12 @@ namespace M3.Components
             {
                 yield return new WaitForSeconds(_stepSeconds);
             }
+            Main.Game.TriggerTutorialEvent("match3.afterCollapse");
+        }
+
+        private bool IsBlocked(Point cell)
+        {
+            return _allowed != null && !_allowed.Contains(cell);
         }
 
         private IEnumerator PlayRefill(Field expected)

@@ -7,7 +7,8 @@ namespace Model.Impl.Battle
 {
     /// <summary>
     /// "client.battle.battleState": {"currentPlayer", "gameType", "match3": {"field"}, "boards": [{"playerId",
-    /// "cells": [a unit {"id", "unitId", "attack", "attackType"}, or {} for an empty cell]}]}.
+    /// "cells": [a unit {"id", "unitId", "attack", "attackType"}, or {} for an empty cell]}],
+    /// "tutorialHints": [{"name", "path": [{"x", "y"}]}]}.
     /// </summary>
     public class BattleState : IBattleState
     {
@@ -21,12 +22,14 @@ namespace Model.Impl.Battle
                 playerId = x.GetInt64("playerId"),
                 cells = Items(x.GetArray("cells")).Select(u => new BoardCell(u.GetInt("id", 0) == 0 ? null : new Unit(u, catalog))).ToList()
             }).ToList();
+            tutorialHints = Items(data.GetArray("tutorialHints")).ToDictionary(x => x.GetString("name"), Path);
         }
 
         public IMatch3State match3State { get; private set; }
         public long currentPlayer { get; private set; }
         public GameTypes gameType { get; private set; }
         public IEnumerable<IPlayerBoard> playersBoards { get; private set; }
+        public IDictionary<string, PointsPath> tutorialHints { get; private set; }
 
         public static IMatch3State ParseMatch3(JsonObject data)
         {
@@ -37,6 +40,11 @@ namespace Model.Impl.Battle
         public static IEnumerable<JsonObject> Items(JsonArray array)
         {
             return Enumerable.Range(0, array.Count).Select(array.GetObject);
+        }
+
+        public static PointsPath Path(JsonObject data)
+        {
+            return new PointsPath(Items(data.GetArray("path")).Select(p => new Point(p.GetInt("x"), p.GetInt("y"))));
         }
     }
 
@@ -89,7 +97,7 @@ namespace Model.Impl.Battle
         public Match3PartTurn(JsonObject data)
         {
             userId = data.GetInt64("idUser");
-            path = new PointsPath(BattleState.Items(data.GetArray("path")).Select(p => new Point(p.GetInt("x"), p.GetInt("y"))));
+            path = BattleState.Path(data);
         }
 
         public long userId { get; private set; }

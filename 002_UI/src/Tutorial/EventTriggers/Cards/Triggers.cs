@@ -28,6 +28,11 @@ namespace Tutorial.EventTriggers.Cards
             get
             {
                 var model = Main.Game.GetModel();
+                if (!model.profileController.collectionInfo.isLoaded)
+                {
+                    return null;
+                }
+
                 return model.catalog.factions.FirstOrDefault(x =>
                     model.profileController.collectionInfo.GetExcessOfUnitsCost(x.id) > 0);
             }
@@ -35,7 +40,11 @@ namespace Tutorial.EventTriggers.Cards
 
         public static IUnitInfo cardToCraft
         {
-            get { return Main.Game.GetModel().profileController.collectionInfo.GetCardThatCanBeCraftedByDefault(); }
+            get
+            {
+                var collection = Main.Game.GetModel().profileController.collectionInfo;
+                return collection.isLoaded ? collection.GetCardThatCanBeCraftedByDefault() : null;
+            }
         }
     }
 }
