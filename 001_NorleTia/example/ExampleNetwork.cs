@@ -79,12 +79,12 @@ namespace NorleTia.Example
 
         public SNBaseCommand GetUserInfo(Action<SNUserData> onComplete)
         {
-            return new UserInfoCommand(onComplete);
+            return new SNCallbackCommand<SNUserData>(onComplete, new SNUserData { id = "42", name = "Ann" });
         }
 
         public SNBaseCommand GetMakePost(SNPostData postData, Action<bool> onComplete)
         {
-            return new PostCommand(postData, onComplete);
+            return new SNCallbackCommand<bool>(onComplete, postData != null);
         }
 
         public SNBaseCommand GetInvite(SNInviteParams inviteParams, Action<IList<string>> onInvited)
@@ -99,12 +99,13 @@ namespace NorleTia.Example
 
         public SNBaseCommand GetInstalledFriends(Action<IList<string>> onComplete)
         {
-            return new InstalledFriendsCommand(onComplete);
+            return new SNCallbackCommand<IList<string>>(onComplete, new[] { "friend-1" });
         }
 
         public SNBaseCommand GetFriendsToInvite(Action<IList<SNInviteFriend>> onComplete, int limit)
         {
-            return new FriendsToInviteCommand(onComplete);
+            return new SNCallbackCommand<IList<SNInviteFriend>>(onComplete,
+                new[] { new SNInviteFriend { inviteToken = "friend-2" }, new SNInviteFriend { inviteToken = "friend-3" } });
         }
 
         public SNBaseCommand GetEmpty(Action onComplete)
@@ -155,59 +156,6 @@ namespace NorleTia.Example
                 }
 
                 OnRequestCompleted();
-            }
-        }
-
-        private sealed class UserInfoCommand : SNGetUserInfoCommand
-        {
-            public UserInfoCommand(Action<SNUserData> onComplete) : base(onComplete)
-            {
-            }
-
-            public override void Run()
-            {
-                SetUserData(new SNUserData { id = "42", name = "Ann" });
-                CallComplete();
-            }
-        }
-
-        private sealed class PostCommand : SNMakePostCommand
-        {
-            public PostCommand(SNPostData postData, Action<bool> onComplete) : base(postData, onComplete)
-            {
-            }
-
-            public override void Run()
-            {
-                SetIsPostedSuccessful(postData != null);
-                CallComplete();
-            }
-        }
-
-        private sealed class InstalledFriendsCommand : SNInstalledFriendsCommand
-        {
-            public InstalledFriendsCommand(Action<IList<string>> onComplete) : base(onComplete)
-            {
-            }
-
-            public override void Run()
-            {
-                AddFriendID("friend-1");
-                CallComplete();
-            }
-        }
-
-        private sealed class FriendsToInviteCommand : SNFriendsToInviteCommand
-        {
-            public FriendsToInviteCommand(Action<IList<SNInviteFriend>> onComplete) : base(onComplete)
-            {
-            }
-
-            public override void Run()
-            {
-                AddInvitableFriend(new SNInviteFriend { inviteToken = "friend-2" });
-                AddInvitableFriend(new SNInviteFriend { inviteToken = "friend-3" });
-                CallComplete();
             }
         }
     }

@@ -5,7 +5,6 @@ namespace NorleTia.Example
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using System.Text.Json;
     using NorleTia.Data;
     using NorleTia.Notifications;
     using NorleTia.Schedule;
@@ -96,31 +95,12 @@ namespace NorleTia.Example
 
             public List<LocalNotification> Restore()
             {
-                var list = new List<LocalNotification>();
-                if (!File.Exists(_path))
-                {
-                    return list;
-                }
-
-                foreach (var data in JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(_path)))
-                {
-                    var n = new LocalNotification();
-                    n.Restore(new InfoStorage(data));
-                    list.Add(n);
-                }
-
-                return list;
+                return InfoStorageExtensions.FromJson<LocalNotification>(File.Exists(_path) ? File.ReadAllText(_path) : "[]");
             }
 
             public void Store(List<LocalNotification> list)
             {
-                var all = list.ConvertAll(n =>
-                {
-                    var data = new Dictionary<string, string>();
-                    n.Store(new InfoStorage(data));
-                    return data;
-                });
-                File.WriteAllText(_path, JsonSerializer.Serialize(all));
+                File.WriteAllText(_path, list.ToJson());
             }
         }
 

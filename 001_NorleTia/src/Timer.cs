@@ -13,7 +13,6 @@ namespace NorleTia
         public Timer(float seconds)
         {
             _seconds = seconds;
-            _startTime = Time.realtimeSinceStartup;
         }
 
         public bool timeIsUp

@@ -17,7 +17,7 @@ public partial class User
 
 public partial class Server
 {
-    private JsonNode ChestPrototype(int id) => data["catalog"]["chestPrototypes"].AsArray().First(x => (int)x["id"] == id);
+    private JsonNode ChestPrototype(int id) => Find(data["catalog"]["chestPrototypes"], id);
 
     private static IEnumerable<JsonObject> Events(User user, string kind) => user.events.Where(x => (string)x["kind"] == kind);
 
@@ -80,8 +80,7 @@ public partial class Server
         if ((string)chest["parameters"]["state"] == "idle" || (long)chest["endTime"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds())
             throw new RpcException(-32602, "Chest not ready");
         RemoveEvent(user, chest);
-        var chestId = (int)chest["parameters"]["chestId"];
-        AddEvent(user, "chestContent", new JsonObject { ["chestId"] = chestId, ["bonuses"] = Content(user, ChestPrototype(chestId)) });
+        AddContent(user, (int)chest["parameters"]["chestId"]);
         StartUnlock(user);
         return null;
     }
@@ -96,21 +95,23 @@ public partial class Server
         return null;
     }
 
-    // cardsCount cards of the units up to the chest's arena, cardsMin of them ({rarity: count}) of those rarities; equal
-    // cards make one bonus.
-    private JsonArray Content(User user, JsonNode chest)
+    // The chest's content event: cardsCount cards of the units up to the chest's arena, cardsMin of them ({rarity: count})
+    // of those rarities; equal cards make one bonus.
+    private void AddContent(User user, int chestId)
     {
+        var chest = ChestPrototype(chestId);
         var pool = data["catalog"]["units"].AsArray().Where(x => (int)x["arenaId"] <= (int)chest["arenaId"]).ToList();
         var min = chest["cardsMin"].AsObject().ToDictionary(x => int.Parse(x.Key), x => (int)x.Value);
         var cards = min.SelectMany(x => Draw(pool.Where(u => (int)u["rarity"] == x.Key).ToList(), x.Value))
             .Concat(Draw(pool, (int)chest["cardsCount"] - min.Values.Sum()));
-        return new JsonArray(cards.GroupBy(x => (int)x["id"]).Select(x => (JsonNode)new JsonObject
+        var bonuses = new JsonArray(cards.GroupBy(x => (int)x["id"]).Select(x => (JsonNode)new JsonObject
         {
             ["res"] = "card",
             ["amount"] = x.Count(),
             ["cardId"] = x.Key,
             ["isNovelty"] = !user.units.ContainsKey(x.Key),
         }).ToArray());
+        AddEvent(user, "chestContent", new JsonObject { ["chestId"] = chestId, ["bonuses"] = bonuses });
     }
 
     private static IEnumerable<JsonNode> Draw(List<JsonNode> pool, int count) =>

@@ -50,7 +50,7 @@ public partial class Server
             profile["arenaId"] = arenaId;
             profile["battles"] = (int)profile["battles"] + 1;
             profile["losesInRow"] = win ? 0 : (int)profile["losesInRow"] + 1;
-            Push(user, Methods.ClientUserProfile, new { profile });
+            PushProfile(user);
             var rateUs = data["rateUs"];
             if (win && !user.rated && user.wins % (int)rateUs["afterWins"] == 0)
                 AddEvent(user, "rateUs", new JsonObject { ["stage"] = user.wins / (int)rateUs["afterWins"], ["action"] = (string)rateUs["action"] });

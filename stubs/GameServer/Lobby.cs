@@ -154,8 +154,7 @@ public partial class Server
             throw new RpcException(-32602, "Not enough money");
         user.profile[money] = (int)user.profile[money] - (int)card["price"];
         PushProfile(user);
-        var chestId = (int)card["chestId"];
-        AddEvent(user, "chestContent", new JsonObject { ["chestId"] = chestId, ["bonuses"] = Content(user, ChestPrototype(chestId)) });
+        AddContent(user, (int)card["chestId"]);
         return null;
     }
 

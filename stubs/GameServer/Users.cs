@@ -1,6 +1,5 @@
 // Stand-in for the game server (see Server.cs): users, sessions, pings and the client's error reports.
 using System;
-using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -8,9 +7,6 @@ namespace GameServer;
 public partial class Server
 {
     private long _lastUserId;
-
-    // The errors clients reported, in order.
-    public List<string> exceptions { get; } = new();
 
     [Rpc(Methods.UserCreate, anonymous: true)]
     private object UserCreate(Client client, User _, JsonNode p)
@@ -42,7 +38,7 @@ public partial class Server
     [Rpc(Methods.SystemExceptionCreate, anonymous: true)]
     private object SystemExceptionCreate(Client client, User _, JsonNode p)
     {
-        exceptions.Add((string)p["message"]);
+        Console.Error.WriteLine("Client error: " + p["message"]);
         return null;
     }
 }

@@ -48,6 +48,9 @@ namespace Game.Tests
             return test;
         }
 
+        private static M3.PointsPath Move(GameServer.User user) =>
+            Solver.Solve(user.battle.field, new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+
         [Fact]
         public void G8_BattleStart()
         {
@@ -106,7 +109,7 @@ namespace Game.Tests
             Func<bool> userTurn = () => user.battle?.current == 0 && user.battle.phase == "units" && !player.isRunning;
             Assert.True(Engine.RunUntil(userTurn, 5));
             Assert.True(timers._view._units.gameObject.activeSelf);
-            var path = Solver.Solve(user.battle.field.Clone(), new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+            var path = Move(user);
             driver.FingerDown(path[0]);
             path.Skip(1).ToList().ForEach(driver.FingerMove);
             driver.FingerUp();
@@ -153,7 +156,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => settings && !settings.activeSelf && user.battle.phase == "units"
                 && !timers._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
             var driver = timers._match3Component.Match3Driver;
-            var path = Solver.Solve(user.battle.field.Clone(), new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+            var path = Move(user);
             var starts = 0;
             driver.OnMoveStart += _ => starts++;
             driver.FingerDown(user.battle.field.cells.First(x => !path.Contains(x)));

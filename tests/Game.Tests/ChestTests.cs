@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
-using Components;
 using Model.Events;
 using Model.Impl.EventSystemEvents;
 using Model.Impl.Chest;
@@ -21,19 +19,14 @@ namespace Game.Tests
 {
     public class ChestTests
     {
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
         private static WinManager Manager => WinManager.instance;
 
         private static IEventManager Events => Main.Game.GetModel().eventManager;
 
-        private static GameServer.User User(TestServer test) => test.server.users.Values.Single();
-
         // The lobby's chest controller with a slot per index, each with an object per chest visual.
         private static (LobbyChestController, LobbyChestSlot[]) Lobby(params int[] indexes)
         {
-            var model = new GameObject("model").AddComponent<GameModelProvider>();
-            Engine.RunFrame();
+            var model = TestEngine.Provider();
             var root = new GameObject("chests");
             root.SetActive(false);
             var lobby = TestEngine.Build<LobbyChestController>(root.transform, model);
@@ -46,7 +39,7 @@ namespace Game.Tests
                 slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
                     new LobbyChestVisualSetUp.ChestVisualConfig {type = x, chest = new GameObject(x.ToString())}).ToList();
             }
-            typeof(LobbyChestController).GetField("chests", Fields).SetValue(lobby, slots.Cast<LobbyChestSlotBase>().ToList());
+            typeof(LobbyChestController).GetField("chests", TestEngine.Fields).SetValue(lobby, slots.Cast<LobbyChestSlotBase>().ToList());
             root.SetActive(true);
             return (lobby, slots);
         }
@@ -68,7 +61,7 @@ namespace Game.Tests
                 x["rateUs"]["afterWins"] = 1;
             });
             var (lobby, _) = Lobby(1);
-            test.server.FinishBattle(User(test), true);
+            test.server.FinishBattle(test.user, true);
             var info = BattleResult();
             Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800),
                 (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena));
@@ -84,7 +77,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Events.GetEvent<NewArena>() == null && Events.GetEvent<RateUsEvent>() == null, 5));
 
             // Get acknowledges the result, then the won chest drops into its slot once no window is open.
-            var animator = (Animator)typeof(LobbyChestController).GetField("animator", Fields).GetValue(lobby);
+            var animator = TestEngine.Field<Animator>(lobby, "animator");
             ((WndWinLooseBattle)Manager.windows.Single()).Get();
             Assert.True(Engine.RunUntil(() => Events.GetEvent<FinishBattle>() == null && animator.GetBool("chestDrop"), 5));
             Assert.Equal(1, animator.GetInteger("chestNumber"));
@@ -94,7 +87,7 @@ namespace Game.Tests
         public void G5_Chests()
         {
             using var test = TestEngine.MainMenu(x => x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1);
-            var user = User(test);
+            var user = test.user;
             var (_, slots) = Lobby(1, 2);
             test.server.FinishBattle(user, true);
             test.server.FinishBattle(user, true);
@@ -133,7 +126,7 @@ namespace Game.Tests
             {
                 var b = bonus.Split(' ');
                 var node = new Node {["res"] = b[0], ["cardId"] = int.Parse(b[1]), ["amount"] = int.Parse(b[2]), ["isNovelty"] = true};
-                test.server.AddEvent(User(test), "chestContent", new Node {["chestId"] = chestId, ["bonuses"] = new JsonArray(node)}, now, now);
+                test.server.AddEvent(test.user, "chestContent", new Node {["chestId"] = chestId, ["bonuses"] = new JsonArray(node)}, now, now);
             }
             Assert.True(Engine.RunUntil(() => changes == 5, 5));
             var contents = Events.GetEvents<ChestContentEvent>().Select(x => x.chestInfo.Contents.Single()).ToArray();
@@ -149,7 +142,7 @@ namespace Game.Tests
                 x["profile"]["arenaId"] = 3;
             });
             Lobby();
-            test.server.FinishBattle(User(test), false);
+            test.server.FinishBattle(test.user, false);
             var info = BattleResult();
             Assert.Equal((false, -20, true, true, 1f, 80, 800, "ARENA_3", "ARENA_3"),
                 (info.IsVictory, info.CupsEarned, info.IsChestSlotsNotAvailable, info.IsLastArena, info.CupsProgressBar, info.Cups,
@@ -160,7 +153,7 @@ namespace Game.Tests
         public void Idle_slot_hint_offers_paid_opening_at_its_price()
         {
             using var test = TestEngine.MainMenu(x => x["profile"]["moneyHard"] = 5);
-            var user = User(test);
+            var user = test.user;
             var (_, slots) = Lobby(1, 2);
             var now = DateTime.UtcNow;
             test.server.AddEvent(user, "chestBattle", new Node(), now, now.AddHours(1));

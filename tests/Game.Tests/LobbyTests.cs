@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using Components.StartBattle;
 using Model;
@@ -27,23 +26,15 @@ namespace Game.Tests
 
         private static WinManager Manager => WinManager.instance;
 
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
-
-        private static GameServer.User User(TestServer test) => test.server.users.Values.Single();
-
-        private static void PushProfile(TestServer test) => test.server.Push(User(test), "client.user.profile", new { User(test).profile });
+        private static void PushProfile(TestServer test) => test.server.Push(test.user, "client.user.profile", new { test.user.profile });
 
         // The lobby screen with its parts, once started after the scene's model provider.
         private static LobbyScreen Lobby()
         {
-            var provider = new GameObject("models").AddComponent<Components.GameModelProvider>();
-            Engine.RunFrame();
-            var lobby = TestEngine.Build<LobbyScreen>(null, provider);
+            var lobby = TestEngine.Build<LobbyScreen>(null, TestEngine.Provider());
             lobby.collectionsController.scrollItem.scrollView.gameObject.AddComponent<UIPanel>();
-            var arenas = Field<ArenaViewInitializer>(lobby, "arenaViewInitializer");
-            arenas.GetType().GetField("views", Fields).SetValue(arenas, Enumerable.Range(0, 3).Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
+            var arenas = TestEngine.Field<ArenaViewInitializer>(lobby, "arenaViewInitializer");
+            arenas.GetType().GetField("views", TestEngine.Fields).SetValue(arenas, Enumerable.Range(0, 3).Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
             var gui = lobby.collectionWindow.gui;
             gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("rarity").AddComponent<UIToggle>()).ToList();
             gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("mana").AddComponent<UIToggle>()).ToList();
@@ -51,7 +42,7 @@ namespace Game.Tests
             return lobby;
         }
 
-        private static string Progress(LobbyScreen lobby) => Field<UILabel>(Field<CupsProgressView>(lobby, "progressView"), "progress").text;
+        private static string Progress(LobbyScreen lobby) => TestEngine.Field<UILabel>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "progress").text;
 
         private static CollectionCard[] Cards(CollectionWindowItems page) => page.grid.GetComponentsInChildren<CollectionCard>();
 
@@ -62,10 +53,10 @@ namespace Game.Tests
         {
             using var test = TestEngine.MainMenu();
             var lobby = Lobby();
-            var deckButton = Field<DeckSelectionButton>(lobby, "deckButton");
-            Assert.Equal("Arena 1", Field<UILabel>(lobby, "currentArenaName").text);
+            var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
+            Assert.Equal("Arena 1", TestEngine.Field<UILabel>(lobby, "currentArenaName").text);
             Assert.Equal("0/400", Progress(lobby));
-            Assert.True(Field<GameObject>(lobby, "createDeckButton").activeSelf);
+            Assert.True(TestEngine.Field<GameObject>(lobby, "createDeckButton").activeSelf);
             Assert.False(deckButton.gameObject.activeSelf);
 
             Model.profileController.deckController.CreateDefaultDeck();
@@ -74,11 +65,11 @@ namespace Game.Tests
             deckButton.OnClick();
             Assert.True(Manager.IsWindowOpened(EWindowType.DeckSelection));
 
-            User(test).profile["cups"] = 600;
-            User(test).profile["arenaId"] = 2;
+            test.user.profile["cups"] = 600;
+            test.user.profile["arenaId"] = 2;
             PushProfile(test);
             Assert.True(Engine.RunUntil(() => Progress(lobby) == "600/800", 5));
-            Assert.Equal(0.5f, Field<UIProgressBar>(Field<CupsProgressView>(lobby, "progressView"), "progressBar").value);
+            Assert.Equal(0.5f, TestEngine.Field<UIProgressBar>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "progressBar").value);
 
             lobby.ScrollToBank();
             Assert.Equal(LobbyScreen.CurrentScreenState.Bank, lobby.currentScreenState);
@@ -97,23 +88,23 @@ namespace Game.Tests
                 data["decks"] = JsonNode.Parse("[{\"id\": 1, \"factionId\": 2, \"units\": [3, 3, 4, 4]}]");
             });
             var lobby = Lobby();
-            var deckButton = Field<DeckSelectionButton>(lobby, "deckButton");
+            var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
             Assert.Equal("900", Progress(lobby));
-            Assert.False(Field<GameObject>(Field<CupsProgressView>(lobby, "progressView"), "cupsIcon").activeSelf);
+            Assert.False(TestEngine.Field<GameObject>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "cupsIcon").activeSelf);
 
             // The current deck is gone: the button stays, without a description, and a battle is refused.
             Assert.True(deckButton.gameObject.activeSelf);
             Assert.False(deckButton.description.activeSelf);
 
             // A deck whose cards the user lacks is not correct, and a battle is refused, until the user has them.
-            User(test).profile["currentDeckId"] = 1;
+            test.user.profile["currentDeckId"] = 1;
             PushProfile(test);
             Assert.True(Engine.RunUntil(() => deckButton.description.activeSelf, 5));
             var controller = Model.profileController;
             Assert.False(controller.deckController.GetCurrentDeck(controller).isCorrect);
             new BattleRequestor(Model).MakeRequest();
             Assert.Equal("ET_BROKEN_DECK_WARNING", Manager.windows.OfType<WndMessageBox>().Single().info.text);
-            User(test).units[4] = 2;
+            test.user.units[4] = 2;
             var loaded = false;
             new UserDeckInfo().OnUpdate += () => loaded = true;
             Assert.True(Engine.RunUntil(() => loaded, 5));
@@ -184,17 +175,17 @@ namespace Game.Tests
             Assert.Equal(0, info.GetExcessOfUnitsCost(1));
 
             // The cheapest card by mana that the dust buys, below its limit, of the user's arena, and dustable.
-            Load(() => User(test).dust[2] = 99);
+            Load(() => test.user.dust[2] = 99);
             Assert.Null(info.GetCardThatCanBeCraftedByDefault());
-            Load(() => User(test).dust[2] = 5000);
+            Load(() => test.user.dust[2] = 5000);
             Assert.Equal(4, info.GetCardThatCanBeCraftedByDefault().id);
-            Load(() => User(test).units[4] = 2);
+            Load(() => test.user.units[4] = 2);
             Assert.Null(info.GetCardThatCanBeCraftedByDefault());
-            User(test).profile["arenaId"] = 3;
+            test.user.profile["arenaId"] = 3;
             PushProfile(test);
             Assert.True(Engine.RunUntil(() => Model.profileController.profile.arenaId == 3, 5));
             Assert.Equal(6, info.GetCardThatCanBeCraftedByDefault().id);
-            Load(() => User(test).units[6] = 2);
+            Load(() => test.user.units[6] = 2);
             Assert.Null(info.GetCardThatCanBeCraftedByDefault());
         }
 
@@ -229,7 +220,7 @@ namespace Game.Tests
             // A purchase with real money stays unpaid until the store's payment has been made.
             cards[2].OnClick();
             Assert.False(Engine.RunUntil(() => profile.moneyHard != 10, 1));
-            test.server.Pay(User(test), "hard_100");
+            test.server.Pay(test.user, "hard_100");
             cards[2].OnClick();
             Assert.True(Engine.RunUntil(() => profile.moneyHard == 110, 5));
         }

@@ -41,10 +41,9 @@ namespace Game.Tests
         {
             var go = new GameObject("battle");
             go.SetActive(false);
-            var driver = go.AddComponent<Match3Driver>();
-            var battle = go.AddComponent<BattleMatch3Component>();
-            battle.Match3Driver = driver;
+            var battle = TestEngine.Build<BattleMatch3Component>(go.transform);
             go.SetActive(true);
+            var driver = battle.Match3Driver;
             var player = new GameObject("player").AddComponent<AnimationPlayer>();
             battle.OnBattleRequest(User1(), context);
             battle.OnInitialState(Fake.Of<IBattleState>(new { match3State = new Match3State(Field.Parse(4, "RRBGGRBYYPRB")) }), player);
@@ -94,10 +93,8 @@ namespace Game.Tests
             // On the local user's match-3 action the help solves the field and shows the path after the idle time.
             using var server = new TestServer();
             Main.Game.InitializeIfNeeded(Model.Impl.GameSettings.GetGameSettings());
-            var help = driver.gameObject.AddComponent<BattleMatch3Help>();
-            var hilite = new GameObject("hilite").AddComponent<Match3FieldPathHilite>();
-            typeof(BattleMatch3Help).GetField("_driver", Flags).SetValue(help, driver);
-            typeof(BattleMatch3Help).GetField("_match3FieldPathHilite", Flags).SetValue(help, hilite);
+            var hilite = TestEngine.Build<Match3FieldPathHilite>();
+            var help = TestEngine.Build<BattleMatch3Help>(null, driver, hilite);
             var arena = Fake.Of<IActiveBattleInfo>(new { arena = Fake.Of<IArena>(new { id = 1 }) });
             help.OnBattleRequest(User1(), Fake.Of<IBattleContext>(new { activeBattleInfo = arena }));
             var demands = new[] { new UnitColorDemand { color = Colors.Blue, count = 3 } };
@@ -118,9 +115,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "hilite (2, 0)", "hilite (2, 1)", "hilite (3, 2)" },
                 hilite.transform.Cast<Transform>().Select(x => x.name).OrderBy(x => x));
         }
-
-        private const System.Reflection.BindingFlags Flags =
-            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 
         [Fact]
         public void Driver_PauseResetTimerBotAndResync()

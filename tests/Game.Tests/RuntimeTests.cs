@@ -1,4 +1,3 @@
-using System.Linq;
 using NorleTia;
 using UnityEngine;
 using Xunit;
@@ -10,11 +9,9 @@ namespace Game.Tests
         [Fact]
         public void G2_Connection()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             Assert.Equal(user.id, model.userInfo.userId);
             Assert.Equal(user.token, model.userInfo.token);
 
@@ -27,9 +24,7 @@ namespace Game.Tests
         [Fact]
         public void Request_with_no_answer_calls_its_error_callback_at_the_timeout()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             string error = null;
             var answered = false;
@@ -42,9 +37,7 @@ namespace Game.Tests
         [Fact]
         public void Server_errors_restart_the_game_once()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             var restarts = 0;
             model.OnRestart += () => restarts++;
@@ -59,11 +52,9 @@ namespace Game.Tests
         [Fact]
         public void Dropped_stream_reconnects_silently_when_allowed_and_restarts_when_not()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             model.SetAllowanceForSilentReconnect(true);
             test.server.Drop(user.id);
             Assert.True(Engine.RunUntil(() => !model.communicator.isConnected, 2));

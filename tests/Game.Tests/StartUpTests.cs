@@ -21,9 +21,7 @@ namespace Game.Tests
         [Fact]
         public void G1_StartUp()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             Assert.True(Engine.RunUntil(() => Main.Game.GetModel() != null, 1));
             var model = (GameModel)Main.Game.GetModel();
             var initComplete = false;
@@ -43,16 +41,13 @@ namespace Game.Tests
             Host.Program.UseServer(test.server);
             TestEngine.StartGame();
             Assert.True(Engine.RunUntil(InMainMenu, 10));
-            Assert.Equal(test.server.users.Values.Single().id, Main.Game.GetModel().userInfo.userId);
+            Assert.Equal(test.user.id, Main.Game.GetModel().userInfo.userId);
         }
 
         [Fact]
         public void Must_update_stops_start_up()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            test.server.data["news"]["mustUpdateBelow"] = Main.Game.GetVersionInt() + 1;
-            TestEngine.StartGame();
+            using var test = TestEngine.Started(x => x["news"]["mustUpdateBelow"] = Main.Game.GetVersionInt() + 1);
             Assert.False(Engine.RunUntil(() => Scene("MainMenu"), 3));
             var model = (GameModel)Main.Game.GetModel();
             Assert.True(model.userInfo.isUserCreated);
@@ -64,11 +59,9 @@ namespace Game.Tests
         [Fact]
         public void A_battle_in_progress_sends_ChooseScene_to_the_battle_view()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             Assert.True(Engine.RunUntil(() => Main.Game.GetModel()?.catalog.isReady == true, 10));
-            test.server.Push(test.server.users.Values.Single(), "client.battle.battleActiveInfo", new Node { ["arenaId"] = 1 });
+            test.server.Push(test.user, "client.battle.battleActiveInfo", new Node { ["arenaId"] = 1 });
             Assert.True(Engine.RunUntil(() => Scene("Battle") && Main.Game.GetModel().viewController.current == GameViews.Battle, 10));
         }
 
@@ -89,12 +82,10 @@ namespace Game.Tests
         [Fact]
         public void Events_are_loaded_and_follow_the_server_pushes()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             var events = model.eventManager;
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             var changes = 0;
             events.OnEventsChanged += () => changes++;
             var now = DateTime.UtcNow;

@@ -54,18 +54,42 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The game in the main menu against the server stand-in, its data changed first.
+        /// The game started against the server stand-in, its data changed first.
         /// </summary>
-        public static TestServer MainMenu(Action<System.Text.Json.Nodes.JsonObject> change = null)
+        public static TestServer Started(Action<System.Text.Json.Nodes.JsonObject> change = null)
         {
             Fresh(wallClock: true);
             var test = new TestServer();
             change?.Invoke(test.server.data);
             StartGame();
+            return test;
+        }
+
+        /// <summary>
+        /// The game in the main menu against the server stand-in, its data changed first.
+        /// </summary>
+        public static TestServer MainMenu(Action<System.Text.Json.Nodes.JsonObject> change = null)
+        {
+            var test = Started(change);
             Initialized();
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu", 10));
             return test;
         }
+
+        /// <summary>
+        /// A scene's model provider, once started.
+        /// </summary>
+        public static Components.GameModelProvider Provider()
+        {
+            var provider = new GameObject("model").AddComponent<Components.GameModelProvider>();
+            Engine.RunFrame();
+            return provider;
+        }
+
+        public const System.Reflection.BindingFlags Fields =
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+        public static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
 
         /// <summary>
         /// A scene object with the component, as the editor's scene has it: each unset serialized field of an engine type
@@ -87,7 +111,7 @@ namespace Game.Tests
             if (type.Assembly != typeof(Main.Game).Assembly)
                 return c;
             parts[type] = c;
-            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            foreach (var f in type.GetFields(Fields))
                 if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                     f.SetValue(c, Build(f.FieldType, go.transform, parts));
             return c;
@@ -103,6 +127,11 @@ namespace Game.Tests
         public readonly GameServer.Server server = GameServer.Server.Start(0);
 
         public TestServer() => Host.Program.UseServer(server);
+
+        /// <summary>
+        /// The one user the game has made.
+        /// </summary>
+        public GameServer.User user => System.Linq.Enumerable.Single(server.users.Values);
 
         public void Dispose()
         {

@@ -9,7 +9,6 @@ using Tutorial.EventTriggers;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UI.Windows.Match3.Wnd.SelectFaction;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -44,17 +43,12 @@ namespace Game.Tests
         [Fact]
         public void G10_Tutorials()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.MainMenu();
             var model = TestEngine.Initialized();
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
             var settings = Mark("battle.settings");
             var center = Mark("battle.hint.center", 2);
             var mana = Mark("battle.player.mana", 3);
-            var provider = new GameObject("model").AddComponent<Components.GameModelProvider>();
-            Engine.RunFrames(2);
-            var context = Context(provider);
+            var context = Context(TestEngine.Provider());
             var view = context.View;
             Engine.RunFrames(3);
 
@@ -65,8 +59,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainMana"), 1));
             var calls = Fake.Calls(battle).calls;
             Assert.True(Engine.RunUntil(() => calls.Any(x => x.name == "SetManaValue" && (int)x.args[0] == 10), 3));
-            var hints = typeof(TutorialView).GetField("_hints", Fields).GetValue(view);
-            var hint = ((Dictionary<string, TutorialHintView>)hints)["defaultHint"];
+            var hint = TestEngine.Field<Dictionary<string, TutorialHintView>>(view, "_hints")["defaultHint"];
             Assert.True(hint.gameObject.activeSelf);
             Assert.Equal(center.transform.position, hint.transform.position);
             Assert.Equal(mana.transform.position, view.GetArrowTransform("defaultArrow").position);
@@ -79,7 +72,7 @@ namespace Game.Tests
             UICamera.onClick(settings.gameObject);
             Assert.True(Engine.RunUntil(() => !system.IsTutorialPlayedNow("explainMana"), 2));
             Assert.Throws<KeyNotFoundException>(() => view.GetArrowTransform("defaultArrow"));
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             Assert.True(Engine.RunUntil(() =>
                 (string)user.settings["tc.explainMana"] == "1" && user.startedTutorials.Count == 1, 3));
 
@@ -105,19 +98,15 @@ namespace Game.Tests
         [Fact]
         public void Chest_lessons_follow_the_chest_state()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.MainMenu();
             var system = TestEngine.Initialized().tutorialSystem;
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
             new[] { "chests.slot0", "chests.slot0.hint", "chests.slot0.arrow" }.ToList().ForEach(x => Mark(x));
-            var provider = new GameObject("model").AddComponent<Components.GameModelProvider>();
-            Engine.RunFrames(2);
+            var provider = TestEngine.Provider();
             Context(provider);
             Engine.RunFrames(3);
 
             // An idle chest in the first slot starts the first lesson; once the chest is active, the next takes over.
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             var chest = test.server.AddEvent(user, "chestHourly", new System.Text.Json.Nodes.JsonObject
                 { ["state"] = "idle", ["slot"] = 1, ["chestId"] = 1 }, DateTime.UtcNow, DateTime.UtcNow.AddHours(1));
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.startOpen"), 3));
@@ -127,9 +116,6 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.waitForReady"), 3));
             Assert.Equal("1", Main.Game.GetModel().userSettings.GetValue("tc.explainFirstChest.startOpen", null));
         }
-
-        private const global::System.Reflection.BindingFlags Fields =
-            global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic;
 
         /// <summary>
         /// A system of these templates on a model with in-memory settings, in a context on the frame loop; started

@@ -23,9 +23,7 @@ namespace Game.Tests
         [Fact]
         public void G11_Audio()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             Assert.True(Engine.RunUntil(() => model.viewController.current == GameViews.MainMenu, 10));
             var music = Source(M3AudioController.musicChannel);
@@ -125,7 +123,7 @@ namespace Game.Tests
 
         private static GameServer.User ChestsOnly(TestServer test, params DateTime[] readyAt)
         {
-            var user = test.server.users.Values.Single();
+            var user = test.user;
             test.server.PushEvents(user, new Node[0], user.events.Select(x => (int)x["id"]).ToArray());
             user.events.Clear();
             foreach (var time in readyAt)
@@ -136,9 +134,7 @@ namespace Game.Tests
         [Fact]
         public void G13_GameNotifications()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             ChestsOnly(test, Tomorrow(2));
             Assert.True(Engine.RunUntil(() => model.eventManager.GetEvent<Model.Chest.IChestInSlot>() != null, 5));
@@ -152,9 +148,7 @@ namespace Game.Tests
         [Fact]
         public void Chest_notifications_are_spaced_and_dropped_on_restart()
         {
-            TestEngine.Fresh(wallClock: true);
-            using var test = new TestServer();
-            TestEngine.StartGame();
+            using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             ChestsOnly(test, Tomorrow(12), Tomorrow(12), DateTime.Now.AddSeconds(-5));
             Assert.True(Engine.RunUntil(() => model.eventManager.GetEvents<Model.Chest.IChestInSlot>().Count() == 3, 5));

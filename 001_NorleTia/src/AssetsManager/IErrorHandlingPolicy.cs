@@ -11,8 +11,6 @@ namespace NorleTia.AssetsManager
 
         void OnEndRequest(string url, string errorOrNull);
 
-        void OnRequestProgress(string url, float progress);
-
         float GetSecondsToWaitBeforeNextTry();
 
         bool OnBundleDownloadError(string url, string error);

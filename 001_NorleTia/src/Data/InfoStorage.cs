@@ -14,11 +14,6 @@ namespace NorleTia.Data
 
         public InfoStorage(Dictionary<string, string> data)
         {
-            if (data == null)
-            {
-                throw new ArgumentNullException("data");
-            }
-
             _data = data;
         }
 
@@ -115,6 +110,29 @@ namespace NorleTia.Data
             {
                 d[pair.Key] = pair.Value;
             }
+        }
+
+        /// <summary>
+        /// The items as a JSON array of what each stores; FromJson reads it back.
+        /// </summary>
+        public static string ToJson<T>(this List<T> items) where T : IInfo
+        {
+            return JsonSerializer.Serialize(items.ConvertAll(x =>
+            {
+                var data = new Dictionary<string, string>();
+                x.Store(new InfoStorage(data));
+                return data;
+            }));
+        }
+
+        public static List<T> FromJson<T>(string json) where T : IInfo, new()
+        {
+            return JsonSerializer.Deserialize<List<Dictionary<string, string>>>(json).ConvertAll(data =>
+            {
+                var x = new T();
+                x.Restore(new InfoStorage(data));
+                return x;
+            });
         }
     }
 }

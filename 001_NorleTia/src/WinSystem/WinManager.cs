@@ -85,7 +85,7 @@ namespace NorleTia.WinSystem
         /// </summary>
         public WindowInfo GetActiveWindow()
         {
-            return windows.Count > 0 ? _windows[_windows.Count - 1].info : null;
+            return windows.LastOrDefault()?.info;
         }
 
         internal void Close(Window window)

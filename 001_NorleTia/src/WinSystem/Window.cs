@@ -21,5 +21,10 @@ namespace NorleTia.WinSystem
     public class Window<TInfo> : Window where TInfo : WindowInfo
     {
         public new TInfo info => (TInfo)base.info;
+
+        public static void Show(TInfo info)
+        {
+            WinManager.instance.ShowWindow(info);
+        }
     }
 }

@@ -33,19 +33,12 @@ namespace Battle
 
         public override void OnInitialState(IBattleState battle, ICompositeOfAnimations animations)
         {
-            base.OnInitialState(battle, animations);
-            Sync(battle);
+            OnBattleState(battle, animations);
         }
 
         public override void OnBattleState(IBattleState battleState, ICompositeOfAnimations animations)
         {
-            base.OnBattleState(battleState, animations);
-            Sync(battleState);
-        }
-
-        private void Sync(IBattleState state)
-        {
-            foreach (var board in state.playersBoards)
+            foreach (var board in battleState.playersBoards)
             {
                 UIBoardItem[] items;
                 if (!_items.TryGetValue(board.playerId, out items))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using JetBrains.Annotations;
 using M3.Animations;
 using M3.Components;
@@ -24,7 +23,6 @@ namespace Battle
         private BattleRequest _request;
         private BattleHandler[] _handlers;
         private AnimationPlayer _player;
-        private bool _hasState;
         private IBattleState _state;
         private TimerState _stage;
 
@@ -65,7 +63,7 @@ namespace Battle
             var timers = e as ITimerInfo;
             foreach (var handler in _handlers)
             {
-                if (state != null && !_hasState)
+                if (state != null && _state == null)
                     handler.OnInitialState(state, animations);
                 else if (state != null)
                     handler.OnBattleState(state, animations);
@@ -78,7 +76,6 @@ namespace Battle
                 else if (timers != null)
                     handler.OnTimers(timers, animations);
             }
-            _hasState |= state != null;
             if (state != null)
             {
                 _state = state;
@@ -87,9 +84,8 @@ namespace Battle
             if (action != null)
                 this.action = action.action;
             // The local user's turn moves between its units and match-3 stages.
-            var stage = timers == null ? _stage : timers.timers.First(x => x.userId == _model.userInfo.userId).state;
-            if (stage != _stage)
-                TutorialEvents.Raise(TutorialEvents.BattleStage, _stage = stage);
+            if (_request.timerState != _stage)
+                TutorialEvents.Raise(TutorialEvents.BattleStage, _stage = _request.timerState);
             // The local user's own move is on screen already; the holes it left fill from the server's state.
             if (turn != null && turn.userId == _model.userInfo.userId)
                 _driver.AppendCompareWithLogicState(turn.resultingState, animations);

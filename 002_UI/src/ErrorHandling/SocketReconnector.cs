@@ -30,8 +30,8 @@ namespace ErrorHandling
         public bool isAllowedForReconnect { get; set; }
 
         /// <summary>
-        /// True when a reconnect has started; false when none can be made. The close of the old connection, which comes
-        /// while the reconnect waits, finds it started.
+        /// Starts a reconnect unless one waits already, as it does when the old connection's close comes in; either way
+        /// one is under way, so the answer is true.
         /// </summary>
         public bool ReconnectSocket()
         {

@@ -63,8 +63,7 @@ namespace Main
         /// </summary>
         public static void ShutdownTutorial()
         {
-            if (_model != null && _model.tutorialSystem != null)
-                _model.tutorialSystem.Shutdown();
+            _model?.tutorialSystem?.Shutdown();
         }
 
         /// <summary>

@@ -30,4 +30,15 @@ namespace Model
 
         void Unsubscribe(INotificationsHandler handler);
     }
+
+    public static class CommunicatorExtensions
+    {
+        /// <summary>
+        /// SendMessage answered by "client." + method, whose params onResult gets as a T; it waits 15 seconds.
+        /// </summary>
+        public static IEnumerator Load<T>(this ICommunicator communicator, string method, object parameters, Action<T> onResult)
+        {
+            return communicator.SendMessage(method, "client." + method, parameters, x => onResult(x.To<T>()), null, 15.0);
+        }
+    }
 }

@@ -16,7 +16,7 @@ namespace Model
         ICommunicator communicator { get; }
         IConfig configuration { get; }
         IViewController viewController { get; }
-        IUserInfo userInfo { get; set; }
+        IUserInfo userInfo { get; }
         IUserSettings userSettings { get; }
         TutorialSystem<IGameModel> tutorialSystem { get; }
         IBattleRequest activeBattleRequest { get; }

@@ -21,9 +21,6 @@ namespace Model
     /// </summary>
     public interface IUnitCoreParameters
     {
-        HealType healType { get; }
-        AttackType attackType { get; }
-        int heal { get; }
     }
 
     /// <summary>

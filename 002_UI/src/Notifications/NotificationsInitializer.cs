@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using NorleTia;
 using NorleTia.Data;
 using NorleTia.Notifications;
@@ -64,31 +63,18 @@ namespace Notifications
             // A time already gone (a chest that got ready meanwhile) is not shown.
             if (time <= DateTime.Now)
                 return;
-            var text = Locale.currentLocale != null ? Locale.currentLocale.GetText(name, context) : name;
+            var text = Locale.currentLocale?.GetText(name, context) ?? name;
             LocalNotification.Shedule(new LocalNotification(++_lastId, text) { tag = name, when = time, expirationTime = expiresOn });
         }
 
         public List<LocalNotification> Restore()
         {
-            var list = new List<LocalNotification>();
-            foreach (var data in JsonSerializer.Deserialize<List<Dictionary<string, string>>>(PlayerPrefs.GetString(StorageKey, "[]")))
-            {
-                var notif = new LocalNotification();
-                notif.Restore(new InfoStorage(data));
-                list.Add(notif);
-            }
-
-            return list;
+            return InfoStorageExtensions.FromJson<LocalNotification>(PlayerPrefs.GetString(StorageKey, "[]"));
         }
 
         public void Store(List<LocalNotification> list)
         {
-            PlayerPrefs.SetString(StorageKey, JsonSerializer.Serialize(list.ConvertAll(notif =>
-            {
-                var data = new Dictionary<string, string>();
-                notif.Store(new InfoStorage(data));
-                return data;
-            })));
+            PlayerPrefs.SetString(StorageKey, list.ToJson());
             PlayerPrefs.Save();
         }
 

@@ -46,10 +46,6 @@ namespace Tutorial {
     public bool substituteTutorialsWithLowerPriority { get; private set; }
     public int priority { get; private set; }
     public bool allowRecurring { get; private set; }
-
-    /// <summary>
-    /// How many times the lesson may run; -1 means until it is marked completed.
-    /// </summary>
     public int globalStepLimit { get; private set; }
     public bool cancellable { get; private set; }
     public bool unclosable { get; private set; }

@@ -70,8 +70,7 @@ namespace User
 
         public int GetDustAmountForFaction(int factionId)
         {
-            int amount;
-            return _data.dust.TryGetValue(factionId, out amount) ? amount : 0;
+            return _data.dust.GetValueOrDefault(factionId);
         }
 
         /// <summary>
@@ -87,11 +86,11 @@ namespace User
         /// </summary>
         public void UpdateCollectionInfo()
         {
-            CoroutineHelper.Start(_model.communicator.SendMessage("user.collection.get", "client.user.collection.get", null, x =>
+            CoroutineHelper.Start(_model.communicator.Load<Data>("user.collection.get", null, x =>
             {
-                _data = x.To<Data>();
+                _data = x;
                 OnUpdateCollectionInfo.Fire();
-            }, null, 15));
+            }));
         }
 
         public void ResetNewFlag(int unitId)

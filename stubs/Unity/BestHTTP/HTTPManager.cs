@@ -5,7 +5,7 @@ namespace BestHTTP
 {
     public static class HTTPManager
     {
-        public static Logger.ILogger Logger { get; } = new Logger.DefaultLogger();
+        public static Logger.DefaultLogger Logger { get; } = new Logger.DefaultLogger();
 
         // Nothing to prepare: the stand-in keeps no connection pool or cache.
         public static void Setup()
@@ -16,28 +16,23 @@ namespace BestHTTP
     public enum HTTPRequestStates
     {
         Initial,
-        Queued,
         Processing,
-        Finished,
         Error,
-        Aborted,
-        ConnectionTimedOut,
-        TimedOut,
     }
 
-    // The upgrade request behind a WebSocket.
+    // The upgrade request behind a WebSocket; its response is not kept.
     public class HTTPRequest
     {
-        public HTTPResponse Response { get; internal set; }
+        public HTTPResponse Response { get; }
 
         public HTTPRequestStates State { get; internal set; }
     }
 
     public class HTTPResponse
     {
-        public int StatusCode { get; internal set; }
+        public int StatusCode { get; }
 
-        public string Message { get; internal set; }
+        public string Message { get; }
     }
 }
 
@@ -45,22 +40,13 @@ namespace BestHTTP.Logger
 {
     public enum Loglevels
     {
-        All,
-        Information,
-        Warning,
         Error,
-        Exception,
         None,
     }
 
-    public interface ILogger
+    public class DefaultLogger
     {
-        Loglevels Level { get; set; }
-    }
-
-    internal class DefaultLogger : ILogger
-    {
-        public Loglevels Level { get; set; } = Loglevels.Error;
+        public Loglevels Level { get; set; }
     }
 }
 

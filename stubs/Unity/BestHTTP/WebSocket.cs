@@ -11,20 +11,12 @@ using UnityEngine;
 
 namespace BestHTTP.WebSocket;
 
-public delegate void OnWebSocketMessageDelegate(WebSocket webSocket, string message);
-
-public delegate void OnWebSocketErrorDelegate(WebSocket webSocket, Exception ex);
-
-public delegate void OnWebSocketErrorDescriptionDelegate(WebSocket webSocket, string reason);
-
-public delegate void OnWebSocketClosedDelegate(WebSocket webSocket, UInt16 code, string message);
-
 public class WebSocket
 {
-    public OnWebSocketMessageDelegate OnMessage;
-    public OnWebSocketErrorDelegate OnError;
-    public OnWebSocketErrorDescriptionDelegate OnErrorDesc;
-    public OnWebSocketClosedDelegate OnClosed;
+    public Action<WebSocket, string> OnMessage;
+    public Action<WebSocket, Exception> OnError;
+    public Action<WebSocket, string> OnErrorDesc;
+    public Action<WebSocket, ushort, string> OnClosed;
     private readonly Uri _uri;
     private readonly ClientWebSocket _socket = new ClientWebSocket();
     private bool _closing;

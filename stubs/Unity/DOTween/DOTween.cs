@@ -7,43 +7,47 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening;
 
-public delegate void TweenCallback();
-
 public enum Ease
 {
-    Unset,
-    Linear,
     InCirc,
     OutCirc,
     OutQuad,
 }
 
-public abstract class Tween
+// DOTween's default ease is OutQuad.
+public sealed class Tweener
 {
     internal Object _target;
     internal float _duration, _elapsed;
     internal Action<float> _apply;
     internal Ease _ease = Ease.OutQuad;
-    internal TweenCallback _onComplete;
+    internal Action _onComplete;
+
+    public Tweener SetEase(Ease ease)
+    {
+        _ease = ease;
+        return this;
+    }
+
+    public Tweener OnComplete(Action action)
+    {
+        _onComplete = action;
+        return this;
+    }
 
     internal float Eased(float t) => _ease switch
     {
-        Ease.Linear => t,
         Ease.InCirc => 1 - MathF.Sqrt(1 - t * t),
         Ease.OutCirc => MathF.Sqrt(1 - (t - 1) * (t - 1)),
         _ => t * (2 - t),
     };
 }
 
-public sealed class Tweener : Tween
-{
-}
-
 // Runs the live tweens on a hidden object that survives scene loads.
 internal sealed class TweenRunner : MonoBehaviour
 {
     private static TweenRunner _runner;
-    private static readonly List<Tween> _tweens = new();
+    private static readonly List<Tweener> _tweens = new();
 
     internal static Tweener Add(Object target, float duration, Action<float> apply)
     {
@@ -111,19 +115,4 @@ public static class ShortcutExtensions
     private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 
     private static float Snap(float v, bool snapping) => snapping ? MathF.Round(v) : v;
-}
-
-public static class TweenSettingsExtensions
-{
-    public static T SetEase<T>(this T t, Ease ease) where T : Tween
-    {
-        t._ease = ease;
-        return t;
-    }
-
-    public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-    {
-        t._onComplete = action;
-        return t;
-    }
 }

@@ -6,13 +6,11 @@ namespace Facebook.Unity;
 
 public delegate void InitDelegate();
 
-public delegate void HideUnityDelegate(bool isUnityShown);
-
 public static class FB
 {
     public static bool IsInitialized { get; internal set; }
 
-    public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+    public static void Init(InitDelegate onInitComplete = null, System.Action<bool> onHideUnity = null)
     {
         Engine.Post(() =>
         {

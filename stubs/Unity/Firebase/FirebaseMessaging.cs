@@ -13,7 +13,7 @@ namespace Firebase.Messaging
             Token = token;
         }
 
-        public string Token { get; private set; }
+        public string Token { get; }
     }
 
     public static class FirebaseMessaging
@@ -24,20 +24,9 @@ namespace Firebase.Messaging
 
         public static Task RequestPermissionAsync()
         {
-            if (_token == null)
-            {
-                _token = Guid.NewGuid().ToString("N");
-            }
-
+            _token ??= Guid.NewGuid().ToString("N");
             string token = _token;
-            Engine.Post(() =>
-            {
-                var handler = TokenReceived;
-                if (handler != null)
-                {
-                    handler(null, new TokenReceivedEventArgs(token));
-                }
-            });
+            Engine.Post(() => TokenReceived?.Invoke(null, new TokenReceivedEventArgs(token)));
             return Task.CompletedTask;
         }
     }

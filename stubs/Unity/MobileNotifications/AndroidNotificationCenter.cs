@@ -7,26 +7,19 @@ namespace Unity.Notifications.Android
 
     public enum Importance
     {
-        None = 0,
         Low = 2,
         Default = 3,
-        High = 4,
     }
 
+    // Off-device a channel is known by its id alone.
     public struct AndroidNotificationChannel
     {
         public AndroidNotificationChannel(string id, string name, string description, Importance importance)
         {
             Id = id;
-            Name = name;
-            Description = description;
-            Importance = importance;
         }
 
-        public string Id { get; set; }
-        public string Name { get; set; }
-        public string Description { get; set; }
-        public Importance Importance { get; set; }
+        public string Id { get; }
     }
 
     public struct AndroidNotification
@@ -41,29 +34,28 @@ namespace Unity.Notifications.Android
 
     public class AndroidNotificationIntentData
     {
-        public int Id { get; set; }
-        public string Channel { get; set; }
-        public AndroidNotification Notification { get; set; }
+        public int Id { get; }
+        public AndroidNotification Notification { get; }
     }
 
     public static class AndroidNotificationCenter
     {
-        private static readonly Dictionary<string, AndroidNotificationChannel> _channels = new Dictionary<string, AndroidNotificationChannel>();
-        private static readonly Dictionary<int, AndroidNotificationIntentData> _scheduled = new Dictionary<int, AndroidNotificationIntentData>();
+        private static readonly HashSet<string> _channels = new HashSet<string>();
+        private static readonly Dictionary<int, AndroidNotification> _scheduled = new Dictionary<int, AndroidNotification>();
 
         public static void RegisterNotificationChannel(AndroidNotificationChannel channel)
         {
-            _channels[channel.Id] = channel;
+            _channels.Add(channel.Id);
         }
 
         public static void SendNotificationWithExplicitID(AndroidNotification notification, string channelId, int id)
         {
-            if (!_channels.ContainsKey(channelId))
+            if (!_channels.Contains(channelId))
             {
                 throw new InvalidOperationException("Notification channel is not registered: " + channelId);
             }
 
-            _scheduled[id] = new AndroidNotificationIntentData { Id = id, Channel = channelId, Notification = notification };
+            _scheduled[id] = notification;
         }
 
         public static void CancelScheduledNotification(int id)

@@ -25,11 +25,10 @@ public class UIScrollView : MonoBehaviour
     public void MoveRelative(Vector3 relative) => transform.localPosition += relative;
 }
 
-// Reposition places the active children row by row (maxPerLine to a row, 0 for one row); repositionNow does it on the next Update.
+// Reposition places the active children in a row, cellWidth apart; repositionNow does it on the next Update.
 public class UIGrid : MonoBehaviour
 {
-    public float cellWidth = 200, cellHeight = 200;
-    public int maxPerLine;
+    public float cellWidth = 200;
     public bool repositionNow;
 
     public void Reposition()
@@ -38,11 +37,8 @@ public class UIGrid : MonoBehaviour
         int i = 0;
         foreach (Transform child in transform)
         {
-            if (!child.gameObject.activeSelf)
-                continue;
-            int x = maxPerLine > 0 ? i % maxPerLine : i, y = maxPerLine > 0 ? i / maxPerLine : 0;
-            child.localPosition = new Vector3(x * cellWidth, -y * cellHeight, child.localPosition.z);
-            i++;
+            if (child.gameObject.activeSelf)
+                child.localPosition = new Vector3(i++ * cellWidth, 0, child.localPosition.z);
         }
     }
 
@@ -61,17 +57,12 @@ public class UITable : UIGrid
 // The target counts as centred at once (no spring runs): onCenter, then onFinished.
 public class UICenterOnChild : MonoBehaviour
 {
-    public delegate void OnCenterCallback(GameObject centeredObject);
-
-    public OnCenterCallback onCenter;
+    public Action<GameObject> onCenter;
     public Action onFinished;
-
-    public GameObject centeredObject { get; private set; }
 
     public void CenterOn(Transform target)
     {
-        centeredObject = target.gameObject;
-        onCenter?.Invoke(centeredObject);
+        onCenter?.Invoke(target.gameObject);
         onFinished?.Invoke();
     }
 }

@@ -91,9 +91,7 @@ public class EventDelegate
 // NGUI raises onClick with the clicked object; no input device exists here, so Click (the stand-in's own) is the tap.
 public class UICamera : MonoBehaviour
 {
-    public delegate void VoidDelegate(GameObject go);
-
-    public static VoidDelegate onClick;
+    public static Action<GameObject> onClick;
 
     public static void Click(GameObject go) => onClick?.Invoke(go);
 }

@@ -16,27 +16,18 @@ public class AudioClip : Object
 
 public class Sprite : Object
 {
-    internal Texture2D _texture;
     internal Rect _rect;
-    internal Vector2 _pivot;
 
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-    {
-        return new Sprite { _texture = texture, _rect = rect, _pivot = pivot, name = texture?.name };
-    }
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { _rect = rect, name = texture?.name };
 }
 
 public class Texture2D : Object
 {
-    // RGB24, the one format used: 3 bytes a pixel, rows from the bottom.
-    private readonly byte[] _pixels = new byte[0];
-
     public Texture2D(int width, int height, TextureFormat format, bool mipChain)
     {
         if (width <= 0 || height <= 0 || width > SystemInfo.maxTextureSize || height > SystemInfo.maxTextureSize)
             throw new ArgumentException("Texture has out of range width / height");
         (this.width, this.height) = (width, height);
-        _pixels = new byte[width * height * 3];
     }
 
     // A blank placeholder for missing art.
@@ -47,18 +38,9 @@ public class Texture2D : Object
     public int width { get; }
     public int height { get; }
 
-    // No renderer exists: the screen is Screen.width x Screen.height of black, and the part of `source` on it is copied.
+    // No renderer exists: the screen is black, as a new texture is, so there is nothing to copy.
     public void ReadPixels(Rect source, int destX, int destY)
     {
-        for (int y = 0; y < (int)source.height; y++)
-        {
-            for (int x = 0; x < (int)source.width; x++)
-            {
-                int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
-                if (sx >= 0 && sy >= 0 && sx < Screen.width && sy < Screen.height && dx >= 0 && dy >= 0 && dx < width && dy < height)
-                    Array.Clear(_pixels, (dy * width + dx) * 3, 3);
-            }
-        }
     }
 
     // Unity uploads the pixels to the GPU here; there is none.
@@ -69,19 +51,11 @@ public class Texture2D : Object
 
 public class AssetBundle : Object
 {
-    // Objects loaded from the bundle, destroyed by Unload(true).
-    internal readonly List<Object> _loaded = new();
-
     // A bundle of the file's name, holding no assets; null when there is no such file.
     public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
 
-    public void Unload(bool unloadAllLoadedObjects)
-    {
-        if (unloadAllLoadedObjects)
-            _loaded.ForEach(Engine.DestroyNow);
-        _loaded.Clear();
-        Engine.DestroyNow(this);
-    }
+    // No assets were loaded from it, so only the bundle goes.
+    public void Unload(bool unloadAllLoadedObjects) => Engine.DestroyNow(this);
 }
 
 // Keeps the parameters it is given; no animation is played.

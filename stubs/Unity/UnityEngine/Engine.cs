@@ -51,7 +51,6 @@ public static class Engine
         SceneManager.Reset();
         Application.Reset();
         Screen.Reset();
-        PlayerPrefs.Reload();
         Resources.Reset();
         Facebook.Unity.FB.IsInitialized = false;
     }
@@ -127,11 +126,11 @@ public static class Engine
     internal static float realtime => fixedStep.HasValue ? Time.unscaledTime : (float)(Time._time + _clock.Elapsed.TotalSeconds - _lastTick);
 
     // See SceneManager.LoadScene.
-    internal static void LoadScene(string name, int index)
+    internal static void LoadScene(string name)
     {
         Action load = () =>
         {
-            SceneManager.Activate(name, index);
+            SceneManager.Activate(name);
             foreach (var go in _objects.ToArray())
             {
                 if (go.transform._parent == null && !go._keep)

@@ -14,23 +14,19 @@ public enum RuntimePlatform
 public enum NetworkReachability
 {
     NotReachable,
-    ReachableViaCarrierDataNetwork,
-    ReachableViaLocalAreaNetwork,
+    ReachableViaLocalAreaNetwork = 2,
 }
 
 public enum DeviceType
 {
-    Unknown,
-    Handheld,
-    Console,
-    Desktop,
+    Handheld = 1,
+    Desktop = 3,
 }
 
 public enum NPOTSupport
 {
     None,
-    Restricted,
-    Full,
+    Full = 2,
 }
 
 public enum TextureFormat
@@ -41,8 +37,7 @@ public enum TextureFormat
 public enum LogType
 {
     Error,
-    Assert,
-    Warning,
+    Warning = 2,
     Log,
     Exception,
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine;
 
@@ -56,15 +57,7 @@ public sealed class GameObject : Object
         return c;
     }
 
-    public T GetComponent<T>()
-    {
-        foreach (var c in _components)
-        {
-            if (c is T t)
-                return t;
-        }
-        return default;
-    }
+    public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
 
     internal Component GetComponent(Type type) => _components.Find(type.IsInstanceOfType);
 
@@ -205,8 +198,6 @@ public class Transform : Component, IEnumerable
         _parent = parent;
         parent?._children.Add(this);
     }
-
-    public Transform GetChild(int index) => _children[index];
 
     public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 

@@ -2,26 +2,19 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace UnityEngine;
 
 // Every change is written through at once; the file is read again whenever persistentDataPath changes.
 public static class PlayerPrefs
 {
-    private static readonly JsonSerializerOptions _options = new JsonSerializerOptions
-    {
-        IncludeFields = true,
-        WriteIndented = true,
-        NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
-    };
+    private static readonly JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
     private static Store _store;
     private static string _loadedFrom;
 
     private sealed class Store
     {
         public Dictionary<string, int> ints = new();
-        public Dictionary<string, float> floats = new();
         public Dictionary<string, string> strings = new();
     }
 
@@ -43,26 +36,13 @@ public static class PlayerPrefs
 
     public static int GetInt(string key, int defaultValue = 0) => store.ints.TryGetValue(key, out var v) ? v : defaultValue;
 
-    public static float GetFloat(string key, float defaultValue = 0) => store.floats.TryGetValue(key, out var v) ? v : defaultValue;
-
     public static string GetString(string key, string defaultValue = "") => store.strings.TryGetValue(key, out var v) ? v : defaultValue;
 
     public static void SetInt(string key, int value) => Set(key, s => s.ints[key] = value);
 
-    public static void SetFloat(string key, float value) => Set(key, s => s.floats[key] = value);
-
     public static void SetString(string key, string value) => Set(key, s => s.strings[key] = value);
 
-    public static bool HasKey(string key) => store.ints.ContainsKey(key) || _store.floats.ContainsKey(key) || _store.strings.ContainsKey(key);
-
-    public static void DeleteKey(string key) => Set(key, null);
-
-    public static void DeleteAll()
-    {
-        _store = new Store();
-        _loadedFrom = file;
-        Save();
-    }
+    public static bool HasKey(string key) => store.ints.ContainsKey(key) || _store.strings.ContainsKey(key);
 
     public static void Save()
     {
@@ -73,16 +53,13 @@ public static class PlayerPrefs
         File.WriteAllText(_loadedFrom, JsonSerializer.Serialize(s, _options));
     }
 
-    internal static void Reload() => _store = null;
-
-    // A key holds one kind of value: setting it removes the others.
+    // A key holds one kind of value: setting it removes the other.
     private static void Set(string key, System.Action<Store> set)
     {
         var s = store;
         s.ints.Remove(key);
-        s.floats.Remove(key);
         s.strings.Remove(key);
-        set?.Invoke(s);
+        set(s);
         Save();
     }
 }

@@ -68,11 +68,10 @@ public static class Resources
         }
     }
 
-    public static T Load<T>(string path) where T : Object
-    {
-        var asset = Load(path);
-        return asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)go.GetComponent(typeof(T)) : asset as T;
-    }
+    public static T Load<T>(string path) where T : Object => As(Load(path), typeof(T)) as T;
+
+    // A prefab asked for as a component type is its root's component.
+    private static Object As(Object asset, Type t) => asset is GameObject go && typeof(Component).IsAssignableFrom(t) ? go.GetComponent(t) : asset;
 
     // A reference kept to an asset of before reads as destroyed, so it is loaded again.
     internal static void Reset()
@@ -164,10 +163,7 @@ public static class Resources
             return parts.Length > 1 ? go.GetComponent(FindType(parts[1])) : t == typeof(GameObject) ? go : go.GetComponent(t);
         }
         if (s.StartsWith("asset:"))
-        {
-            var asset = Load(s.Substring(6));
-            return asset is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : asset;
-        }
+            return As(Load(s.Substring(6)), t);
         string key = "placeholder " + t.FullName + ":" + s;
         if (!_cache.TryGetValue(key, out var placeholder))
         {

@@ -56,7 +56,7 @@ public static class SleepTimeout
 }
 
 // Facts of the machine this runs on. There is no graphics device: the graphics facts describe the stand-in renderer,
-// whose one render target is the blank screen that Texture2D.ReadPixels copies.
+// whose one render target is a black screen.
 public static class SystemInfo
 {
     public static string operatingSystem => RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : "");

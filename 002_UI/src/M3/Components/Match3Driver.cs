@@ -103,7 +103,7 @@ namespace M3.Components
             }
             _path.Add(cell);
             ShowTrail(_path);
-            if (_path.Count >= Field.MinMoveLength)
+            if (_field.IsMove(_path))
             {
                 OnMove.Fire(_path.Clone());
             }

@@ -69,13 +69,12 @@ namespace Model.Impl
 
         public IEnumerator UpdateConfig()
         {
-            yield return _model.communicator.SendMessage("config.get", "client.config.get", null, x =>
+            return _model.communicator.Load<Values>("config.get", null, values =>
             {
-                var values = x.To<Values>();
                 battle = values.battle;
                 chest = values.chest;
                 startEpicUnits = values.startEpicUnits;
-            }, null, 15.0);
+            });
         }
 
         private class Values
@@ -111,8 +110,7 @@ namespace Model.Impl
 
         public string GetValue(string key, string defaultValue)
         {
-            string value;
-            return _values.TryGetValue(key, out value) ? value : defaultValue;
+            return _values.GetValueOrDefault(key, defaultValue);
         }
 
         /// <summary>
@@ -126,11 +124,11 @@ namespace Model.Impl
 
         public IEnumerator UpdateUserSettings()
         {
-            yield return _communicator.SendMessage("user.settings.get", "client.user.settings.get", null, x =>
+            return _communicator.Load<Dictionary<string, string>>("user.settings.get", null, x =>
             {
-                foreach (var pair in x.To<Dictionary<string, string>>())
+                foreach (var pair in x)
                     _values[pair.Key] = pair.Value;
-            }, null, 15.0);
+            });
         }
     }
 
@@ -140,27 +138,21 @@ namespace Model.Impl
     /// </summary>
     public class LocalizationController : ILocalizationController
     {
-        private readonly IUserProfileController _profileController;
         private readonly ICommunicator _communicator;
 
         public LocalizationController(IUserProfileController profileController, ICommunicator communicator)
         {
-            _profileController = profileController;
             _communicator = communicator;
         }
 
         public string currentLocaleId
         {
-            get { return Locale.currentLocale != null ? Locale.currentLocale.locale : CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
+            get { return Locale.currentLocale?.locale ?? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
         }
 
         public IEnumerator Init()
         {
-            yield return _communicator.SendMessage("locale.get", "client.locale.get", new {locale = currentLocaleId}, x =>
-            {
-                var texts = x.To<Texts>();
-                Locale.Switch(texts.locale, texts.texts);
-            }, null, 15.0);
+            return _communicator.Load<Texts>("locale.get", new {locale = currentLocaleId}, x => Locale.Switch(x.locale, x.texts));
         }
 
         private class Texts

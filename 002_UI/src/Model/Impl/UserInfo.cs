@@ -10,12 +10,8 @@ namespace Model.Impl
     public static class UserInfo
     {
         private static readonly Stored _info = new Stored();
-        private static string _context;
 
-        public static string Context
-        {
-            set { _context = value; }
-        }
+        public static string Context { private get; set; }
 
         public static IUserInfo Info
         {
@@ -44,7 +40,7 @@ namespace Model.Impl
 
         private static string Key(string name)
         {
-            return "user." + _context + "." + name;
+            return "user." + Context + "." + name;
         }
 
         private class Stored : IUserInfo

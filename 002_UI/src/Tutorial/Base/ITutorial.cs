@@ -10,10 +10,7 @@ namespace Tutorial.Base
         string tutorialName { get; }
         bool isNotCompleted { get; }
         bool substituteTutorialsWithLowerPriority { get; }
-        bool allowRecurring { get; }
         bool urgentStart { get; }
-        bool skippableFromDebugMenu { get; }
-        bool isFirstStageTutorial { get; }
         int priority { get; }
 
         /// <summary>

@@ -10,31 +10,24 @@ namespace Tutorial.Base
     public interface ITutorialView
     {
         MonoBehaviour behaviour { get; }
-        bool isWorking { get; }
         void ActivateClickBlocker();
         void DeactivateClickBlocker();
         void ActivateBlackout();
         void DeactivateBlackout();
         void AllocateArrow(string arrowName, string arrowTemplate = null);
         void ShowArrow(string arrowName);
-        void SetArrowRotation(string arrowName, float angle);
         void ShowArrow(string arrowName, Transform pointerPosition, float angle, float distanceFromCenter);
         void HideArrow(string arrowName);
         void FreeArrow(string arrowName);
         void AllocateHint(string hintName, string hintTemplate = null);
         void SetHintTextAndShow(string hintName, string hintText, IDictionary<string, object> parameters = null);
-        void SetHintPosition(string hintName, Transform hintPosition);
         void ShowHint(string hintName);
         void ShowHint(string hintName, Transform hintPosition);
         void HideHint(string hintName);
         void FreeHint(string hintName);
-        void SetAnimationTrigger(string triggerName);
-        void ResetAnimationTrigger(string triggerName);
         void StartHighlight(TutorialObject objectToHighlight);
         void StopHighlight(TutorialObject objectToStopHighlight);
         void StopAllHighlights();
-        Transform GetArrowTransform(string arrowName);
-        void Shutdown();
     }
 
     /// <summary>
@@ -45,9 +38,6 @@ namespace Tutorial.Base
         ITutorialView view { get; }
         ICompositeOfAnimations actionPlayer { get; }
         TutorialObject GetTutorialObject(string objectName);
-        IEnumerable<TutorialObject> GetTutorialObjects(string objectName);
-        ITutorialSystem tutorialSystemData { get; }
         void Shutdown();
-        bool isRunning { get; }
     }
 }

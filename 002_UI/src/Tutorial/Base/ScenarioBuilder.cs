@@ -108,14 +108,13 @@ namespace Tutorial.Base
                 TutorialEvents.OnEvent -= check;
             }
 
-            if (onTriggered != null && fired)
+            if (fired)
             {
-                onTriggered();
-            }
-
-            if (stepId != null && fired)
-            {
-                Post(string.Format(stepId, scenario.run));
+                onTriggered?.Invoke();
+                if (stepId != null)
+                {
+                    Post(string.Format(stepId, scenario.run));
+                }
             }
         }
 
@@ -130,10 +129,7 @@ namespace Tutorial.Base
         {
             var target = Find(s, objectName);
             change(target);
-            if (onObject != null)
-            {
-                onObject(target);
-            }
+            onObject?.Invoke(target);
         }
     }
 }

@@ -61,8 +61,7 @@ namespace Tutorial.Base
 
         public static object Last(string eventName)
         {
-            object arg;
-            return _last.TryGetValue(eventName, out arg) ? arg : null;
+            return _last.GetValueOrDefault(eventName);
         }
     }
 }

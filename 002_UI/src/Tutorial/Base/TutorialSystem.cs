@@ -157,11 +157,7 @@ namespace Tutorial.Base
         {
             StopScenario();
             _pended.Clear();
-            if (_context != null)
-            {
-                _context.Shutdown();
-            }
-
+            _context?.Shutdown();
             _context = null;
         }
 
@@ -179,16 +175,12 @@ namespace Tutorial.Base
 
         private bool MayRun(ITutorial tutorial)
         {
-            int runs;
-            _runs.TryGetValue(tutorial, out runs);
-            return tutorial.globalStepLimit < 0 || runs < tutorial.globalStepLimit;
+            return tutorial.globalStepLimit < 0 || _runs.GetValueOrDefault(tutorial) < tutorial.globalStepLimit;
         }
 
         private void Play(ITutorial tutorial)
         {
-            int runs;
-            _runs.TryGetValue(tutorial, out runs);
-            _runs[tutorial] = ++runs;
+            var runs = _runs[tutorial] = _runs.GetValueOrDefault(tutorial) + 1;
             _playing = tutorial;
             _scenario = new Scenario(_context, this, runs);
             TutorialLog.Write("[TS] start {0}, run {1}", tutorial, runs);
@@ -200,11 +192,7 @@ namespace Tutorial.Base
 
         private void StopScenario()
         {
-            if (_scenario != null)
-            {
-                _scenario.Stop();
-            }
-
+            _scenario?.Stop();
             _scenario = null;
             _playing = null;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using Tutorial.Base;
 using Tutorial.Base.Conditions;
@@ -8,98 +9,68 @@ using UI.Lobby;
 namespace Tutorial.Battle
 {
     /// <summary>
-    /// Shows red mana on the choose-row cards that cost more than the current mana.
+    /// A step that does its part at once.
     /// </summary>
-    public class SetRedManaOnCards : TutorialStep
+    public class TutorialAction(Action<ITutorialExecutionContext> act) : TutorialStep
     {
         protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
         {
-            TutorialBattle.current.SetRedManaOnCards();
+            act(executionContext);
             yield break;
         }
     }
+
+    /// <summary>
+    /// Shows red mana on the choose-row cards that cost more than the current mana.
+    /// </summary>
+    public class SetRedManaOnCards() : TutorialAction(x => TutorialBattle.current.SetRedManaOnCards());
 
     /// <summary>
     /// Sets the player's shown mana value.
     /// </summary>
-    public class SetManaValue(int mana, bool animate) : TutorialStep
-    {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            TutorialBattle.current.SetManaValue(mana, animate);
-            yield break;
-        }
-    }
+    public class SetManaValue(int mana, bool animate) : TutorialAction(x => TutorialBattle.current.SetManaValue(mana, animate));
 
     /// <summary>
     /// Highlights the first named card slot whose card can be chosen now.
     /// </summary>
-    public class HiliteFirstCardToChoose(params string[] cardSlotObjectNames) : TutorialStep
+    public class HiliteFirstCardToChoose(params string[] cardSlotObjectNames) : TutorialAction(x =>
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        var index = TutorialBattle.firstCardToChoose;
+        if (index >= 0)
         {
-            var index = TutorialBattle.firstCardToChoose;
-            if (index >= 0)
-            {
-                executionContext.view.StartHighlight(executionContext.GetTutorialObject(cardSlotObjectNames[index]));
-            }
-
-            yield break;
+            x.view.StartHighlight(x.GetTutorialObject(cardSlotObjectNames[index]));
         }
-    }
+    });
 
     /// <summary>
     /// Shows the arrow at the anchor of the same index as the card HiliteFirstCardToChoose picked.
     /// </summary>
     public class PositionArrowOnFirstCardToChoose(float angle, string arrowName, params string[] arrowAnchorObjectNames)
-        : TutorialStep
-    {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        : TutorialAction(x =>
         {
             var index = TutorialBattle.firstCardToChoose;
             if (index >= 0)
             {
-                var anchor = executionContext.GetTutorialObject(arrowAnchorObjectNames[index]);
-                executionContext.view.ShowArrow(arrowName, anchor.transform, angle, 0);
+                x.view.ShowArrow(arrowName, x.GetTutorialObject(arrowAnchorObjectNames[index]).transform, angle, 0);
             }
+        });
 
-            yield break;
-        }
-    }
-
-    public class StopAllHighlights : TutorialStep
-    {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            executionContext.view.StopAllHighlights();
-            yield break;
-        }
-    }
+    public class StopAllHighlights() : TutorialAction(x => x.view.StopAllHighlights());
 
     /// <summary>
     /// Shows or hides the object that the named tutorial object stands in for.
     /// </summary>
-    public class ActivateProxiedObject(string objectName, bool active) : TutorialStep
+    public class ActivateProxiedObject(string objectName, bool active) : TutorialAction(x =>
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            var proxy = executionContext.GetTutorialObject(objectName);
-            (proxy.proxiedObject ? proxy.proxiedObject : proxy.gameObject).SetActive(active);
-            yield break;
-        }
-    }
+        var proxy = x.GetTutorialObject(objectName);
+        (proxy.proxiedObject ? proxy.proxiedObject : proxy.gameObject).SetActive(active);
+    });
 
     /// <summary>
     /// Blocks every match-3 field cell except those of the named battle tutorial hint.
     /// </summary>
-    public class BlockMatch3FielsToMove(string battleHintName, float value) : TutorialStep
-    {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            TutorialBattle.current.BlockMatch3Field(battleHintName, value);
-            yield break;
-        }
-    }
+    public class BlockMatch3FielsToMove(string battleHintName, float value)
+        : TutorialAction(x => TutorialBattle.current.BlockMatch3Field(battleHintName, value));
 
     /// <summary>
     /// Met while the player is on a losing streak.
@@ -130,26 +101,15 @@ namespace Tutorial.Battle
     /// <summary>
     /// Scrolls the collection page so that the card (tutorial object "collection.card.{unit id}") is at its start.
     /// </summary>
-    public class ScrollToCardThatCanBeCrafted : TutorialStep
+    public class ScrollToCardThatCanBeCrafted() : TutorialAction(x =>
     {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            var scrollView = CollectionPage.screen.collectionsController.GetCurrentPage().scrollView;
-            scrollView.ResetPosition();
-            var card = CollectionPage.Card(executionContext).transform.localPosition;
-            scrollView.MoveRelative(new UnityEngine.Vector3(-card.x, -card.y, 0));
-            yield break;
-        }
-    }
+        var scrollView = CollectionPage.screen.collectionsController.GetCurrentPage().scrollView;
+        scrollView.ResetPosition();
+        var card = CollectionPage.Card(x).transform.localPosition;
+        scrollView.MoveRelative(new UnityEngine.Vector3(-card.x, -card.y, 0));
+    });
 
-    public class HighlightCardThatCanBeCrafted : TutorialStep
-    {
-        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
-        {
-            executionContext.view.StartHighlight(CollectionPage.Card(executionContext));
-            yield break;
-        }
-    }
+    public class HighlightCardThatCanBeCrafted() : TutorialAction(x => x.view.StartHighlight(CollectionPage.Card(x)));
 
     internal static class CollectionPage
     {

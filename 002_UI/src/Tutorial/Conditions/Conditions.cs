@@ -10,22 +10,12 @@ namespace Tutorial.Conditions
     /// <summary>
     /// Met when no match-3 game window is open except the allowed types.
     /// </summary>
-    public class ConflictsWithM3Windows : ITutorialCondition
+    public class ConflictsWithM3Windows(EWindowType[] allowedWindows) : ITutorialCondition
     {
-        private readonly EWindowType[] _allowedWindows;
-
-        private ConflictsWithM3Windows(EWindowType[] allowedWindows)
-        {
-            _allowedWindows = allowedWindows;
-        }
-
-        public static ConflictsWithM3Windows AllWindowsExcept(params EWindowType[] allowedWindows)
-        {
-            return new ConflictsWithM3Windows(allowedWindows);
-        }
+        public static ConflictsWithM3Windows AllWindowsExcept(params EWindowType[] allowedWindows) => new(allowedWindows);
 
         public bool IsMet() =>
-            WinManager.instance.windows.All(x => _allowedWindows.Contains((EWindowType)x.info.windowType.value));
+            WinManager.instance.windows.All(x => allowedWindows.Contains((EWindowType)x.info.windowType.value));
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace Tutorial.DeckEditionTutorial
 {
     /// <summary>
     /// While a deck card is highlighted, lets it accept only a short tap (add or remove) or only a long tap (card
-    /// info); the other two restore normal input. The deck edition window asks AcceptsTap before it acts on a tap.
+    /// info); the other two restore normal input. AcceptsTap tells whether a tap on a card is to be acted on.
     /// </summary>
     public static class DeckEditionModeTutorial
     {
@@ -18,8 +18,7 @@ namespace Tutorial.DeckEditionTutorial
 
         public static bool AcceptsTap(GameObject card, bool longTap)
         {
-            bool longTapOnly;
-            return !_longTapOnly.TryGetValue(card, out longTapOnly) || longTapOnly == longTap;
+            return !_longTapOnly.TryGetValue(card, out var longTapOnly) || longTapOnly == longTap;
         }
 
         public static void EnableShortTapTutorialModeForCard(TutorialObject card)
@@ -56,8 +55,7 @@ namespace Tutorial.DeckEditionTutorial
     public class CardAddedTrigger() : TutorialEventTrigger(TutorialEvents.DeckCardAdded);
 
     /// <summary>
-    /// Holds once the open deck edition window has finished starting (it raises TutorialEvents.DeckEditionStarted
-    /// with its info).
+    /// Holds once TutorialEvents.DeckEditionStarted has been raised with the open deck edition window's info.
     /// </summary>
     public class TriggerDeckEditionStarted() : TutorialStateTrigger(() =>
         DeckEdition.window != null &&

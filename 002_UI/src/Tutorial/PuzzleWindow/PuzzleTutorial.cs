@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using NorleTia;
-using Tutorial.Base;
 
 namespace Tutorial.PuzzleWindow
 {
@@ -17,14 +16,7 @@ namespace Tutorial.PuzzleWindow
         /// </summary>
         public static void SyncWithTutorial(Action openListWindow)
         {
-            if (Main.Game.GetModel().tutorialSystem.IsTutorialPlayedNow(TRAINING))
-            {
-                CoroutineHelper.Start(OpenAfterTraining(openListWindow));
-            }
-            else
-            {
-                openListWindow();
-            }
+            CoroutineHelper.Start(OpenAfterTraining(openListWindow));
         }
 
         /// <summary>

@@ -13,13 +13,6 @@ namespace UI.Puzzles
         public PuzzleListWindowInfo(IPuzzlesCollection puzzles, IPuzzleController puzzleController, ICatalog catalog)
             : base((M3WindowType)EWindowType.PuzzleList)
         {
-            this.puzzles = puzzles;
-            this.puzzleController = puzzleController;
-            this.catalog = catalog;
         }
-
-        public IPuzzlesCollection puzzles { get; }
-        public IPuzzleController puzzleController { get; }
-        public ICatalog catalog { get; }
     }
 }

@@ -133,17 +133,17 @@ namespace jsonrpc.v2
         private void Post(string method, object parameters, int? id)
         {
             var message = new Dictionary<string, object> { { "jsonrpc", "2.0" }, { "method", method } };
-            var type = parameters != null ? parameters.GetType() : null;
-            if (type != null)
+            if (parameters != null)
             {
                 // A pt value goes as positional params, [value].
+                var type = parameters.GetType();
                 message["params"] = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(pt<>)
                     ? new[] { type.GetProperty("value").GetValue(parameters) }
                     : parameters;
             }
             if (id.HasValue)
                 message["id"] = id.Value;
-            var identity = auth != null ? auth() : null;
+            var identity = auth?.Invoke();
             if (identity != null)
                 message["auth"] = identity;
             try
@@ -259,11 +259,6 @@ namespace jsonrpc.v2
         public T To<T>()
         {
             return _element.Deserialize<T>(MiniJsonFormatter.options);
-        }
-
-        public override string ToString()
-        {
-            return _element.ValueKind == JsonValueKind.Undefined ? "" : _element.GetRawText();
         }
     }
 }

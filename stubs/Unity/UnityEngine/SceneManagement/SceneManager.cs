@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes are not written; loading one makes a new scene that
 // the builder the host registered (Engine.RegisterScene) fills.
-using System;
-
 namespace UnityEngine.SceneManagement;
 
 public struct Scene
@@ -10,8 +8,6 @@ public struct Scene
 
     public string name => _data?.name;
 
-    public int buildIndex => _data?.buildIndex ?? -1;
-
     // True once the scene's builder has run, false again once another scene replaces it.
     public bool isLoaded => _data != null && _data.loaded;
 }
@@ -19,7 +15,6 @@ public struct Scene
 internal sealed class SceneData
 {
     public string name;
-    public int buildIndex;
     public bool loaded;
 }
 
@@ -33,25 +28,25 @@ public static class SceneManager
 
     // Destroys every root object not kept by DontDestroyOnLoad, then runs the scene's builder, if any.
     // Inside a frame this happens at the end of the frame, as in Unity; between frames, at once.
-    public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName, Array.IndexOf(Engine.buildScenes ?? new string[0], sceneName));
+    public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
 
     public static void LoadScene(int sceneBuildIndex)
     {
         var scenes = Engine.buildScenes ?? new string[0];
         if (sceneBuildIndex >= 0 && sceneBuildIndex < scenes.Length)
-            Engine.LoadScene(scenes[sceneBuildIndex], sceneBuildIndex);
+            Engine.LoadScene(scenes[sceneBuildIndex]);
         else
             Debug.LogError("Cannot load scene: invalid scene build index " + sceneBuildIndex);
     }
 
-    internal static void Activate(string name, int buildIndex)
+    internal static void Activate(string name)
     {
         _active.loaded = false;
-        _active = new SceneData { name = name, buildIndex = buildIndex };
+        _active = new SceneData { name = name };
     }
 
     internal static void Loaded() => _active.loaded = true;
 
     // Before any load: an empty scene, loaded.
-    internal static void Reset() => _active = new SceneData { name = "", buildIndex = -1, loaded = true };
+    internal static void Reset() => _active = new SceneData { name = "", loaded = true };
 }

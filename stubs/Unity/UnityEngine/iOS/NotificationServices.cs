@@ -8,9 +8,6 @@ namespace UnityEngine.iOS
 
     public enum CalendarUnit
     {
-        Era = 2,
-        Year = 4,
-        Month = 8,
         Day = 16,
         Hour = 32,
         Minute = 64,

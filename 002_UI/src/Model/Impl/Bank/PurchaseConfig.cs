@@ -36,8 +36,7 @@ namespace Model.Impl.Bank
 
         public void UpdatePurchaseConfig()
         {
-            CoroutineHelper.Start(_model.communicator.SendMessage("user.bank.get", "client.user.bank.get", null,
-                x => onUpdate.Fire(x.To<Data>().cards.ToList<IBankCard>()), null, 15));
+            CoroutineHelper.Start(_model.communicator.Load<Data>("user.bank.get", null, x => onUpdate.Fire(x.cards.ToList<IBankCard>())));
         }
 
         public void BuyChest(int id)

@@ -14,10 +14,8 @@ namespace Model.Impl.Battle
     {
         private readonly ICommunicator _communicator;
         private readonly ICatalog _catalog;
-        private readonly IUserSettings _userSettings;
         private readonly Queue<object> _events = new Queue<object>();
         private IActiveBattleInfo _activeBattleInfo;
-        private TimerState _timerState;
         private float _timerReceived;
         private float _timerTaken;
 
@@ -25,7 +23,6 @@ namespace Model.Impl.Battle
         {
             _communicator = communicator;
             _catalog = catalog;
-            _userSettings = userSettings;
             _communicator.Subscribe(this);
         }
 
@@ -81,12 +78,17 @@ namespace Model.Impl.Battle
         {
             _communicator.Send("battle.action.beginTurn", new
             {
-                previous = _timerState.ToString(),
+                previous = timerState.ToString(),
                 current = TimerState.Match3.ToString(),
                 timeFromLastTimerAction = Time.time - _timerTaken,
                 timeInQueue = _timerTaken - _timerReceived
             });
         }
+
+        /// <summary>
+        /// The local user's state in the last timers taken.
+        /// </summary>
+        public TimerState timerState { get; private set; }
 
         public void SendUserIsActive()
         {
@@ -108,7 +110,7 @@ namespace Model.Impl.Battle
             {
                 _timerTaken = Time.time;
                 _timerReceived = timers.received;
-                _timerState = timers.timers.Find(x => x.userId == userId)?.state ?? TimerState.Disabled;
+                timerState = timers.timers.Find(x => x.userId == userId)?.state ?? TimerState.Disabled;
             }
             return e;
         }

@@ -34,16 +34,15 @@ namespace Model.Impl.Catalog
         /// </summary>
         public IEnumerator UpdateCatalog()
         {
-            yield return _model.communicator.SendMessage("catalog.get", "client.catalog.get", null, x =>
+            return _model.communicator.Load<Data>("catalog.get", null, data =>
             {
-                var data = x.To<Data>();
                 units = data.units;
                 arenas = data.arenas;
                 chestPrototypes = data.chestPrototypes;
                 factions = data.factions;
                 puzzlesCollection = new PuzzlesCollection { puzzles = data.puzzles };
                 isReady = true;
-            }, null, 15.0);
+            });
         }
 
         public int GetFactionIndexById(int factionId)

@@ -52,11 +52,11 @@ namespace Model.Impl.Events
 
         public IEnumerator UpdateEvents()
         {
-            yield return _model.communicator.SendMessage("user.events.get", "client.user.events.get", null, x =>
+            return _model.communicator.Load<Changes>("user.events.get", null, x =>
             {
                 _events.Clear();
-                Apply(x.To<Changes>());
-            }, null, 15.0);
+                Apply(x);
+            });
         }
 
         public void RegisterHandler(string kind, Func<IEvent, Event> create)
@@ -78,10 +78,11 @@ namespace Model.Impl.Events
                 try
                 {
                     var known = _events.Find(x => x.id == raw.id);
+                    Func<IEvent, Event> create;
                     if (known != null)
                         known.Update(raw);
-                    else if (_handlers.ContainsKey(raw.kind))
-                        _events.Add(_handlers[raw.kind](raw));
+                    else if (_handlers.TryGetValue(raw.kind, out create))
+                        _events.Add(create(raw));
                     else
                         Log.Warning("Unknown event kind: {0}", raw.kind);
                 }

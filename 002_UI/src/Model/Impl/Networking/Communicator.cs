@@ -123,8 +123,7 @@ namespace Model.Impl.Networking
         {
             var error = method + ": no answer";
             Log.Warning(error);
-            if (onError != null)
-                onError(error);
+            onError.Fire(error);
         }
 
         private class Reply

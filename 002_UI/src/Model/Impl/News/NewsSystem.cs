@@ -8,12 +8,9 @@ namespace Model.Impl.News
     /// </summary>
     public class NewsSystem : INewsSystem, INotificationsHandler
     {
-        private readonly ICommunicator _communicator;
-
         public NewsSystem(ICommunicator communicator)
         {
-            _communicator = communicator;
-            _communicator.Subscribe(this);
+            communicator.Subscribe(this);
         }
 
         public INewsAboutUpdate newsAboutUpdate { get; private set; }

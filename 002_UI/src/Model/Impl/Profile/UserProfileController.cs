@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Text.Json;
 using jsonrpc.v2;
 using Model.Profile;
 using NorleTia;
@@ -37,12 +38,12 @@ namespace Model.Impl.Profile
         /// </summary>
         public IEnumerator Init()
         {
-            yield return _model.communicator.SendMessage("user.profile.get", "client.user.profile.get", null, x =>
+            return _model.communicator.Load<Data>("user.profile.get", null, x =>
             {
-                profile = new UserProfile(x.asObject.GetObject("profile"));
-                deckController = new UserDeckController(_model.communicator) { decks = x.To<Decks>().decks };
+                profile = new UserProfile(new JsonObject(x.profile));
+                deckController = new UserDeckController(_model.communicator) { decks = x.decks };
                 isReady = true;
-            }, null, 15.0);
+            });
         }
 
         public void OnNotification(string method, ObjectOrArray parameters, IJsonRpc context)
@@ -50,11 +51,12 @@ namespace Model.Impl.Profile
             if (method == "client.user.profile" && profile != null)
                 ((UserProfile)profile).Update(parameters.asObject.GetObject("profile"));
             if (method == "client.user.decks" && deckController != null)
-                ((UserDeckController)deckController).Update(parameters.To<Decks>().decks);
+                ((UserDeckController)deckController).Update(parameters.To<Data>().decks);
         }
 
-        private class Decks
+        private class Data
         {
+            public JsonElement profile;
             public UserDeck[] decks;
         }
     }
@@ -135,7 +137,7 @@ namespace Model.Impl.Profile
 
         public IUserDeck GetDeckById(int id)
         {
-            return decks.Cast<UserDeck>().FirstOrDefault(x => x.id == id);
+            return decks.FirstOrDefault(x => x.id == id);
         }
 
         public IUserDeck GetCurrentDeck(IUserProfileController profileController)
@@ -189,8 +191,7 @@ namespace Model.Impl.Profile
 
         public void RequestData()
         {
-            CoroutineHelper.Start(_model.communicator.SendMessage("user.puzzles.get", "client.user.puzzles.get", null,
-                x => puzzles = x.To<Data>().puzzles, null, 15));
+            CoroutineHelper.Start(_model.communicator.Load<Data>("user.puzzles.get", null, x => puzzles = x.puzzles));
         }
 
         private class Data

@@ -28,13 +28,10 @@ namespace Tutorial.EventTriggers.Cards
             get
             {
                 var model = Main.Game.GetModel();
-                if (!model.profileController.collectionInfo.isLoaded)
-                {
-                    return null;
-                }
-
-                return model.catalog.factions.FirstOrDefault(x =>
-                    model.profileController.collectionInfo.GetExcessOfUnitsCost(x.id) > 0);
+                var collection = model.profileController.collectionInfo;
+                return collection.isLoaded
+                    ? model.catalog.factions.FirstOrDefault(x => collection.GetExcessOfUnitsCost(x.id) > 0)
+                    : null;
             }
         }
 

@@ -11,9 +11,6 @@ namespace UI.Windows.Common
     {
         public BadConnectionWindowInfo(PingService pingService) : base((M3WindowType)EWindowType.BadConnection)
         {
-            this.pingService = pingService;
         }
-
-        public PingService pingService { get; }
     }
 }

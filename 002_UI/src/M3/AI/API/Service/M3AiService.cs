@@ -134,7 +134,7 @@ namespace M3.AI.API.Service
                 {
                     id = token.id,
                     state = "solved",
-                    path = result.Select(p => new {p.x, p.y}).ToArray(),
+                    path = result,
                     seconds = solveSeconds
                 });
             }

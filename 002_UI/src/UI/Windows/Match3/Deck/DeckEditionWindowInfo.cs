@@ -11,15 +11,9 @@ namespace UI.Windows.Match3.Deck
         public DeckEditionWindowInfo(UserDeckInfo userDeckInfo, bool? isNew = null, int deckId = 0, bool isEdit = false)
             : base((M3WindowType)EWindowType.DeckEdition)
         {
-            this.userDeckInfo = userDeckInfo;
             this.isNew = isNew == true;
-            this.deckId = deckId;
-            this.isEdit = isEdit;
         }
 
-        public UserDeckInfo userDeckInfo { get; }
         public bool isNew { get; }
-        public int deckId { get; }
-        public bool isEdit { get; }
     }
 }

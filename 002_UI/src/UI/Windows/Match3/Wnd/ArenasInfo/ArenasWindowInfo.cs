@@ -11,11 +11,6 @@ namespace UI.Windows.Match3.Wnd.ArenasInfo
     {
         public ArenasWindowInfo(ICatalog catalog, IUserProfile profile) : base((M3WindowType)EWindowType.ArenasInfo)
         {
-            this.catalog = catalog;
-            this.profile = profile;
         }
-
-        public ICatalog catalog { get; }
-        public IUserProfile profile { get; }
     }
 }

@@ -26,11 +26,6 @@ namespace UI.Windows.Match3.Wnd.CardCraft
 
     public class WndCardCraft : Window<WndCardCraftInfo>
     {
-        public static void Show(WndCardCraftInfo info)
-        {
-            WinManager.instance.ShowWindow(info);
-        }
-
         /// <summary>
         /// Crafts the card on the server; onCraftComplete runs once it is done.
         /// </summary>

@@ -15,12 +15,7 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
     {
         public DeckSelectionWindowInfo(UserDeckInfo deckInfo, bool selectToEdit) : base((M3WindowType)EWindowType.DeckSelection)
         {
-            this.deckInfo = deckInfo;
-            this.selectToEdit = selectToEdit;
         }
-
-        public UserDeckInfo deckInfo { get; }
-        public bool selectToEdit { get; }
     }
 
     /// <summary>

@@ -14,21 +14,14 @@ namespace UI.Windows.Match3.Wnd.Disenchant
         public DisenchantWindowInfo(int excessOfUnitsCost, UserCollectionInfo collectionInfo)
             : base((M3WindowType)EWindowType.Disenchant)
         {
-            this.excessOfUnitsCost = excessOfUnitsCost;
             this.collectionInfo = collectionInfo;
         }
 
-        public int excessOfUnitsCost { get; }
         public UserCollectionInfo collectionInfo { get; }
     }
 
     public class DisenchantWindow : Window<DisenchantWindowInfo>
     {
-        public static void Show(DisenchantWindowInfo info)
-        {
-            WinManager.instance.ShowWindow(info);
-        }
-
         /// <summary>
         /// Disenchants the surplus on the server; the collection is then updated.
         /// </summary>

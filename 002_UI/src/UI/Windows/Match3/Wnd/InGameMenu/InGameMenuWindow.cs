@@ -7,10 +7,7 @@ namespace UI.Windows.Match3.Wnd.InGameMenu
     {
         public InGameMenuWindowInfo(IGameModel model) : base((M3WindowType)EWindowType.InGameMenu)
         {
-            this.model = model;
         }
-
-        public IGameModel model { get; }
     }
 
     /// <summary>
@@ -18,9 +15,5 @@ namespace UI.Windows.Match3.Wnd.InGameMenu
     /// </summary>
     public class InGameMenuWindow : Window<InGameMenuWindowInfo>
     {
-        public static void Show(InGameMenuWindowInfo info)
-        {
-            WinManager.instance.ShowWindow(info);
-        }
     }
 }

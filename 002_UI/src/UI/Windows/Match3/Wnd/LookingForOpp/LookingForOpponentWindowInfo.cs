@@ -13,13 +13,11 @@ namespace UI.Windows.Match3.Wnd.LookingForOpp
         public LookingForOpponentWindowInfo(EFaction faction, IBattleRequest request, BattleRequestor requestor, Action onOpponentFound)
             : base((M3WindowType)EWindowType.LookingForOpponent)
         {
-            this.faction = faction;
             this.request = request;
             this.requestor = requestor;
             this.onOpponentFound = onOpponentFound;
         }
 
-        public EFaction faction { get; }
         public IBattleRequest request { get; }
         public BattleRequestor requestor { get; }
         public Action onOpponentFound { get; }

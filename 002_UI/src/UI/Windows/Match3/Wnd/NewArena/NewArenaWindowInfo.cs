@@ -12,18 +12,10 @@ namespace UI.Windows.Match3.Wnd.NewArena
         public NewArenaWindowInfo(IArena arena, ICatalog catalog, Colors[] newColors, IUnitInfo[] arenaUnits, ICommunicator communicator, int eventId)
             : base((M3WindowType)EWindowType.NewArena)
         {
-            this.arena = arena;
-            this.catalog = catalog;
-            this.newColors = newColors;
-            this.arenaUnits = arenaUnits;
             this.communicator = communicator;
             this.eventId = eventId;
         }
 
-        public IArena arena { get; }
-        public ICatalog catalog { get; }
-        public Colors[] newColors { get; }
-        public IUnitInfo[] arenaUnits { get; }
         public ICommunicator communicator { get; }
         public int eventId { get; }
     }

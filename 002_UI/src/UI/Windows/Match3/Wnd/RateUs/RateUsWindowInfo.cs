@@ -14,14 +14,10 @@ namespace UI.Windows.Match3.Wnd.RateUs
         {
             this.communicator = communicator;
             this.eventId = eventId;
-            this.type = type;
-            this.stage = stage;
         }
 
         public ICommunicator communicator { get; }
         public int eventId { get; }
-        public RateUsEvent.Action type { get; }
-        public int stage { get; }
     }
 
     public class RateUsWindow : Window<RateUsWindowInfo>

@@ -8,11 +8,9 @@ namespace UI.Windows.Match3.Wnd.SelectFaction
         public WndSelectFactioninfo(Action<int> onUnitSelected, int[] unitIds) : base((M3WindowType)EWindowType.SelectFaction)
         {
             this.onUnitSelected = onUnitSelected;
-            this.unitIds = unitIds;
         }
 
         public Action<int> onUnitSelected { get; }
-        public int[] unitIds { get; }
     }
 
     /// <summary>
@@ -20,11 +18,6 @@ namespace UI.Windows.Match3.Wnd.SelectFaction
     /// </summary>
     public class WndSelectFaction : Window<WndSelectFactioninfo>
     {
-        public static void Show(WndSelectFactioninfo info)
-        {
-            WinManager.instance.ShowWindow(info);
-        }
-
         public void Select(int unitId)
         {
             info.onUnitSelected.Fire(unitId);
