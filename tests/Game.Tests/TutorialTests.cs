@@ -63,6 +63,9 @@ namespace Game.Tests
             Assert.True(hint.gameObject.activeSelf);
             Assert.Equal(center.transform.position, hint.transform.position);
             Assert.Equal(mana.transform.position, view.GetArrowTransform("defaultArrow").position);
+            view.ShowArrow("defaultArrow", mana.transform, 90, 1); // at 90 degrees, set off to the side of its target
+            Assert.Equal(mana.transform.position.x + 1, view.GetArrowTransform("defaultArrow").position.x, 3);
+            Assert.Equal(mana.transform.position.y, view.GetArrowTransform("defaultArrow").position.y, 3);
             Assert.False(settings.gameObject.activeSelf);
             Assert.Equal("1", model.userSettings.GetValue("tc.explainMana", null));
 

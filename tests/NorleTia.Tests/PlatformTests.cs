@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using NorleTia.Notifications;
 using NorleTia.ObjectState;
 using NorleTia.Social.Facebook;
@@ -28,6 +30,19 @@ namespace NorleTia.Tests
 
             Assert.False(string.IsNullOrEmpty(refreshed));
             Assert.Equal(refreshed, NotificationToken.token);
+
+            // On iOS (the provider is chosen once per process, so its choice is made again here): once permission was
+            // asked, the device token is raised once, as hex.
+            TestEngine.Fresh();
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            typeof(NotificationToken).GetMethod("getProvider", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            var tokens = new List<string>();
+            NotificationToken.tokenRefresh += tokens.Add;
+            Assert.True(NotificationToken.isAvailable);
+            NotificationToken.AskForPermissions();
+            Engine.RunFrames(30);
+            Assert.Equal(new[] { NotificationToken.token }, tokens);
+            Assert.Matches("^([0-9A-F]{2})+$", tokens[0]);
         }
 
         [Fact]

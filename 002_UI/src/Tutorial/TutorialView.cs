@@ -102,9 +102,7 @@ namespace Tutorial {
             var arrow = _arrows[arrowName];
 
             var position = pointerPosition.position;
-            // Mathf.Sin and Mathf.Cos take radians, while SetRotation2D receives the same value as
-            // its angle.
-            var offset = new Vector3(distanceFromCenter * Mathf.Sin(angle), distanceFromCenter * Mathf.Cos(angle));
+            var offset = new Vector3(distanceFromCenter * Mathf.Sin(angle * Mathf.Deg2Rad), distanceFromCenter * Mathf.Cos(angle * Mathf.Deg2Rad));
             arrow.transform.position = position + offset;
             arrow.transform.SetRotation2D(angle);
 

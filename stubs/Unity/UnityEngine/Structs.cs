@@ -95,6 +95,7 @@ public struct Bounds
 
 public static class Mathf
 {
+    public const float Deg2Rad = MathF.PI / 180;
     public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Pow(float f, float p) => MathF.Pow(f, p);
     public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;

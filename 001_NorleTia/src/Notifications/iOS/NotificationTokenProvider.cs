@@ -3,6 +3,7 @@ namespace NorleTia.Notifications.iOS
     using System;
     using NorleTia;
     using UnityEngine;
+    using UnityEngine.iOS;
 
     /// <summary>
     /// Only constructible on the iOS player; the constructor throws anywhere else.
@@ -29,7 +30,7 @@ namespace NorleTia.Notifications.iOS
         }
 
         /// <summary>
-        /// Returns null whether or not permission was asked, so the listener below keeps polling.
+        /// The device token as a hex string; null until permission was asked and the device has one.
         /// </summary>
         private static string GetToken()
         {
@@ -38,15 +39,18 @@ namespace NorleTia.Notifications.iOS
                 return null;
             }
 
-            return null;
+            var token = NotificationServices.deviceToken;
+            return token == null ? null : BitConverter.ToString(token).Replace("-", string.Empty);
         }
 
         private static void Register()
         {
+            NotificationServices.RegisterForNotifications(NotificationType.Alert | NotificationType.Badge | NotificationType.Sound);
+            permissionAsked = true;
         }
 
         /// <summary>
-        /// Persisted in PlayerPrefs, so the flag survives restarts; it is only read here.
+        /// Persisted in PlayerPrefs, so the flag survives restarts.
         /// </summary>
         private static bool permissionAsked
         {

@@ -1,10 +1,12 @@
 // Stand-in for the iOS device's local notifications (UnityEngine.iOS): the scheduled list is kept in memory, and a
-// notification counts as delivered once its fire date has passed.
+// notification counts as delivered once its fire date has passed. A registration gets the device a new token, handed
+// out on the frame loop, as the device answers later.
 namespace UnityEngine.iOS
 {
     using System;
     using System.Collections;
     using System.Collections.Generic;
+    using System.Security.Cryptography;
 
     public enum CalendarUnit
     {
@@ -12,6 +14,15 @@ namespace UnityEngine.iOS
         Hour = 32,
         Minute = 64,
         Week = 8192,
+    }
+
+    [Flags]
+    public enum NotificationType
+    {
+        None = 0,
+        Badge = 1,
+        Sound = 2,
+        Alert = 4,
     }
 
     public sealed class LocalNotification
@@ -31,6 +42,8 @@ namespace UnityEngine.iOS
         private static readonly List<LocalNotification> _scheduled = new List<LocalNotification>();
         private static readonly List<LocalNotification> _delivered = new List<LocalNotification>();
 
+        public static byte[] deviceToken { get; private set; }
+
         public static LocalNotification[] scheduledLocalNotifications
         {
             get
@@ -47,6 +60,12 @@ namespace UnityEngine.iOS
                 Deliver();
                 return _delivered.ToArray();
             }
+        }
+
+        public static void RegisterForNotifications(NotificationType notificationTypes)
+        {
+            var token = RandomNumberGenerator.GetBytes(32);
+            Engine.Post(() => deviceToken = token);
         }
 
         public static void ScheduleLocalNotification(LocalNotification notification)
