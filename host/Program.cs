@@ -54,12 +54,14 @@ namespace Host
         }
 
         /// <summary>
-        /// Registers the scenes; the first is the one this program builds.
+        /// Registers the scenes: the first one here, the others in Scenes.
         /// </summary>
         public static void SetUpScenes()
         {
             Engine.buildScenes = scenes;
             Engine.RegisterScene(scenes[0], BuildFirstScene);
+            Engine.RegisterScene(scenes[1], Scenes.MainMenu);
+            Engine.RegisterScene(scenes[2], Scenes.Battle);
         }
 
         private static void BuildFirstScene()

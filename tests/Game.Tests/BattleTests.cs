@@ -37,7 +37,7 @@ namespace Game.Tests
             var test = TestEngine.MainMenu(data =>
             {
                 var rules = data["battle"];
-                rules["matchSeconds"] = 0.3;
+                rules["matchSeconds"] = 1.0;
                 rules["unitsSeconds"] = 0.5;
                 rules["match3Seconds"] = 1.0;
                 rules["idleSeconds"] = 1.0;
@@ -55,17 +55,17 @@ namespace Game.Tests
         public void G8_BattleStart()
         {
             using var test = TestEngine.MainMenu();
-            var start = new GameObject("start").AddComponent<StartBattleProcess>();
-            start.ModelProvider = start.gameObject.AddComponent<GameModelProvider>();
-            Engine.RunFrame();
-            Action press = () => typeof(StartBattleProcess).GetMethod("StartBattleRequest", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(start, null);
-            press();
+            var button = Tutorial.Base.TutorialObject.GetTutorialObject("tutor.battle.button").gameObject;
+            UICamera.Click(button);
             var box = (WndMessageBox)Manager.windows.Single();
             Assert.Equal("ET_NO_USER_DECKS", box.info.text);
             box.Press(0);
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.decks?.Length > 0, 5));
 
-            press();
+            // The button hides while the request is in progress.
+            UICamera.Click(button);
+            Engine.RunFrame();
+            Assert.False(button.activeSelf);
             Assert.True(Manager.IsWindowOpened(EWindowType.LookingForOpponent));
             Assert.True(Engine.RunUntil(InBattle, 5));
             Assert.False(Manager.IsWindowOpened(EWindowType.LookingForOpponent));
@@ -84,22 +84,10 @@ namespace Game.Tests
                     errors.Add(text);
             };
             Application.logMessageReceived += log;
-            TimerController timers = null;
-            BattleBoards boards = null;
-            Engine.RegisterScene("Battle", () =>
-            {
-                // Built inactive, so that each Awake sees the scene's references.
-                var scene = new GameObject("scene").transform;
-                scene.gameObject.SetActive(false);
-                timers = TestEngine.Build<TimerController>(scene);
-                TestEngine.Build<BattleMatch3Help>(scene, timers._match3Component.Match3Driver);
-                boards = TestEngine.Build<BattleBoards>(scene);
-                boards._userCards = Enumerable.Range(0, 3).Select(_ => TestEngine.Build<UnitCardVisual>(scene)).ToArray();
-                boards._opponentCards = Enumerable.Range(0, 3).Select(_ => TestEngine.Build<UnitCardVisual>(scene)).ToArray();
-                scene.gameObject.SetActive(true);
-            });
-            new BattleRequestor(Model).MakeRequest();
-            Assert.True(Engine.RunUntil(() => InBattle() && timers._match3Component.Match3Driver.isInitialized, 5));
+            UICamera.Click(Tutorial.Base.TutorialObject.GetTutorialObject("tutor.battle.button").gameObject);
+            Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<TimerController>()._match3Component.Match3Driver.isInitialized, 5));
+            var timers = TestEngine.Scene<TimerController>();
+            var boards = TestEngine.Scene<BattleBoards>();
             var driver = timers._match3Component.Match3Driver;
             var player = timers._battleComponent.GetComponent<AnimationPlayer>();
             Assert.Equal("UNIT_SQUIRE", boards._userCards[0]._title.text);
@@ -130,7 +118,7 @@ namespace Game.Tests
             Assert.Null(Model.activeBattleRequest);
             Assert.Equal(user.profile["cups"].GetValue<int>(), Model.eventManager.GetEvent<FinishBattle>().parameters.GetInt("cups"));
             Application.logMessageReceived -= log;
-            Assert.Empty(errors);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
         [Fact]
@@ -138,23 +126,12 @@ namespace Game.Tests
         {
             using var test = WithDeck();
             var user = test.server.users.Values.Single();
-            TimerController timers = null;
-            GameObject settings = null;
-            Engine.RegisterScene("Battle", () =>
-            {
-                var scene = new GameObject("scene").transform;
-                scene.gameObject.SetActive(false);
-                timers = TestEngine.Build<TimerController>(scene);
-                scene.gameObject.SetActive(true);
-                settings = TutorialTests.Mark("battle.settings").gameObject;
-                new[] { "battle.m3Field", "battle.match3Result", "battle.hint.center" }.ToList().ForEach(x => TutorialTests.Mark(x));
-                TutorialTests.Context(new GameObject("model").AddComponent<GameModelProvider>());
-            });
             new BattleRequestor(Model).MakeRequest();
 
             // The user's first state hints a path: the tutorial blocks every other cell.
-            Assert.True(Engine.RunUntil(() => settings && !settings.activeSelf && user.battle.phase == "units"
-                && !timers._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
+            Assert.True(Engine.RunUntil(() => InBattle() && !Tutorial.Base.TutorialObject.GetTutorialObject("battle.settings").gameObject.activeSelf
+                && user.battle.phase == "units" && !TestEngine.Scene<TimerController>()._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
+            var timers = TestEngine.Scene<TimerController>();
             var driver = timers._match3Component.Match3Driver;
             var path = Move(user);
             var starts = 0;

@@ -23,25 +23,11 @@ namespace Game.Tests
 
         private static IEventManager Events => Main.Game.GetModel().eventManager;
 
-        // The lobby's chest controller with a slot per index, each with an object per chest visual.
-        private static (LobbyChestController, LobbyChestSlot[]) Lobby(params int[] indexes)
+        // The main menu's chest controller and its slots.
+        private static (LobbyChestController, LobbyChestSlot[]) Lobby()
         {
-            var model = TestEngine.Provider();
-            var root = new GameObject("chests");
-            root.SetActive(false);
-            var lobby = TestEngine.Build<LobbyChestController>(root.transform, model);
-            var slots = indexes.Select(_ => TestEngine.Build<LobbyChestSlot>(root.transform, model)).ToArray();
-            foreach (var (slot, i) in slots.Zip(indexes))
-            {
-                slot.SlotIndex = i;
-                slot.hintPrefab.defaultTimeToHide = 1;
-                slot.hintPrefab.parents = new LobbyChestHint.HintParentWithDirection[0];
-                slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
-                    new LobbyChestVisualSetUp.ChestVisualConfig {type = x, chest = new GameObject(x.ToString())}).ToList();
-            }
-            typeof(LobbyChestController).GetField("chests", TestEngine.Fields).SetValue(lobby, slots.Cast<LobbyChestSlotBase>().ToList());
-            root.SetActive(true);
-            return (lobby, slots);
+            var lobby = TestEngine.Scene<LobbyChestController>();
+            return (lobby, TestEngine.Field<System.Collections.Generic.List<LobbyChestSlotBase>>(lobby, "chests").Cast<LobbyChestSlot>().ToArray());
         }
 
         private static bool Shows(LobbyChestSlot slot, ChestVisualTypes type) => slot.chestVisual.config.All(x => x.chest.activeSelf == (x.type == type));
@@ -60,21 +46,21 @@ namespace Game.Tests
                 x["profile"]["cups"] = 390;
                 x["rateUs"]["afterWins"] = 1;
             });
-            var (lobby, _) = Lobby(1);
+            var (lobby, _) = Lobby();
             test.server.FinishBattle(test.user, true);
-            var info = BattleResult();
+
+            // The lobby shows the result, the new arena and the rate-us prompt; each answer acknowledges its event.
+            Assert.True(Engine.RunUntil(() => Manager.windows.OfType<RateUsWindow>().Any() && Manager.windows.OfType<NewArenaWindow>().Any(), 5));
+            var info = (WinLooseBattleInfo)Manager.windows.OfType<WndWinLooseBattle>().Single().info;
             Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800),
                 (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena));
-            RateUsEvent rateUs = null;
-            Assert.True(Engine.RunUntil(() => (rateUs = Events.GetEvent<RateUsEvent>()) != null, 5));
-            var model = Main.Game.GetModel();
-            Assert.Equal(2, model.profileController.profile.arenaId);
+            var rateUs = Events.GetEvent<RateUsEvent>();
+            Assert.Equal(2, Main.Game.GetModel().profileController.profile.arenaId);
             Assert.Equal((1, RateUsEvent.Action.Rate), (rateUs.stage, rateUs.type));
-            Manager.ShowWindow(new NewArenaWindowInfo(null, null, null, null, model.communicator, Events.GetEvent<NewArena>().id));
-            ((NewArenaWindow)Manager.windows[^1]).Ok();
-            Manager.ShowWindow(new RateUsWindowInfo(model.communicator, rateUs.id, rateUs.type, rateUs.stage));
-            ((RateUsWindow)Manager.windows[^1]).Answer(false);
-            Assert.True(Engine.RunUntil(() => Events.GetEvent<NewArena>() == null && Events.GetEvent<RateUsEvent>() == null, 5));
+            Manager.windows.OfType<NewArenaWindow>().Single().Ok();
+            Assert.True(Engine.RunUntil(() => Events.GetEvent<NewArena>() == null, 5));
+            Manager.windows.OfType<RateUsWindow>().Single().Answer(false);
+            Assert.True(Engine.RunUntil(() => Events.GetEvent<RateUsEvent>() == null, 5));
 
             // Get acknowledges the result, then the won chest drops into its slot once no window is open.
             var animator = TestEngine.Field<Animator>(lobby, "animator");
@@ -88,7 +74,7 @@ namespace Game.Tests
         {
             using var test = TestEngine.MainMenu(x => x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1);
             var user = test.user;
-            var (_, slots) = Lobby(1, 2);
+            var (_, slots) = Lobby();
             test.server.FinishBattle(user, true);
             test.server.FinishBattle(user, true);
 
@@ -141,7 +127,6 @@ namespace Game.Tests
                 x["profile"]["cups"] = 900;
                 x["profile"]["arenaId"] = 3;
             });
-            Lobby();
             test.server.FinishBattle(test.user, false);
             var info = BattleResult();
             Assert.Equal((false, -20, true, true, 1f, 80, 800, "ARENA_3", "ARENA_3"),
@@ -154,7 +139,10 @@ namespace Game.Tests
         {
             using var test = TestEngine.MainMenu(x => x["profile"]["moneyHard"] = 5);
             var user = test.user;
-            var (_, slots) = Lobby(1, 2);
+            var (_, slots) = Lobby();
+            // The first chest's lessons, which keep its hints up, are over.
+            Main.Game.GetModel().userSettings.SetValue("tc.explainFirstChest.startOpen", "1");
+            Main.Game.GetModel().userSettings.SetValue("tc.explainFirstChest.waitForReady", "1");
             var now = DateTime.UtcNow;
             test.server.AddEvent(user, "chestBattle", new Node(), now, now.AddHours(1));
             test.server.FinishBattle(user, true);
@@ -165,7 +153,7 @@ namespace Game.Tests
             slots[0].OnButtonClick();
             slots[1].OnButtonClick();
             Engine.RunFrame();
-            var hints = slots.Select(x => x.hintPlaceholder.GetComponentInChildren<LobbyChestHint>()).ToArray();
+            var hints = slots.Take(2).Select(x => x.hintPlaceholder.GetComponentInChildren<LobbyChestHint>()).ToArray();
             Assert.Equal(new[] {"2", "18"}, hints.Select(x => x.hintContent.openPayValue.text));
             Assert.True(hints[1].hintContent.openPayButton.activeSelf);
 

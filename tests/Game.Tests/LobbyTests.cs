@@ -28,20 +28,6 @@ namespace Game.Tests
 
         private static void PushProfile(TestServer test) => test.server.Push(test.user, "client.user.profile", new { test.user.profile });
 
-        // The lobby screen with its parts, once started after the scene's model provider.
-        private static LobbyScreen Lobby()
-        {
-            var lobby = TestEngine.Build<LobbyScreen>(null, TestEngine.Provider());
-            lobby.collectionsController.scrollItem.scrollView.gameObject.AddComponent<UIPanel>();
-            var arenas = TestEngine.Field<ArenaViewInitializer>(lobby, "arenaViewInitializer");
-            arenas.GetType().GetField("views", TestEngine.Fields).SetValue(arenas, Enumerable.Range(0, 3).Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
-            var gui = lobby.collectionWindow.gui;
-            gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("rarity").AddComponent<UIToggle>()).ToList();
-            gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => new GameObject("mana").AddComponent<UIToggle>()).ToList();
-            Assert.True(Engine.RunUntil(() => lobby.currentScreenState == LobbyScreen.CurrentScreenState.MainLobby, 5));
-            return lobby;
-        }
-
         private static string Progress(LobbyScreen lobby) => TestEngine.Field<UILabel>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "progress").text;
 
         private static CollectionCard[] Cards(CollectionWindowItems page) => page.grid.GetComponentsInChildren<CollectionCard>();
@@ -52,7 +38,7 @@ namespace Game.Tests
         public void G4_Lobby()
         {
             using var test = TestEngine.MainMenu();
-            var lobby = Lobby();
+            var lobby = TestEngine.Scene<LobbyScreen>();
             var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
             Assert.Equal("Arena 1", TestEngine.Field<UILabel>(lobby, "currentArenaName").text);
             Assert.Equal("0/400", Progress(lobby));
@@ -73,7 +59,7 @@ namespace Game.Tests
 
             lobby.ScrollToBank();
             Assert.Equal(LobbyScreen.CurrentScreenState.Bank, lobby.currentScreenState);
-            lobby.ScrollToCollections();
+            UICamera.Click(Tutorial.Base.TutorialObject.GetTutorialObject("lobby.tab.collections.btn").gameObject);
             Assert.Equal(LobbyScreen.CurrentScreenState.Collection, lobby.currentScreenState);
         }
 
@@ -87,7 +73,7 @@ namespace Game.Tests
                 data["profile"]["currentDeckId"] = 7;
                 data["decks"] = JsonNode.Parse("[{\"id\": 1, \"factionId\": 2, \"units\": [3, 3, 4, 4]}]");
             });
-            var lobby = Lobby();
+            var lobby = TestEngine.Scene<LobbyScreen>();
             var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
             Assert.Equal("900", Progress(lobby));
             Assert.False(TestEngine.Field<GameObject>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "cupsIcon").activeSelf);
@@ -115,7 +101,7 @@ namespace Game.Tests
         public void G6_Collection()
         {
             using var test = TestEngine.MainMenu();
-            var lobby = Lobby();
+            var lobby = TestEngine.Scene<LobbyScreen>();
             var gui = lobby.collectionWindow.gui;
             var page = lobby.collectionsController.scrollItem;
             Assert.True(Engine.RunUntil(() => Cards(page).Length > 0, 5));
@@ -202,9 +188,7 @@ namespace Game.Tests
         public void G7_Bank()
         {
             using var test = TestEngine.MainMenu();
-            var bank = TestEngine.Build<LobbyBankItem>();
-            bank.cardInstances = new[] { CurrencyType.Chest, CurrencyType.HardCurrency }
-                .Select(x => new LobbyBankItem.BankCardPrefabConfig { cardPrefab = TestEngine.Build<UIBankCard>(), type = x }).ToList();
+            var bank = TestEngine.Scene<LobbyBankItem>();
             UIBankCard[] cards = null;
             Assert.True(Engine.RunUntil(() => (cards = bank.groupOfCardsTable.GetComponentsInChildren<UIBankCard>()).Length > 0, 5));
             Assert.Equal(new[] { "CHEST_WOODEN 100", "CHEST_SILVER 40", "100 99" }, cards.Select(x => x.title.text + " " + x.price.text));

@@ -41,7 +41,7 @@ namespace Game.Tests
         {
             var go = new GameObject("battle");
             go.SetActive(false);
-            var battle = TestEngine.Build<BattleMatch3Component>(go.transform);
+            var battle = Host.Scenes.Build<BattleMatch3Component>(go.transform);
             go.SetActive(true);
             var driver = battle.Match3Driver;
             var player = new GameObject("player").AddComponent<AnimationPlayer>();
@@ -93,8 +93,8 @@ namespace Game.Tests
             // On the local user's match-3 action the help solves the field and shows the path after the idle time.
             using var server = new TestServer();
             Main.Game.InitializeIfNeeded(Model.Impl.GameSettings.GetGameSettings());
-            var hilite = TestEngine.Build<Match3FieldPathHilite>();
-            var help = TestEngine.Build<BattleMatch3Help>(null, driver, hilite);
+            var hilite = Host.Scenes.Build<Match3FieldPathHilite>();
+            var help = Host.Scenes.Build<BattleMatch3Help>(null, driver, hilite);
             var arena = Fake.Of<IActiveBattleInfo>(new { arena = Fake.Of<IArena>(new { id = 1 }) });
             help.OnBattleRequest(User1(), Fake.Of<IBattleContext>(new { activeBattleInfo = arena }));
             var demands = new[] { new UnitColorDemand { color = Colors.Blue, count = 3 } };

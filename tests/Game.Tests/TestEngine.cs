@@ -66,56 +66,25 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The game in the main menu against the server stand-in, its data changed first.
+        /// The game in the main menu against the server stand-in, its data changed first, once the lobby has started.
         /// </summary>
         public static TestServer MainMenu(Action<System.Text.Json.Nodes.JsonObject> change = null)
         {
             var test = Started(change);
             Initialized();
-            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu", 10));
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu"
+                && Scene<UI.Lobby.LobbyScreen>().currentScreenState == UI.Lobby.LobbyScreen.CurrentScreenState.MainLobby, 10));
             return test;
         }
 
-        /// <summary>
-        /// A scene's model provider, once started.
-        /// </summary>
-        public static Components.GameModelProvider Provider()
-        {
-            var provider = new GameObject("model").AddComponent<Components.GameModelProvider>();
-            Engine.RunFrame();
-            return provider;
-        }
-
-        public const System.Reflection.BindingFlags Fields =
-            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        public const System.Reflection.BindingFlags Fields = Host.Scenes.Fields;
 
         public static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
 
         /// <summary>
-        /// A scene object with the component, as the editor's scene has it: each unset serialized field of an engine type
-        /// gets an object of its own below it, except that the game's components are one of each type, shared, and the
-        /// parts given stand for their types.
+        /// The scene's one object of that type.
         /// </summary>
-        public static T Build<T>(Transform parent = null, params Component[] parts) where T : Component =>
-            (T)Build(typeof(T), parent, System.Linq.Enumerable.ToDictionary(parts, x => x.GetType(), x => (object)x));
-
-        private static object Build(Type type, Transform parent, System.Collections.Generic.Dictionary<Type, object> parts)
-        {
-            if (parts.TryGetValue(type, out var part))
-                return part;
-            var go = new GameObject(type.Name);
-            go.transform.parent = parent;
-            if (type == typeof(GameObject) || type == typeof(Transform))
-                return type == typeof(GameObject) ? go : go.transform;
-            var c = go.AddComponent(type);
-            if (type.Assembly != typeof(Main.Game).Assembly)
-                return c;
-            parts[type] = c;
-            foreach (var f in type.GetFields(Fields))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                    f.SetValue(c, Build(f.FieldType, go.transform, parts));
-            return c;
-        }
+        public static T Scene<T>() where T : UnityEngine.Object => System.Linq.Enumerable.Single(UnityEngine.Object.FindObjectsOfType<T>());
     }
 
     /// <summary>

@@ -15,75 +15,44 @@ namespace Game.Tests
 {
     public class TutorialTests
     {
-        internal static TutorialObject Mark(string name, float x = 0)
-        {
-            var mark = new GameObject(name).AddComponent<TutorialObject>();
-            mark.objectName = name;
-            mark.transform.position = new Vector3(x, 1, 0);
-            return mark;
-        }
-
-        internal static TutorialExecutionContext Context(Components.GameModelProvider model)
-        {
-            var context = new GameObject("tutorial").AddComponent<TutorialExecutionContext>();
-            context.View = TestEngine.Build<TutorialView>();
-            context.Player = context.gameObject.AddComponent<M3.Components.AnimationPlayer>();
-            context.Model = model;
-            return context;
-        }
-
-        private static ITutorialBattle Battle(params string[] hints) => Fake.Of<ITutorialBattle>(new
-        {
-            isTutorialTurn = true,
-            hints,
-            action = BattleAction.None,
-            chooseRow = new (UnitType?, bool)[0],
-        });
-
         [Fact]
         public void G10_Tutorials()
         {
             using var test = TestEngine.MainMenu();
             var model = TestEngine.Initialized();
-            var settings = Mark("battle.settings");
-            var center = Mark("battle.hint.center", 2);
-            var mana = Mark("battle.player.mana", 3);
-            var context = Context(TestEngine.Provider());
-            var view = context.View;
-            Engine.RunFrames(3);
-
-            // A first-battle state raised by the battle starts "explainMana": hint and arrow over the named objects.
-            var battle = Battle("tutorialBattle1");
-            TutorialEvents.Raise(TutorialEvents.Battle, battle);
             var system = model.tutorialSystem;
-            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainMana"), 1));
-            var calls = Fake.Calls(battle).calls;
-            Assert.True(Engine.RunUntil(() => calls.Any(x => x.name == "SetManaValue" && (int)x.args[0] == 10), 3));
+            var context = TestEngine.Scene<TutorialExecutionContext>();
+            var view = context.View;
+            var hintAt = TutorialObject.GetTutorialObject("chests.slot0.hint").transform;
+            var arrowAt = TutorialObject.GetTutorialObject("chests.slot0.arrow").transform;
+            hintAt.position = new Vector3(2, 1, 0);
+            arrowAt.position = new Vector3(3, 1, 0);
+
+            // An idle chest in the first slot starts the first chest lesson: hint and arrow over the named objects, the
+            // slot highlighted.
+            var user = test.user;
+            var chest = test.server.AddEvent(user, "chestHourly", new System.Text.Json.Nodes.JsonObject
+                { ["state"] = "idle", ["slot"] = 1, ["chestId"] = 1 }, DateTime.UtcNow, DateTime.UtcNow.AddHours(1));
+            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.startOpen"), 3));
+            Engine.RunFrames(3);
             var hint = TestEngine.Field<Dictionary<string, TutorialHintView>>(view, "_hints")["defaultHint"];
             Assert.True(hint.gameObject.activeSelf);
-            Assert.Equal(center.transform.position, hint.transform.position);
-            Assert.Equal(mana.transform.position, view.GetArrowTransform("defaultArrow").position);
-            view.ShowArrow("defaultArrow", mana.transform, 90, 1); // at 90 degrees, set off to the side of its target
-            Assert.Equal(mana.transform.position.x + 1, view.GetArrowTransform("defaultArrow").position.x, 3);
-            Assert.Equal(mana.transform.position.y, view.GetArrowTransform("defaultArrow").position.y, 3);
-            Assert.False(settings.gameObject.activeSelf);
-            Assert.Equal("1", model.userSettings.GetValue("tc.explainMana", null));
+            Assert.Equal(hintAt.position, hint.transform.position);
+            var arrow = view.GetArrowTransform("defaultArrow");
+            Assert.Equal(arrowAt.position, arrow.position);
+            view.ShowArrow("defaultArrow", arrowAt, 90, 1); // at 90 degrees, set off to the side of its target
+            Assert.Equal(arrowAt.position.x + 1, arrow.position.x, 3);
+            Assert.Equal(arrowAt.position.y, arrow.position.y, 3);
+            var slot = TutorialObject.GetTutorialObject("chests.slot0").transform;
+            Assert.Equal(TestEngine.Field<Transform>(view, "_highlightRoot"), slot.parent);
 
-            // It waits for a click, then clears what it showed.
-            Engine.RunFrames(10);
-            Assert.True(system.IsTutorialPlayedNow("explainMana"));
-            UICamera.onClick(settings.gameObject);
-            Assert.True(Engine.RunUntil(() => !system.IsTutorialPlayedNow("explainMana"), 2));
-            Assert.Throws<KeyNotFoundException>(() => view.GetArrowTransform("defaultArrow"));
-            var user = test.user;
-            Assert.True(Engine.RunUntil(() =>
-                (string)user.settings["tc.explainMana"] == "1" && user.startedTutorials.Count == 1, 3));
-
-            // Completed, it does not start again.
-            TutorialEvents.Raise(TutorialEvents.Battle, Battle("tutorialBattle1"));
-            Engine.RunFrames(5);
-            Assert.False(system.IsTutorialPlayedNow("explainMana"));
-            TutorialEvents.Raise(TutorialEvents.Battle);
+            // A click hides the arrow; once the chest is active, the next lesson takes over and the first is stored as done.
+            UICamera.Click(slot.gameObject);
+            Assert.True(Engine.RunUntil(() => !arrow.gameObject.activeSelf, 2));
+            chest["parameters"]["state"] = "active";
+            test.server.PushEvents(user, new[] { chest });
+            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.waitForReady"), 3));
+            Assert.True(Engine.RunUntil(() => (string)user.settings["tc.explainFirstChest.startOpen"] == "1" && user.startedTutorials.Count == 2, 3));
 
             // The tutor prize: the epic card chosen goes to the server, and the step ends with the message box.
             var scenario = new Scenario(context, system, 1);
@@ -96,28 +65,6 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => scenario.isOver, 2));
             Assert.Equal(1, user.units[8]);
             Assert.Equal("1", model.userSettings.GetValue("tc.congratsAfterTutor", null));
-        }
-
-        [Fact]
-        public void Chest_lessons_follow_the_chest_state()
-        {
-            using var test = TestEngine.MainMenu();
-            var system = TestEngine.Initialized().tutorialSystem;
-            new[] { "chests.slot0", "chests.slot0.hint", "chests.slot0.arrow" }.ToList().ForEach(x => Mark(x));
-            var provider = TestEngine.Provider();
-            Context(provider);
-            Engine.RunFrames(3);
-
-            // An idle chest in the first slot starts the first lesson; once the chest is active, the next takes over.
-            var user = test.user;
-            var chest = test.server.AddEvent(user, "chestHourly", new System.Text.Json.Nodes.JsonObject
-                { ["state"] = "idle", ["slot"] = 1, ["chestId"] = 1 }, DateTime.UtcNow, DateTime.UtcNow.AddHours(1));
-            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.startOpen"), 3));
-            UICamera.onClick(provider.gameObject);
-            chest["parameters"]["state"] = "active";
-            test.server.PushEvents(user, new[] { chest });
-            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.waitForReady"), 3));
-            Assert.Equal("1", Main.Game.GetModel().userSettings.GetValue("tc.explainFirstChest.startOpen", null));
         }
 
         /// <summary>
@@ -146,7 +93,10 @@ namespace Game.Tests
             var system = new TutorialSystem<IGameModel>();
             templates.ToList().ForEach(system.RegisterTutorial);
             system.Initialize(model);
-            system.SetupExecutionContext(Context(null));
+            var context = new GameObject("tutorial").AddComponent<TutorialExecutionContext>();
+            context.View = Host.Scenes.Build<TutorialView>();
+            context.Player = context.gameObject.AddComponent<M3.Components.AnimationPlayer>();
+            system.SetupExecutionContext(context);
             system.StartTrackEvents();
             return system;
         }

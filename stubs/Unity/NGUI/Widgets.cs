@@ -88,16 +88,26 @@ public class EventDelegate
     public override int GetHashCode() => HashCode.Combine(_target, _methodName);
 }
 
-// NGUI raises onClick with the clicked object; no input device exists here, so Click (the stand-in's own) is the tap.
+// NGUI raises onClick with the clicked object and sends it OnClick; no input device exists here, so Click (the stand-in's own)
+// is the tap.
 public class UICamera : MonoBehaviour
 {
     public static Action<GameObject> onClick;
 
-    public static void Click(GameObject go) => onClick?.Invoke(go);
+    public static void Click(GameObject go)
+    {
+        onClick?.Invoke(go);
+        foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())
+            if (c.gameObject == go)
+                new EventDelegate(c, "OnClick").Execute();
+    }
 }
 
 public class UIButton : MonoBehaviour
 {
+    public List<EventDelegate> onClick = new();
+
+    private void OnClick() => onClick.ForEach(x => x.Execute());
 }
 
 public class UIEventTrigger : MonoBehaviour

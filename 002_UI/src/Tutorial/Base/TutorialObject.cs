@@ -32,6 +32,27 @@ namespace Tutorial.Base
             return _objects.Where(x => x != null && x.objectName == objectName).ToList();
         }
 
+        /// <summary>
+        /// Makes the object stand for the name.
+        /// </summary>
+        public static TutorialObject Mark(GameObject target, string objectName)
+        {
+            var mark = target.AddComponent<TutorialObject>();
+            mark.objectName = objectName;
+            return mark;
+        }
+
+        /// <summary>
+        /// A new child of the parent for each name, standing for it: the places that hints and arrows are shown at.
+        /// </summary>
+        public static void AddChildren(Transform parent, params string[] objectNames)
+        {
+            foreach (var objectName in objectNames)
+            {
+                Mark(new GameObject(objectName), objectName).transform.parent = parent;
+            }
+        }
+
         private void Awake()
         {
             _objects.Add(this);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using Model;
+using Tutorial.Base;
 using UI.Common;
 using UI.Components;
 using UI.Helpers;
@@ -52,6 +53,7 @@ namespace UI.Collection
                     if (!_cards.TryGetValue(unit.id, out card))
                     {
                         _cards[unit.id] = card = Instantiate(cardPrefab, grid.transform);
+                        TutorialObject.Mark(card.gameObject, "collection.card." + unit.id);
                     }
                     card.Set(unit, info, onTap);
                     card.gameObject.SetActive(true);

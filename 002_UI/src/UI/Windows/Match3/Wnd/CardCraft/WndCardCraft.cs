@@ -3,6 +3,7 @@ using Main;
 using Model;
 using NorleTia;
 using NorleTia.WinSystem;
+using Tutorial.Base;
 using Tutorial.Script;
 using User;
 
@@ -26,6 +27,11 @@ namespace UI.Windows.Match3.Wnd.CardCraft
 
     public class WndCardCraft : Window<WndCardCraftInfo>
     {
+        private void Awake()
+        {
+            TutorialObject.AddChildren(transform, "craftWnd.hint", "craftWnd.btnCreate", "craftWnd.btnCreate.arrow");
+        }
+
         /// <summary>
         /// Crafts the card on the server; onCraftComplete runs once it is done.
         /// </summary>

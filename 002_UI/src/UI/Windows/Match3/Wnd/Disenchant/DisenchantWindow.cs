@@ -1,6 +1,7 @@
 using Main;
 using NorleTia;
 using NorleTia.WinSystem;
+using Tutorial.Base;
 using Tutorial.Script;
 using User;
 
@@ -22,6 +23,11 @@ namespace UI.Windows.Match3.Wnd.Disenchant
 
     public class DisenchantWindow : Window<DisenchantWindowInfo>
     {
+        private void Awake()
+        {
+            TutorialObject.AddChildren(transform, "disenchantWnd.hint", "disenchantWnd.btn", "disenchantWnd.btn.arrow");
+        }
+
         /// <summary>
         /// Disenchants the surplus on the server; the collection is then updated.
         /// </summary>

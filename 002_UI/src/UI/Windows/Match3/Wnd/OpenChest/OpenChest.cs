@@ -1,6 +1,7 @@
 using System;
 using Model.Impl.Chest;
 using NorleTia.WinSystem;
+using Tutorial.Base;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 
 namespace UI.Windows.Match3.Wnd.OpenChest
@@ -41,6 +42,11 @@ namespace UI.Windows.Match3.Wnd.OpenChest
     /// </summary>
     public class OpenChestWindow : Window<OpenChestWindowInfo>
     {
+        private void Awake()
+        {
+            TutorialObject.AddChildren(transform, "chest.gatherGoogs");
+        }
+
         public void Get()
         {
             info.onGetPressed.Fire();

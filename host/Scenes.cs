@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Battle;
+using Battle.Match3;
+using Components;
+using Components.StartBattle;
+using Components.StartBattleScene;
+using Model.Bank;
+using Tutorial;
+using Tutorial.Base;
+using UI;
+using UI.Battle;
+using UI.Bank;
+using UI.Chest;
+using UI.Lobby;
+using UI.Windows.Match3.Wnd.DeckSelection;
+using UI.Windows.Match3.Wnd.WinLooseBattle;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// What the editor's scenes hold, made when the engine loads them: the first commit's scene components with their parts,
+    /// and a TutorialObject on each object that a lesson of the scene names.
+    /// </summary>
+    public static class Scenes
+    {
+        public const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// A scene object with the component, as the editor's scene has it: each unset serialized field of an engine type
+        /// gets an object of its own below it, except that the game's components are one of each type, shared, and the
+        /// parts given stand for their types.
+        /// </summary>
+        public static T Build<T>(Transform parent = null, params Component[] parts) where T : Component =>
+            (T)Build(typeof(T), parent, parts.ToDictionary(x => x.GetType(), x => (object)x));
+
+        private static object Build(Type type, Transform parent, Dictionary<Type, object> parts)
+        {
+            if (parts.TryGetValue(type, out var part))
+                return part;
+            var go = new GameObject(type.Name);
+            go.transform.parent = parent;
+            if (type == typeof(GameObject) || type == typeof(Transform))
+                return type == typeof(GameObject) ? go : go.transform;
+            var c = go.AddComponent(type);
+            if (type.Assembly != typeof(Main.Game).Assembly)
+                return c;
+            parts[type] = c;
+            foreach (var f in type.GetFields(Fields))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    f.SetValue(c, Build(f.FieldType, go.transform, parts));
+            return c;
+        }
+
+        private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
+
+        private static void Set(object o, string name, object value) => o.GetType().GetField(name, Fields).SetValue(o, value);
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.parent = parent;
+            return child;
+        }
+
+        /// <summary>
+        /// A button that calls the target's method when tapped, standing for the name.
+        /// </summary>
+        private static GameObject Button(Transform parent, MonoBehaviour target, string method, string objectName)
+        {
+            var button = Child(parent, method);
+            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+            TutorialObject.Mark(button, objectName);
+            return button;
+        }
+
+        /// <summary>
+        /// The scene's root, switched on once all is made so that each Awake finds its references; with the crossfade's
+        /// begin and end, and the tutorial's context on the scene's model.
+        /// </summary>
+        private static Transform Root(GameModelProvider model)
+        {
+            var root = new GameObject("scene");
+            root.SetActive(false);
+            model.transform.parent = root.transform;
+            root.AddComponent<BeginCrossfadeOnLoadScene>();
+            root.AddComponent<EndCrossfade>();
+            var view = Build<TutorialExecutionContext>(root.transform, model).View;
+            var templates = new GameObject("templates").transform;
+            templates.parent = view.transform;
+            Set(view, "_hintTemplates", new[] { "SmallHint", "ArenaHint", "ArenaHintWithTimer" }.Select(x =>
+            {
+                var template = Build<TutorialHintView>(templates);
+                template.name = x;
+                return template;
+            }).ToArray());
+            return root.transform;
+        }
+
+        public static void MainMenu()
+        {
+            var model = new GameObject("model").AddComponent<GameModelProvider>();
+            var root = Root(model);
+            var catalog = Main.Game.GetModel().catalog;
+
+            var lobby = Build<LobbyScreen>(root, model);
+            lobby.collectionsController.scrollItem.scrollView.gameObject.AddComponent<UIPanel>();
+            Set(Field<ArenaViewInitializer>(lobby, "arenaViewInitializer"), "views", catalog.arenas.Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
+            var gui = lobby.collectionWindow.gui;
+            gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
+            gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
+            var deckButton = TutorialObject.Mark(Field<DeckSelectionButton>(lobby, "deckButton").gameObject, "tutor.deckSelect.button").transform;
+            TutorialObject.AddChildren(deckButton, "tutor.deckSelect.arrow", "tutor.deckSelect.hint");
+            var tab = Button(lobby.transform, lobby, "ScrollToCollections", "lobby.tab.collections.btn").transform;
+            TutorialObject.AddChildren(tab, "lobby.tab.collections.arrow", "tutor.disenchant.hint");
+            var sell = Button(lobby.collectionWindow.transform, lobby.collectionWindow, "SellUnusedCards", "collection.desinchantAll").transform;
+            TutorialObject.AddChildren(sell, "collection.desinchantAll.arrow", "collection.desinchantAll.hint");
+            TutorialObject.AddChildren(lobby.collectionWindow.transform, "collection.canCraft.hintAvoidScroll");
+
+            // The server's four chest slots, each with an object per chest visual.
+            var finish = Build<FinishBattleLobbyController>(root, model);
+            var chests = Build<LobbyChestController>(root, model, finish);
+            Set(chests, "chests", Enumerable.Range(1, 4).Select(i =>
+            {
+                var slot = Build<LobbyChestSlot>(chests.transform, model);
+                slot.SlotIndex = i;
+                slot.hintPrefab.defaultTimeToHide = 2;
+                slot.hintPrefab.parents = new LobbyChestHint.HintParentWithDirection[0];
+                slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
+                    new LobbyChestVisualSetUp.ChestVisualConfig { type = x, chest = Child(slot.chestVisual.transform, x.ToString()) }).ToList();
+                return (LobbyChestSlotBase)slot;
+            }).ToList());
+            TutorialObject.Mark(Field<List<LobbyChestSlotBase>>(chests, "chests")[0].gameObject, "chests.slot0");
+            TutorialObject.AddChildren(chests.transform, "chests.slot0.hint", "chests.slot0.arrow");
+            Build<DailyBonusChestView>(root);
+
+            var bank = Build<LobbyBankItem>(root);
+            bank.cardInstances = new[] { CurrencyType.Chest, CurrencyType.HardCurrency }
+                .Select(x => new LobbyBankItem.BankCardPrefabConfig { cardPrefab = Build<UIBankCard>(bank.groupOfCardsInstance.transform), type = x }).ToList();
+            bank.cardInstances.ForEach(x => x.cardPrefab.gameObject.SetActive(false));
+
+            // The battle button hides while a request is in progress.
+            var start = Build<StartBattleProcess>(root, model);
+            var battle = Button(start.transform, start, "StartBattleRequest", "tutor.battle.button");
+            TutorialObject.AddChildren(battle.transform, "tutor.battle.arrow", "tutor.battle.hint");
+            var hidden = start.gameObject.AddComponent<ShowWhenActiveRequestInProgress>();
+            hidden.controlledGameObject = battle;
+            hidden.modelProvider = model;
+            Build<SwitchGameViewsHelper>(root, model);
+            root.gameObject.SetActive(true);
+        }
+
+        public static void Battle()
+        {
+            var root = Root(new GameObject("model").AddComponent<GameModelProvider>());
+            var timers = Build<TimerController>(root);
+            var driver = timers._match3Component.Match3Driver;
+            Build<BattleMatch3Help>(root, driver);
+            var boards = Build<BattleBoards>(root);
+            boards._userCards = Enumerable.Range(0, 3).Select(_ => Build<UnitCardVisual>(boards.transform)).ToArray();
+            boards._opponentCards = Enumerable.Range(0, 3).Select(_ => Build<UnitCardVisual>(boards.transform)).ToArray();
+            TutorialObject.Mark(driver.gameObject, "battle.m3Field");
+            TutorialObject.AddChildren(root, "battle.settings", "battle.hint.center");
+            TutorialObject.AddChildren(TutorialObject.Mark(Child(root, "match3Result"), "battle.match3Result").transform, "battle.match3Result.arrow");
+            root.gameObject.SetActive(true);
+        }
+    }
+}
