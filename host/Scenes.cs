@@ -149,6 +149,8 @@ namespace Host
             var hidden = start.gameObject.AddComponent<ShowWhenActiveRequestInProgress>();
             hidden.controlledGameObject = battle;
             hidden.modelProvider = model;
+            var training = Button(lobby.transform, lobby, "ShowTutorialsList", "tutor.training.button");
+            TutorialObject.AddChildren(training.transform, "tutor.training.arrow", "tutor.training.hint");
             Build<SwitchGameViewsHelper>(root, model);
             root.gameObject.SetActive(true);
         }

@@ -16,6 +16,9 @@ public partial class User
 
     // Store payments made for the user, by product id; only a test records one (no billing service runs).
     public readonly List<string> payments = new();
+
+    // The ids of the puzzles the user has solved.
+    public readonly HashSet<int> solvedPuzzles = new();
 }
 
 public partial class Server
@@ -129,12 +132,17 @@ public partial class Server
         return null;
     }
 
-    // The puzzles of the user's arena and below.
+    // The puzzles the user has solved.
     [Rpc(Methods.UserPuzzlesGet)]
-    private object UserPuzzlesGet(Client client, User user, JsonNode p) => Reply(user, Methods.ClientUserPuzzlesGet, new
+    private object UserPuzzlesGet(Client client, User user, JsonNode p) => Reply(user, Methods.ClientUserPuzzlesGet, new { puzzles = user.solvedPuzzles });
+
+    // Records a puzzle of the catalog as solved.
+    [Rpc(Methods.UserPuzzleSolve)]
+    private object UserPuzzleSolve(Client client, User user, JsonNode p)
     {
-        puzzles = data["catalog"]["puzzles"].AsArray().Where(x => (int)x["arenaId"] <= (int)user.profile["arenaId"]).Select(x => (int)x["id"]),
-    });
+        user.solvedPuzzles.Add((int)Find(data["catalog"]["puzzles"], (int)p["id"])["id"]);
+        return Reply(user, Methods.ClientUserPuzzleSolve, new { puzzles = user.solvedPuzzles });
+    }
 
     // The bank's offers, less the chests of arenas above the user's.
     private IEnumerable<JsonNode> Offers(User user) => data["bank"].AsArray().Where(x => x["chestId"] == null ||

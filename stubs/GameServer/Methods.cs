@@ -52,6 +52,9 @@ public static class Methods
     public const string UserDeckCreateDefault = "user.deck.createDefault";
     public const string UserPuzzlesGet = "user.puzzles.get";
     public const string ClientUserPuzzlesGet = "client.user.puzzles.get";
+    // A solved puzzle's {id}, answered by client.user.puzzle.solve with the solved ids, as user.puzzles.get is.
+    public const string UserPuzzleSolve = "user.puzzle.solve";
+    public const string ClientUserPuzzleSolve = "client.user.puzzle.solve";
     public const string UserBankGet = "user.bank.get";
     public const string ClientUserBankGet = "client.user.bank.get";
     public const string UserBankBuy = "user.bank.buy";

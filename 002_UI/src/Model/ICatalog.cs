@@ -68,5 +68,20 @@ namespace Model
 
     public interface IPuzzlesCollection
     {
+        Puzzle[] puzzles { get; }
+    }
+
+    /// <summary>
+    /// A training puzzle: its field in the match-3 wire form (see Field.Parse), the gems of each colour to collect and
+    /// the moves allowed.
+    /// </summary>
+    public class Puzzle
+    {
+        public int id;
+        public string title;
+        public int width;
+        public string field;
+        public UnitColorDemand[] goal;
+        public int moves;
     }
 }

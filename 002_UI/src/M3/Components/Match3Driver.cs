@@ -33,6 +33,14 @@ namespace M3.Components
         public bool isInitialized { get; private set; }
 
         /// <summary>
+        /// The field as the gems on screen show it; null before Initialize.
+        /// </summary>
+        public Field field
+        {
+            get { return _field; }
+        }
+
+        /// <summary>
         /// Input stays paused until ResumeUserInteractions unless allowUserInteractions.
         /// </summary>
         public void Initialize(IMatch3State state, bool allowUserInteractions)

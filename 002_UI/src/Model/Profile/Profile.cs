@@ -77,6 +77,17 @@ namespace Model.Profile
 
     public interface IPuzzleController
     {
+        /// <summary>
+        /// The ids of the puzzles the user has solved; null until loaded.
+        /// </summary>
+        int[] solved { get; }
+
+        event Action OnUpdate;
         void RequestData();
+
+        /// <summary>
+        /// Records the puzzle as solved on the server.
+        /// </summary>
+        void Solve(int puzzleId);
     }
 }

@@ -12,7 +12,8 @@ namespace Tutorial.PuzzleWindow
         private const string TRAINING = "urgeTrainingWindow";
 
         /// <summary>
-        /// Runs openListWindow at once when no training lesson plays, else when that lesson lets go.
+        /// Runs openListWindow at once when no training lesson plays, else when that lesson lets go; till then the window
+        /// is reported pended each frame, so that the lesson hears of it also when the tap came before it waited.
         /// </summary>
         public static void SyncWithTutorial(Action openListWindow)
         {
@@ -32,6 +33,7 @@ namespace Tutorial.PuzzleWindow
             var system = Main.Game.GetModel().tutorialSystem;
             while (system.IsTutorialPlayedNow(TRAINING))
             {
+                ReportSolveWindowPended();
                 yield return null;
             }
 

@@ -141,13 +141,6 @@ namespace Model.Impl.Catalog
 
     public class PuzzlesCollection : IPuzzlesCollection
     {
-        public Puzzle[] puzzles;
-    }
-
-    public class Puzzle
-    {
-        public int id;
-        public string title;
-        public int arenaId;
+        public Puzzle[] puzzles { get; set; }
     }
 }

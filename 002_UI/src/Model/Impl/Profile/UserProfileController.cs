@@ -176,7 +176,8 @@ namespace Model.Impl.Profile
     }
 
     /// <summary>
-    /// The puzzles open to the user, loaded by user.puzzles.get: {"puzzles": [id]}.
+    /// The puzzles the user has solved, loaded by user.puzzles.get and, after a solve, by user.puzzle.solve {"id"}: both
+    /// answer {"puzzles": [id]}.
     /// </summary>
     public class PuzzleController : IPuzzleController
     {
@@ -187,11 +188,26 @@ namespace Model.Impl.Profile
             _model = model;
         }
 
-        public int[] puzzles { get; private set; }
+        public int[] solved { get; private set; }
+        public event Action OnUpdate;
 
         public void RequestData()
         {
-            CoroutineHelper.Start(_model.communicator.Load<Data>("user.puzzles.get", null, x => puzzles = x.puzzles));
+            Load("user.puzzles.get", null);
+        }
+
+        public void Solve(int puzzleId)
+        {
+            Load("user.puzzle.solve", new { id = puzzleId });
+        }
+
+        private void Load(string method, object parameters)
+        {
+            CoroutineHelper.Start(_model.communicator.Load<Data>(method, parameters, x =>
+            {
+                solved = x.puzzles;
+                OnUpdate.Fire();
+            }));
         }
 
         private class Data

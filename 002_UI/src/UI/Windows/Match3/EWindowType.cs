@@ -14,6 +14,7 @@ namespace UI.Windows.Match3
         NewArena,
         OpenChest,
         PuzzleList,
+        PuzzleSolve,
         ArenasInfo,
         LookingForOpponent,
         RateUs,
