@@ -114,6 +114,10 @@ namespace Host
             gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
             var deckButton = TutorialObject.Mark(Field<DeckSelectionButton>(lobby, "deckButton").gameObject, "tutor.deckSelect.button").transform;
             TutorialObject.AddChildren(deckButton, "tutor.deckSelect.arrow", "tutor.deckSelect.hint");
+            Field<GameObject>(lobby, "createDeckButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(lobby, "CreateNewDeck"));
+            var editOrCreate = lobby.collectionWindow.deckButton;
+            editOrCreate.editDeckButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(editOrCreate, "ShowSelectDeckToEdit"));
+            editOrCreate.createDeckButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(editOrCreate, "CreateNewDeck"));
             var tab = Button(lobby.transform, lobby, "ScrollToCollections", "lobby.tab.collections.btn").transform;
             TutorialObject.AddChildren(tab, "lobby.tab.collections.arrow", "tutor.disenchant.hint");
             var sell = Button(lobby.collectionWindow.transform, lobby.collectionWindow, "SellUnusedCards", "collection.desinchantAll").transform;

@@ -116,17 +116,40 @@ public partial class Server
         return null;
     }
 
-    // Creates the default deck and makes it the current one.
-    [Rpc(Methods.UserDeckCreateDefault)]
-    private object UserDeckCreateDefault(Client client, User user, JsonNode p)
+    // Adds the deck with a new id and makes it the current one.
+    private object AddDeck(User user, JsonNode deck)
     {
-        var deck = collectionData["defaultDeck"].DeepClone();
         deck["id"] = user.decks.Select(x => (int)x["id"]).DefaultIfEmpty().Max() + 1;
         user.decks.Add(deck);
         user.profile["currentDeckId"] = (int)deck["id"];
+        return PushDecksAndProfile(user);
+    }
+
+    private object PushDecksAndProfile(User user)
+    {
         PushDecks(user);
         PushProfile(user);
         return null;
+    }
+
+    [Rpc(Methods.UserDeckCreateDefault)]
+    private object UserDeckCreateDefault(Client client, User user, JsonNode p) => AddDeck(user, collectionData["defaultDeck"].DeepClone());
+
+    [Rpc(Methods.UserDeckSelect)]
+    private object UserDeckSelect(Client client, User user, JsonNode p)
+    {
+        user.profile["currentDeckId"] = (int)Find(user.decks, (int)p["deckId"])["id"];
+        return PushDecksAndProfile(user);
+    }
+
+    // Stores the deck's cards as they come (whether it is correct is told as for every deck); a new deck (id 0) is added.
+    [Rpc(Methods.UserDeckSave)]
+    private object UserDeckSave(Client client, User user, JsonNode p)
+    {
+        if ((int)p["id"] == 0)
+            return AddDeck(user, new JsonObject { ["factionId"] = (int)p["factionId"], ["units"] = p["units"].DeepClone() });
+        Find(user.decks, (int)p["id"])["units"] = p["units"].DeepClone();
+        return PushDecksAndProfile(user);
     }
 
     // The puzzles of the user's arena and below.

@@ -40,7 +40,8 @@ public static class Methods
     public const string UserRateUs = "user.rateUs";
 
     // Lobby collection, decks and bank: each X.get is answered by client.X.get (user.decks.get by client.user.decks, also
-    // pushed on a deck change); craft and disenchant by client.ok.
+    // pushed on a deck change); craft and disenchant by client.ok. user.deck.select {deckId} and user.deck.save {id (0 for a
+    // new deck), factionId, units} are answered by the pushed decks and profile.
     public const string UserCollectionGet = "user.collection.get";
     public const string ClientUserCollectionGet = "client.user.collection.get";
     public const string UserUnitSeen = "user.unit.seen";
@@ -50,6 +51,8 @@ public static class Methods
     public const string UserDecksGet = "user.decks.get";
     public const string ClientUserDecks = "client.user.decks";
     public const string UserDeckCreateDefault = "user.deck.createDefault";
+    public const string UserDeckSelect = "user.deck.select";
+    public const string UserDeckSave = "user.deck.save";
     public const string UserPuzzlesGet = "user.puzzles.get";
     public const string ClientUserPuzzlesGet = "client.user.puzzles.get";
     public const string UserBankGet = "user.bank.get";

@@ -11,14 +11,23 @@ namespace User
 {
     /// <summary>
     /// The user's decks; creating it starts loading them (user.decks.get, answered by client.user.decks, which the deck
-    /// controller takes too), and OnUpdate or OnError follows.
+    /// controller takes), and OnUpdate or OnError follows. OnUpdate follows each decks update of the deck controller.
     /// </summary>
     public class UserDeckInfo
     {
         public UserDeckInfo()
         {
+            Game.GetModel().profileController.deckController.OnDecksUpdate += () => OnUpdate.Fire();
+            UpdateDeckInfo();
+        }
+
+        /// <summary>
+        /// Asks the server for the decks again.
+        /// </summary>
+        public void UpdateDeckInfo()
+        {
             CoroutineHelper.Start(Game.GetModel().communicator.SendMessage("user.decks.get", "client.user.decks", null,
-                x => OnUpdate.Fire(), x => OnError.Fire(), 15));
+                null, x => OnError.Fire(), 15));
         }
 
         public event Action OnUpdate;

@@ -73,6 +73,7 @@ namespace Model.Profile
         int id { get; }
         bool isCorrect { get; }
         int factionId { get; }
+        int[] units { get; }
     }
 
     public interface IPuzzleController

@@ -105,6 +105,7 @@ namespace UI.Lobby
             // the returned callback to close it.
             _decksLoadedCallback = WaitWindow.Show();
             _userDeckInfo.OnUpdate += EditDeckHandler;
+            _userDeckInfo.UpdateDeckInfo();
 
             // These handlers are also added in Start, so each call here adds another subscription
             // and OnCenter then runs more than once per centering.
@@ -117,6 +118,7 @@ namespace UI.Lobby
         {
             _decksLoadedCallback = WaitWindow.Show();
             _userDeckInfo.OnUpdate += EditSpecifiedDeckHandler;
+            _userDeckInfo.UpdateDeckInfo();
         }
 
         [UsedImplicitly]

@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
 using JetBrains.Annotations;
+using Main;
 using Model.Profile;
 using NorleTia.WinSystem;
+using Tutorial.Base;
 using UI.Common;
+using UI.Windows.Match3.Deck;
 using User;
 using UnityEngine;
 
@@ -11,10 +15,65 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
     /// <summary>
     /// The deck list; with selectToEdit the picked deck is edited, otherwise it becomes the current deck.
     /// </summary>
-    public class DeckSelectionWindowInfo : WindowInfo
+    public class DeckSelectionWindowInfo : WindowInfo<DeckSelectionWindow>
     {
         public DeckSelectionWindowInfo(UserDeckInfo deckInfo, bool selectToEdit) : base((M3WindowType)EWindowType.DeckSelection)
         {
+            this.deckInfo = deckInfo;
+            this.selectToEdit = selectToEdit;
+        }
+
+        public UserDeckInfo deckInfo { get; }
+        public bool selectToEdit { get; }
+    }
+
+    /// <summary>
+    /// A button for each of the user's decks, and one to edit the current deck. The lessons' deck to pick is the first
+    /// other than the current one, or the current one when it is the only one.
+    /// </summary>
+    public class DeckSelectionWindow : Window<DeckSelectionWindowInfo>
+    {
+        private void Awake()
+        {
+            var profile = Game.GetModel().profileController;
+            var decks = profile.deckController.decks;
+            var target = decks.OrderBy(x => x.id == profile.profile.currentDeckId).FirstOrDefault();
+            foreach (var deck in decks)
+            {
+                var button = new GameObject("deck").AddComponent<DeckSelectionButton>();
+                button.transform.parent = transform;
+                button.factionName = button.gameObject.AddComponent<UILabel>();
+                button.SetData(deck, Select, null);
+                if (deck == target)
+                {
+                    TutorialObject.Mark(button.gameObject, "selectDeck.targetButton");
+                }
+            }
+            var edit = TutorialObject.Mark(new GameObject("edit"), "editCurrentDeck.targetButton");
+            edit.transform.parent = transform;
+            edit.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(this, "EditCurrentDeck"));
+        }
+
+        /// <summary>
+        /// Makes the deck the current one on the server, or with selectToEdit opens the editor on it.
+        /// </summary>
+        public void Select(int deckId)
+        {
+            Close();
+            if (info.selectToEdit)
+            {
+                WinManager.instance.ShowWindow(new DeckEditionWindowInfo(info.deckInfo, deckId: deckId));
+                return;
+            }
+            Game.GetModel().communicator.Send("user.deck.select", new {deckId});
+            TutorialEvents.Raise(TutorialEvents.DeckSelected, deckId);
+        }
+
+        public void EditCurrentDeck()
+        {
+            Close();
+            TutorialEvents.Raise(TutorialEvents.CurrentDeckSelected);
+            WinManager.instance.ShowWindow(new DeckEditionWindowInfo(info.deckInfo, isEdit: true));
         }
     }
 
