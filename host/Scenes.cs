@@ -78,6 +78,19 @@ namespace Host
         }
 
         /// <summary>
+        /// Three cells under the parent, each a button that hands its tap to its card; named name1..3, each with the arrow
+        /// anchor battle.arrow.selectCard1..3, when a name is given.
+        /// </summary>
+        private static UnitCardVisual[] Cells(Transform parent, string name = null) => Enumerable.Range(1, 3).Select(i =>
+        {
+            var card = Build<UnitCardVisual>(parent);
+            card.transform.parent = Button(parent, card, "OnClick", name == null ? null : name + i).transform;
+            if (name != null)
+                TutorialObject.AddChildren(card.transform.parent, "battle.arrow.selectCard" + i);
+            return card;
+        }).ToArray();
+
+        /// <summary>
         /// The scene's root, switched on once all is made so that each Awake finds its references; with the crossfade's
         /// begin and end, and the tutorial's context on the scene's model.
         /// </summary>
@@ -159,11 +172,27 @@ namespace Host
             var timers = Build<TimerController>(root);
             var driver = timers._match3Component.Match3Driver;
             Build<BattleMatch3Help>(root, driver);
-            var boards = Build<BattleBoards>(root);
-            boards._userCards = Enumerable.Range(0, 3).Select(_ => Build<UnitCardVisual>(boards.transform)).ToArray();
-            boards._opponentCards = Enumerable.Range(0, 3).Select(_ => Build<UnitCardVisual>(boards.transform)).ToArray();
+            var boards = timers._battleComponent._boards;
+            var user = TutorialObject.Mark(Child(boards.transform, "user"), "battle.playerField").transform;
+            boards._userCards = Cells(user);
+            boards._opponentCards = Cells(TutorialObject.Mark(Child(boards.transform, "opponent"), "battle.opponentField").transform);
+            boards._rowCards = Cells(boards.transform, "battle.characterSelect.");
+            TutorialObject.AddChildren(user, "battle.arrow.firstCardTargetPlace", "battle.arrow.cardCost");
+            TutorialObject.AddChildren(boards._rowCards[1].transform, "battle.hint.selectCard2.attack", "battle.arrow.selectCard2.attack",
+                "battle.hint.selectCard2.health", "battle.arrow.selectCard2.health");
+            TutorialObject.Mark(boards._mana.gameObject, "battle.player.mana");
+            TutorialObject.Mark(boards._opponentHealth.gameObject, "battle.bigOpponent.hp");
+            TutorialObject.AddChildren(Button(root, timers._battleComponent, "OnUserTurnTimeElapsed", "battle.nextStepBtn").transform,
+                "battle.arrow.nextStage", "battle.hint.nextStep");
+            TutorialObject.AddChildren(Button(root, boards, "UseHeroAbility", "battle.heroAbility").transform, "battle.heroAbilityButton.arrow");
+            // The battle line's arrows show only while a lesson explains it.
+            var line = TutorialObject.Mark(Child(root, "battleLine"), "battle.explainBattleLine.arrows");
+            line.proxiedObject = Child(line.transform, "arrows");
+            line.proxiedObject.SetActive(false);
+            TutorialObject.AddChildren(line.transform, "battle.explainBattleLine.hint");
             TutorialObject.Mark(driver.gameObject, "battle.m3Field");
-            TutorialObject.AddChildren(root, "battle.settings", "battle.hint.center");
+            TutorialObject.AddChildren(root, "battle.settings", "battle.hint.center", "battle.hint.top", "battle.hint.manaDecrease",
+                "battle.hint.middleScreen", "battle.hint.spellTarget", "battle.hint.bottom");
             TutorialObject.AddChildren(TutorialObject.Mark(Child(root, "match3Result"), "battle.match3Result").transform, "battle.match3Result.arrow");
             root.gameObject.SetActive(true);
         }

@@ -1,9 +1,17 @@
-// Stand-in for the game server (see Server.cs): matchmaking finds a bot after matchSeconds; then the user and the bot
-// take turns of one match-3 move, the user with a units timer (ended early by battle.action.beginTurn) and a match-3
-// timer, the bot after botSeconds with the game's solver. A user who lets a turn pass gets short, sped-up timers until
-// a move or battle.action.userActivity. After the given turns each, more gems taken wins; the end is a finishBattle
-// event and client.battle.finish. A user's first battle is a tutorial one: until the user's first move, the user's
-// states carry data.json's tutorialHints, each with a legal path. A session started mid-battle gets its info again.
+// Stand-in for the game server (see Server.cs): matchmaking finds a bot after matchSeconds; the battle's first state
+// comes then and the first turn startSeconds later. The user starts every other battle (the first, the third ...), the
+// bot the others. A turn has a units stage and a match-3 stage: the player's mana grows by the configuration's manaAdd,
+// its row of three cards (drawn from its deck, the bot's from its arena's units) places units on its board or casts
+// spells, each card paid with its mana and replaced by the next; then one match-3 move. The user's units stage has a
+// timer (ended early by battle.action.beginTurn) and so has its match-3 stage; the bot places what it can afford and
+// plays after botSeconds with the game's solver. A user who lets a turn pass gets short, sped-up timers until a move
+// or battle.action.userActivity. After a move the mover's units whose colour demands its gems meet attack, and the
+// gems charge the hero ability, which kills an opponent's unit. A hero with no health left ends the battle, as do the
+// given turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first
+// two battles are tutorial ones, their rows starting with data.json's tutorialRows: their states carry
+// tutorialBattle1 or 2, the first battle's user match-3 stage until the first move the tutorialHints, each with a legal
+// path, and tutorialExplainGemsCount after a user's move that made no unit attack; the second battle's useHeroAbility
+// while the ability can be used. A session started mid-battle gets its info again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,14 +26,16 @@ namespace GameServer;
 public sealed class Battle
 {
     public const long botId = -1;
-    public int id, round, current, turns, step;
-    public bool started, idle, tutorial;
+    public int id, round, current, turns, step, tutorial, lastUnitId;
+    public bool started, idle, missed;
     public string phase = "disabled";
     public DateTime phaseEnd;
     public float phaseSeconds;
-    public readonly int[] gems = new int[2];
+    public readonly int[] gems = new int[2], charge = new int[2], mana = new int[2], heroes = new int[2];
     public long[] players;
-    public JsonArray[] boards;
+    public JsonArray[] boards, rows;
+    public int[][] decks;
+    public Queue<int>[] piles;
     public Colors[] colors;
     public Field field;
     public PointsPath move = new PointsPath();
@@ -45,6 +55,8 @@ public partial class Server
 
     private float Seconds(string name) => (float)(double)rules[name + "Seconds"];
 
+    private int Rule(string name) => (int)rules[name];
+
     // The user's current deck, when it is correct, against a bot of the user's arena.
     [Rpc(Methods.BattleRequest)]
     private object BattleRequest(Client client, User user, JsonNode p)
@@ -53,26 +65,33 @@ public partial class Server
         if (user.battle != null || deck == null || !(bool)deck["isCorrect"])
             return Reply(user, Methods.ClientBattleRequestCancelled, null);
         var arena = Find(data["catalog"]["arenas"], (int)user.profile["arenaId"]);
+        var battles = (int)user.profile["battles"];
         var battle = user.battle = new Battle
         {
             id = ++_lastBattleId,
             players = new[] { user.id, Battle.botId },
-            tutorial = (int)user.profile["battles"] == 0,
+            tutorial = battles < 2 ? battles + 1 : 0,
+            current = battles % 2,
             colors = arena["fieldColors"].AsArray().Select(x => Enum.Parse<Colors>((string)x)).ToArray(),
+            decks = new[]
+            {
+                deck["units"].AsArray().Select(x => (int)x).ToArray(),
+                data["catalog"]["units"].AsArray().Where(x => (int)x["arenaId"] <= (int)arena["id"]).Select(x => (int)x["id"]).ToArray(),
+            },
         };
-        var size = (int)rules["boardSize"];
-        var botUnits = data["catalog"]["units"].AsArray().Where(x => (int)x["arenaId"] <= (int)arena["id"]).Select(x => (int)x["id"]);
-        var unitId = 0;
-        battle.boards = new[] { deck["units"].AsArray().Select(x => (int)x), botUnits }.Select(units => new JsonArray(units.Take(size)
-            .Select(x => (JsonNode)new JsonObject { ["id"] = ++unitId, ["unitId"] = x, ["attack"] = (int)rules["unitAttack"], ["attackType"] = "single" })
-            .ToArray())).ToArray();
-        battle.field = new Field((int)rules["width"], (int)rules["height"]);
+        battle.piles = new[] { new Queue<int>(battles < 2 ? rules["tutorialRows"][battles].AsArray().Select(x => (int)x) : new int[0]), new Queue<int>() };
+        battle.boards = battle.players.Select(_ => new JsonArray(Enumerable.Range(0, Rule("boardSize")).Select(_ => (JsonNode)new JsonObject()).ToArray())).ToArray();
+        battle.rows = Enumerable.Range(0, 2).Select(x => new JsonArray(Enumerable.Range(0, 3).Select(_ => Draw(battle, x)).ToArray())).ToArray();
+        Array.Fill(battle.mana, Rule("startMana"));
+        Array.Fill(battle.heroes, Rule("heroHealth"));
+        battle.field = new Field(Rule("width"), Rule("height"));
         Refill(battle);
         Later(user, Seconds("match"), () =>
         {
             battle.started = true;
             PushActiveInfo(user);
-            BeginTurn(user, 0);
+            PushState(user);
+            Later(user, Seconds("start"), () => BeginTurn(user, battle.current));
         });
         return null;
     }
@@ -128,6 +147,33 @@ public partial class Server
         return null;
     }
 
+    [Rpc(Methods.BattleActionPlaceCard)]
+    private object BattleActionPlaceCard(Client client, User user, JsonNode p)
+    {
+        if (IsUserPhase(user, "units"))
+        {
+            Place(user.battle, 0, (int)p["card"], (int)p["x"]);
+            PushState(user);
+        }
+        return null;
+    }
+
+    [Rpc(Methods.BattleActionHeroAbility)]
+    private object BattleActionHeroAbility(Client client, User user, JsonNode p)
+    {
+        if (IsUserPhase(user, "units"))
+        {
+            var battle = user.battle;
+            if (battle.charge[0] >= Rule("abilityGems") && Occupied(battle.boards[1][(int)p["x"]]))
+            {
+                battle.charge[0] = 0;
+                battle.boards[1][(int)p["x"]] = new JsonObject();
+            }
+            PushState(user);
+        }
+        return null;
+    }
+
     private static bool IsUserPhase(User user, string phase) =>
         user.battle?.started == true && user.battle.current == 0 && user.battle.phase == phase;
 
@@ -139,9 +185,17 @@ public partial class Server
         battle.current = player;
         battle.move = new PointsPath();
         battle.round += 1 - player;
-        PushState(user);
+        battle.mana[player] += (int)data["configuration"]["battle"]["manaAdd"];
         if (player == 1)
         {
+            // The bot places the units it can afford on its free cells, left to right.
+            for (var i = 0; i < 3; i++)
+            {
+                var free = battle.boards[1].ToList().FindIndex(x => !Occupied(x));
+                if (free >= 0 && !IsSpell(battle.rows[1][i]))
+                    Place(battle, 1, i, free);
+            }
+            PushState(user);
             Phase(user, "match3", Seconds("bot"), () =>
             {
                 var path = Solve(battle.field);
@@ -151,16 +205,23 @@ public partial class Server
             });
             return;
         }
-        Push(user, Methods.ClientBattleDoAction, new { action = "match3Move" });
+        Push(user, Methods.ClientBattleDoAction, new { action = "unitChoose" });
+        PushState(user);
         Phase(user, "units", Seconds("units"), () => Match3Phase(user));
     }
 
-    // A turn that passes with no move marks the user idle.
-    private void Match3Phase(User user) => Phase(user, "match3", Seconds("match3"), () =>
+    // The match-3 stage's action, then its state; a stage that passes with no move marks the user idle.
+    private void Match3Phase(User user)
     {
-        user.battle.idle = true;
-        EndTurn(user);
-    });
+        Push(user, Methods.ClientBattleDoAction, new { action = "match3Move" });
+        user.battle.phase = "match3";
+        PushState(user);
+        Phase(user, "match3", Seconds("match3"), () =>
+        {
+            user.battle.idle = true;
+            EndTurn(user);
+        });
+    }
 
     // An idle user's phases last idleSeconds. The server waits a second longer than the client's timer.
     private void Phase(User user, string phase, float seconds, Action end)
@@ -192,11 +253,12 @@ public partial class Server
         var battle = user.battle;
         battle.step++;
         battle.phase = "disabled";
-        if (battle.current == 1 && ++battle.turns == (int)rules["turns"])
+        PushState(user);
+        if (battle.heroes.Any(x => x <= 0) || ++battle.turns == 2 * Rule("turns"))
         {
             PushTimers(user);
             user.battle = null;
-            FinishBattle(user, battle.gems[0] > battle.gems[1]);
+            FinishBattle(user, battle.heroes[0] > battle.heroes[1]);
             Push(user, Methods.ClientBattleFinish, new { });
             return;
         }
@@ -209,10 +271,13 @@ public partial class Server
         var battle = user.battle;
         if (battle.field.IsMove(move))
         {
+            var color = battle.field[move[0]].ToString();
             battle.gems[battle.current] += move.Count;
+            battle.charge[battle.current] += move.Count;
             battle.field.Remove(move);
             battle.field.Collapse();
             Refill(battle);
+            Attack(battle, battle.current, color, move.Count);
         }
         Push(user, Methods.ClientBattleTurnFinish, new
         {
@@ -222,6 +287,75 @@ public partial class Server
             match3 = Match3(battle),
         });
     }
+
+    // The mover's units whose colour demands the move's gems meet attack, as the client's match-3 help assumes: the damage
+    // is the attack; a Mass attack hits every opposing unit and the hero, any other the unit in front, or the hero when
+    // that cell is empty.
+    private void Attack(Battle battle, int player, string color, int count)
+    {
+        var board = battle.boards[player];
+        var attacked = false;
+        for (var x = 0; x < board.Count; x++)
+        {
+            if (!Occupied(board[x]) || !Unit(board[x])["colorDemands"].AsArray().All(d => (string)d["color"] == color && (int)d["count"] <= count))
+                continue;
+            attacked = true;
+            var mass = (string)board[x]["attackType"] == "Mass";
+            var targets = Enumerable.Range(0, board.Count).Where(y => (mass || y == x) && Occupied(battle.boards[1 - player][y])).ToList();
+            targets.ForEach(y => Hit(battle, 1 - player, y, (int)board[x]["attack"]));
+            if (mass || targets.Count == 0)
+                battle.heroes[1 - player] -= (int)board[x]["attack"];
+        }
+        if (player == 0)
+            battle.missed = !attacked;
+    }
+
+    private static void Hit(Battle battle, int player, int x, int damage)
+    {
+        var unit = battle.boards[player][x];
+        unit["health"] = (int)unit["health"] - damage;
+        if ((int)unit["health"] <= 0)
+            battle.boards[player][x] = new JsonObject();
+    }
+
+    // The card of that row slot, when its mana is paid, goes to the player's free cell x, or as a spell hits the
+    // opponent's unit there with its attack; the next card of the pile takes the slot.
+    private bool Place(Battle battle, int player, int card, int x)
+    {
+        var unit = battle.rows[player][card];
+        var spell = IsSpell(unit);
+        var board = battle.boards[spell ? 1 - player : player];
+        var cost = (int)Unit(unit)["mana"];
+        if (cost > battle.mana[player] || Occupied(board[x]) != spell)
+            return false;
+        battle.mana[player] -= cost;
+        battle.rows[player][card] = Draw(battle, player);
+        if (spell)
+            Hit(battle, 1 - player, x, (int)unit["attack"]);
+        else
+            board[x] = unit;
+        return true;
+    }
+
+    // The next card of the player's pile, which starts again with the deck when it runs out.
+    private JsonNode Draw(Battle battle, int player)
+    {
+        var pile = battle.piles[player];
+        if (pile.Count == 0)
+            Array.ForEach(battle.decks[player], pile.Enqueue);
+        var unit = Find(data["catalog"]["units"], pile.Dequeue());
+        return new JsonObject
+        {
+            ["id"] = ++battle.lastUnitId, ["unitId"] = (int)unit["id"], ["attack"] = Rule("unitAttack"),
+            ["attackType"] = (string)unit["attackType"] ?? "Single", ["health"] = Rule("unitHealth"),
+        };
+    }
+
+    private JsonNode Unit(JsonNode unit) => Find(data["catalog"]["units"], (int)unit["unitId"]);
+
+    private bool IsSpell(JsonNode unit) => (string)Unit(unit)["type"] == "Spell";
+
+    private static bool Occupied(JsonNode cell) => cell["id"] != null;
 
     private static void Refill(Battle battle)
     {
@@ -241,17 +375,24 @@ public partial class Server
     private void PushState(User user)
     {
         var battle = user.battle;
-        var path = battle.tutorial && battle.current == 0 && battle.gems[0] == 0 ? Solve(battle.field) : null;
+        var t = battle.tutorial;
+        var ability = battle.charge[0] >= Rule("abilityGems");
+        var path = t == 1 && battle.current == 0 && battle.phase == "match3" && battle.gems[0] == 0 ? Solve(battle.field) : null;
+        var names = new[] { "tutorialBattle" + t, "useHeroAbility", "tutorialExplainGemsCount" }
+            .Where((x, i) => new[] { t > 0, t == 2 && ability, t == 1 && battle.missed }[i]);
         Push(user, Methods.ClientBattleBattleState, new
         {
             idExternal = battle.id,
             battle.round,
             currentPlayer = battle.players[battle.current],
-            gameType = battle.tutorial ? "tutorial" : "bot",
+            gameType = t > 0 ? "tutorial" : "bot",
             match3 = Match3(battle),
-            boards = battle.players.Select((x, i) => new { playerId = x, cells = battle.boards[i] }),
-            tutorialHints = (path == null ? new JsonArray() : rules["tutorialHints"].AsArray())
-                .Select(x => new { name = (string)x, path = path.Select(p => new { p.x, p.y }) }),
+            boards = battle.players.Select((x, i) => new { playerId = x, health = battle.heroes[i], cells = battle.boards[i] }),
+            row = battle.rows[0],
+            mana = battle.mana[0],
+            canApplyAbility = ability,
+            tutorialHints = names.Select(x => new { name = x, path = new object[0] }).Concat((path == null ? new JsonArray() : rules["tutorialHints"].AsArray())
+                .Select(x => new { name = (string)x, path = path.Select(p => (object)new { p.x, p.y }).ToArray() })),
         });
     }
 

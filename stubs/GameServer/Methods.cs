@@ -70,6 +70,11 @@ public static class Methods
     public const string BattleActionMatch3Partial = "battle.action.match3Partial";
     public const string BattleActionMatch3Final = "battle.action.match3Final";
     public const string BattleActionUserActivity = "battle.action.userActivity";
+
+    // The units stage (see Battle.cs): placeCard {card, x} puts the card of that row slot on the user's cell x, or casts
+    // a spell on the opponent's unit there; heroAbility {x} kills the opponent's unit there. A new state follows each.
+    public const string BattleActionPlaceCard = "battle.action.placeCard";
+    public const string BattleActionHeroAbility = "battle.action.heroAbility";
     public const string ClientBattleRequestCancelled = "client.battle.requestCancelled";
     public const string ClientBattleBattleActiveInfo = "client.battle.battleActiveInfo";
     public const string ClientBattleBattleState = "client.battle.battleState";

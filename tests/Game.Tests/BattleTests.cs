@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Battle;
 using Battle.Match3;
 using Components;
@@ -12,6 +13,7 @@ using M3.Components;
 using Model;
 using Model.Impl.EventSystemEvents;
 using NorleTia.WinSystem;
+using Tutorial.Base;
 using UI.Battle;
 using UI.Windows.Match3;
 using UI.Windows.Match3.Wnd;
@@ -19,6 +21,7 @@ using UI.Windows.Match3.Wnd.LookingForOpp;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using EShaderType = ExtShaderUISprite.EShaderType;
 using Xunit;
 
 namespace Game.Tests
@@ -31,8 +34,12 @@ namespace Game.Tests
 
         private static bool InBattle() => SceneManager.GetActiveScene().name == "Battle" && Model.viewController.current == GameViews.Battle;
 
-        // The main menu with a correct current deck and quick battles.
-        private static TestServer WithDeck()
+        private static readonly List<string> Log = new List<string>();
+
+        static BattleTests() => Application.logMessageReceived += (text, _, _) => Log.Add(text);
+
+        // The main menu with a correct current deck and quick battles, the data changed then.
+        private static TestServer WithDeck(Action<JsonObject> change = null)
         {
             var test = TestEngine.MainMenu(data =>
             {
@@ -42,6 +49,7 @@ namespace Game.Tests
                 rules["match3Seconds"] = 1.0;
                 rules["idleSeconds"] = 1.0;
                 rules["botSeconds"] = 0.5;
+                change?.Invoke(data);
             });
             Model.profileController.deckController.CreateDefaultDeck();
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.decks?.Length > 0, 5));
@@ -50,6 +58,51 @@ namespace Game.Tests
 
         private static M3.PointsPath Move(GameServer.User user) =>
             Solver.Solve(user.battle.field, new List<IList<Goal>> { new List<Goal>() }, new AISettings(10, 10, 5, 5), out _);
+
+        private static void Start() => UICamera.Click(TutorialObject.GetTutorialObject("tutor.battle.button").gameObject);
+
+        private static void Completed(params string[] lessons) => Array.ForEach(lessons, x => Model.userSettings.SetValue("tc." + x, "1"));
+
+        // Taps the object each frame until the lesson posts that step.
+        private static void Tap(Func<GameObject> target, string step) => Assert.True(Engine.RunUntil(() =>
+        {
+            if (Log.Any(x => x.Contains("[Funnel] " + step + " (")))
+                return true;
+            var go = target();
+            if (go)
+                UICamera.Click(go);
+            return false;
+        }, 10), step);
+
+        private static void Tap(string objectName, string step) => Tap(() => TutorialObject.GetTutorialObject(objectName)?.gameObject, step);
+
+        // Once the lesson highlights the next-stage button, and so waits for the stage to change, the tap on it.
+        private static void Next(string step)
+        {
+            var button = TutorialObject.GetTutorialObject("battle.nextStepBtn").transform;
+            var view = TestEngine.Scene<Tutorial.TutorialExecutionContext>().View;
+            Assert.True(Engine.RunUntil(() => button.parent == TestEngine.Field<Transform>(view, "_highlightRoot"), 10));
+            Tap(() => button.gameObject, step);
+        }
+
+        private static GameObject Cell(UnitCardVisual[] cards, int i) => cards[i].transform.parent.gameObject;
+
+        // The next-stage button in the user's units stage, if asked; then, once the field takes input, the user's move.
+        private static void PlayMove(GameServer.User user, bool nextStage)
+        {
+            var battle = TestEngine.Scene<BattleModelEventsHandler>();
+            var player = battle.GetComponent<AnimationPlayer>();
+            if (nextStage)
+            {
+                Assert.True(Engine.RunUntil(() => battle.action == BattleAction.UnitChoose && !player.isRunning, 10));
+                UICamera.Click(TutorialObject.GetTutorialObject("battle.nextStepBtn").gameObject);
+            }
+            Assert.True(Engine.RunUntil(() => battle.action == BattleAction.Match3Move && !player.isRunning, 5));
+            var path = Move(user);
+            battle._driver.FingerDown(path[0]);
+            path.Skip(1).ToList().ForEach(battle._driver.FingerMove);
+            battle._driver.FingerUp();
+        }
 
         [Fact]
         public void G8_BattleStart()
@@ -90,17 +143,13 @@ namespace Game.Tests
             var boards = TestEngine.Scene<BattleBoards>();
             var driver = timers._match3Component.Match3Driver;
             var player = timers._battleComponent.GetComponent<AnimationPlayer>();
-            Assert.Equal("UNIT_SQUIRE", boards._userCards[0]._title.text);
-            Assert.Equal("2", boards._opponentCards[2]._attack.text);
+            Assert.Equal("UNIT_APPRENTICE", boards._rowCards[1]._title.text);
+            Assert.Equal("3 Blue", boards._rowCards[1].ColorDemands.PricePlace.text);
 
-            // The user's move, once the turn's units timer shows, reaches the server; the bot's turn is replayed.
-            Func<bool> userTurn = () => user.battle?.current == 0 && user.battle.phase == "units" && !player.isRunning;
-            Assert.True(Engine.RunUntil(userTurn, 5));
-            Assert.True(timers._view._units.gameObject.activeSelf);
-            var path = Move(user);
-            driver.FingerDown(path[0]);
-            path.Skip(1).ToList().ForEach(driver.FingerMove);
-            driver.FingerUp();
+            // The turn's units stage ends with its timer; the user's move in the match-3 stage reaches the server, the
+            // bot's turn is replayed.
+            Assert.True(Engine.RunUntil(() => user.battle?.current == 0 && timers._view._units.gameObject.activeSelf, 5));
+            PlayMove(user, false);
             Assert.True(Engine.RunUntil(() => user.battle.gems[0] == 3, 2));
             // The holes the move left fill from the server's state before the bot plays.
             var field = typeof(Match3Driver).GetField("_field", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -124,13 +173,15 @@ namespace Game.Tests
         [Fact]
         public void First_battle_teaches_a_match3_move()
         {
-            using var test = WithDeck();
+            using var test = WithDeck(x => x["battle"]["match3Seconds"] = 5.0);
             var user = test.server.users.Values.Single();
+            Completed("explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton");
             new BattleRequestor(Model).MakeRequest();
 
-            // The user's first state hints a path: the tutorial blocks every other cell.
+            // The user's first match-3 stage hints a path: the tutorial blocks every other cell.
             Assert.True(Engine.RunUntil(() => InBattle() && !Tutorial.Base.TutorialObject.GetTutorialObject("battle.settings").gameObject.activeSelf
-                && user.battle.phase == "units" && !TestEngine.Scene<TimerController>()._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
+                && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.Match3Move
+                && !TestEngine.Scene<TimerController>()._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
             var timers = TestEngine.Scene<TimerController>();
             var driver = timers._match3Component.Match3Driver;
             var path = Move(user);
@@ -147,8 +198,140 @@ namespace Game.Tests
             var model = Model;
             Main.Game.RestartGame();
             Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle(), 10));
-            // The scene's end, which the engine's reset skips, clears the tutorial's battle.
-            Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.Battle);
+        }
+
+        [Fact]
+        public void First_battle_lessons_run_one_after_another()
+        {
+            using var test = WithDeck(x => x["battle"]["unitsSeconds"] = 60.0);
+            Log.Clear();
+            Start();
+
+            // Before the first turn, the mana shown going up.
+            Tap("battle.hint.center", "b1.manaExplain");
+            var boards = TestEngine.Scene<BattleBoards>();
+            Assert.Equal("10", boards._mana.text);
+
+            // The one card the mana pays for is chosen, its stats read and it is placed; then the mana and the gems it needs.
+            Tap("battle.characterSelect.2", "b1.firstSelect");
+            var row = boards._rowCards;
+            Assert.True(row[1]._selection.activeSelf);
+            Assert.Equal((Color.red, Color.white), (row[0]._mana.color, row[1]._mana.color));
+            Assert.Equal((EShaderType.GrayScale, EShaderType.Default), (row[0]._art.shaderType, row[1]._art.shaderType));
+            Tap("battle.characterSelect.2", "b1.cardUI.twoArrows");
+            Tap(() => Cell(boards._userCards, 0), "b1.cardPlaced");
+            Assert.Equal("UNIT_APPRENTICE", boards._userCards[0]._title.text);
+            Tap(() => Cell(boards._userCards, 0), "b1.manaDecreaseClick");
+            Assert.Equal("3", boards._mana.text);
+            Tap(() => Cell(boards._userCards, 0), "b1.needCollect3blue");
+
+            // The card drawn in its place is chosen as the later turns' lesson shows; with nothing left to pay for, the next stage.
+            Tap("battle.characterSelect.2", "b1.pickCard.1");
+            Tap(() => Cell(boards._userCards, 1), "b1.placeCard.1");
+            Next("b1.nextBtnPress.1");
+            Assert.Equal("match3", test.user.battle.phase);
+            Assert.Equal(new[] { 3, 1 }, test.user.battle.boards[0].Where(x => x["id"] != null).Select(x => (int)x["unitId"]));
+            var lessons = new[] { "explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton" };
+            Assert.Equal(lessons, Log.Where(x => x.StartsWith("[TS] start ")).Select(x => x.Split(' ', ',')[2]).Where(lessons.Contains));
+        }
+
+        // A third battle, which the user starts, on an all-blue field, with a long units stage; the deck is a sorcerer
+        // (3 mana) and three apprentices (1 mana, Mass attack, 3 blue gems).
+        private static TestServer Blue(Action<JsonObject> change = null) => WithDeck(data =>
+        {
+            data["profile"]["battles"] = 2;
+            data["catalog"]["arenas"][0]["fieldColors"] = new JsonArray("Blue");
+            data["collection"]["defaultDeck"] = new JsonObject { ["factionId"] = 2, ["units"] = new JsonArray(6, 3, 3, 3) };
+            data["collection"]["startUnits"] = new JsonObject { ["3"] = 3, ["6"] = 1 };
+            data["battle"]["unitsSeconds"] = 60.0;
+            change?.Invoke(data);
+        });
+
+        [Fact]
+        public void Placement_refused_for_want_of_mana()
+        {
+            using var test = Blue();
+            Start();
+            var battle = test.user;
+            Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose, 10));
+            var boards = TestEngine.Scene<BattleBoards>();
+            var row = boards._rowCards;
+
+            // The sorcerer costs more than the 2 mana: a tap does not choose it, and the server refuses it all the same.
+            Assert.True(Engine.RunUntil(() => row[0]._mana.color == Color.red, 2));
+            UICamera.Click(Cell(row, 0));
+            Assert.False(row[0]._selection.activeSelf);
+            ((IBattleContext)Model.activeBattleRequest).PlaceCard(0, 0);
+
+            // An apprentice is paid for.
+            UICamera.Click(Cell(row, 1));
+            UICamera.Click(Cell(boards._userCards, 2));
+            Assert.True(Engine.RunUntil(() => boards._mana.text == "1", 5));
+            Assert.Equal(new[] { "{}", "{}" }, battle.battle.boards[0].Take(2).Select(x => x.ToJsonString()));
+            Assert.Equal(3, (int)battle.battle.boards[0][2]["unitId"]);
+            Assert.Equal(6, (int)battle.battle.rows[0][0]["unitId"]);
+        }
+
+        [Fact]
+        public void Attacks_lower_health_and_the_battle_ends_when_a_hero_has_none()
+        {
+            using var test = Blue(x => x["battle"]["heroHealth"] = 6);
+            var user = test.user;
+            Start();
+            Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose, 10));
+            var boards = TestEngine.Scene<BattleBoards>();
+
+            // Two apprentices placed; the move's blue gems make both attack: the bot's board is empty, so its hero is hit.
+            foreach (var i in new[] { 0, 1 })
+            {
+                UICamera.Click(Cell(boards._rowCards, 1));
+                UICamera.Click(Cell(boards._userCards, i));
+                Assert.True(Engine.RunUntil(() => boards._userCards[i].gameObject.activeSelf && boards._rowCards[1].gameObject.activeSelf, 2));
+            }
+            PlayMove(user, true);
+            Assert.True(Engine.RunUntil(() => boards._opponentHealth.text == "2", 5));
+
+            // The bot's apprentice hits back, a Mass attack on every unit and the hero, shown between the attack events.
+            Assert.True(Engine.RunUntil(() => boards._userHealth.text == "4", 10));
+            Assert.Equal(new[] { "2", "2", null }, boards._userCards.Select(x => x.gameObject.activeSelf ? x._health.text : null));
+            Assert.Equal("1", Model.userSettings.GetValue("tc.FirstBigScreen.beforeAttack", null));
+
+            // The next move leaves the bot's hero with no health: the battle is won.
+            PlayMove(user, true);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10));
+            Assert.Equal("win", Model.eventManager.GetEvent<FinishBattle>().parameters.GetString("resultBattle"));
+        }
+
+        [Fact]
+        public void Second_battle_teaches_spells_and_the_hero_ability()
+        {
+            using var test = WithDeck(data =>
+            {
+                data["profile"]["battles"] = 1;
+                data["battle"]["unitsSeconds"] = 60.0;
+                data["battle"]["abilityGems"] = 3;
+                data["battle"]["match3Seconds"] = 60.0;
+            });
+            Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack");
+            Log.Clear();
+            Start();
+
+            // The bot starts; then the spell in the second slot of the user's row hits one of its units.
+            Tap("battle.characterSelect.2", "b2.pickSpell");
+            var boards = TestEngine.Scene<BattleBoards>();
+            var bot = test.user.battle.boards[1];
+            Tap(() => Cell(boards._opponentCards, 0), "b2.pickSpellTarget");
+            Assert.True(Engine.RunUntil(() => (int)bot[0]["health"] == 2, 2));
+
+            // With nothing left to pay for, the next stage; the move's gems allow the hero ability in the next turn.
+            Next("b2.nextBtnPress.1");
+            PlayMove(test.user, false);
+
+            // The ability lights the bot's units, and the one picked is killed.
+            Tap("battle.heroAbility", "b2.heroAbility.press");
+            Assert.True(boards._opponentCards[1]._hint.activeSelf);
+            Tap(() => Cell(boards._opponentCards, 1), "b2.heroAbility.pickTarget");
+            Assert.True(Engine.RunUntil(() => test.user.battle.boards[1][1]["id"] == null && !boards._opponentCards[1].gameObject.activeSelf, 5));
         }
 
         [Fact]

@@ -51,6 +51,8 @@ namespace Game.Tests
             Engine.Reset();
             Engine.buildScenes = Host.Program.scenes;
             Main.Game.RestartGame();
+            // The scene's end, which the engine's reset skips, clears the tutorial's battle.
+            Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.Battle);
         }
 
         /// <summary>

@@ -211,6 +211,8 @@ namespace Game.Tests
             public void Match3PartialMove(PointsPath pathSteps) { }
             public void StartMatch3Timer() { }
             public void SendUserIsActive() { }
+            public void PlaceCard(int card, int cell) { }
+            public void UseHeroAbility(int cell) { }
             public void StartRequest() { }
             public void CancelRequest() { }
             public void Dispose() { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Annotations;
 using M3.Animations;
 using M3.Components;
@@ -19,6 +20,7 @@ namespace Battle
     public class BattleModelEventsHandler : MonoBehaviour, ITutorialBattle
     {
         [SerializeField] public Match3Driver _driver;
+        [SerializeField] public BattleBoards _boards;
         private IGameModel _model;
         private BattleRequest _request;
         private BattleHandler[] _handlers;
@@ -132,18 +134,25 @@ namespace Battle
         public BattleAction action { get; private set; }
 
         /// <summary>
-        /// The battle has no card choose row, mana or hero ability: there is nothing to choose, apply or show.
+        /// Only in the units stage; a card can be applied when the mana pays for it.
         /// </summary>
-        public (UnitType? type, bool canApply)[] chooseRow => new (UnitType?, bool)[0];
+        public (UnitType? type, bool canApply)[] chooseRow => action != BattleAction.UnitChoose
+            ? new (UnitType?, bool)[0]
+            : _state.row.Select(x => (x?.prototypeUnit.type, x != null && x.info.mana <= _state.mana)).ToArray();
 
-        public bool canApplyAbility => false;
+        public bool canApplyAbility => action == BattleAction.UnitChoose && _state.canApplyAbility;
 
         public void SetRedManaOnCards()
         {
+            _boards.SetRedManaOnCards(_state.mana);
         }
 
+        /// <summary>
+        /// The mana label has nothing to animate, so animate is not used.
+        /// </summary>
         public void SetManaValue(int mana, bool animate)
         {
+            _boards.SetManaValue(mana);
         }
 
         /// <summary>

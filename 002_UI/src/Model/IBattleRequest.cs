@@ -26,6 +26,16 @@ namespace Model
         /// Answers the "are you here" prompt.
         /// </summary>
         void SendUserIsActive();
+
+        /// <summary>
+        /// Puts the card of that row slot on the local user's cell, or casts the spell on the opponent's unit there.
+        /// </summary>
+        void PlaceCard(int card, int cell);
+
+        /// <summary>
+        /// The hero ability kills the opponent's unit in that cell.
+        /// </summary>
+        void UseHeroAbility(int cell);
     }
 
     /// <summary>

@@ -17,11 +17,31 @@ namespace Model
         /// The battle's tutorial hints by name, each with its field path (empty for none).
         /// </summary>
         IDictionary<string, PointsPath> tutorialHints { get; }
+
+        /// <summary>
+        /// The local user's cards to choose from, left to right; null for an empty slot.
+        /// </summary>
+        IList<IUnit> row { get; }
+
+        /// <summary>
+        /// The local user's mana, which pays the cards' mana.
+        /// </summary>
+        int mana { get; }
+
+        /// <summary>
+        /// Whether the local user's gems allow the hero ability.
+        /// </summary>
+        bool canApplyAbility { get; }
     }
 
     public interface IPlayerBoard
     {
         long playerId { get; }
+
+        /// <summary>
+        /// The hero's health.
+        /// </summary>
+        int health { get; }
         IEnumerable<IBoardCell> cells { get; }
     }
 

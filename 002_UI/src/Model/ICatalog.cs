@@ -46,6 +46,7 @@ namespace Model
 
         int buyPrice { get; }
         UnitColorDemand[] colorDemands { get; }
+        UnitType type { get; }
     }
 
     public interface IArena

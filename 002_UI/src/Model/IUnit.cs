@@ -12,6 +12,11 @@ namespace Model
         IEnumerable<IUnitEffect> effects { get; }
         int attack { get; }
         AttackType attackType { get; }
+
+        /// <summary>
+        /// Its stats as its card shows them: attack, attack type, health and the mana it costs.
+        /// </summary>
+        UnitVisualInfo info { get; }
     }
 
     public interface IUnitEffect

@@ -80,8 +80,12 @@ namespace Model
     {
     }
 
+    /// <summary>
+    /// A unit is placed on its player's board; a spell hits an opponent's unit.
+    /// </summary>
     public enum UnitType
     {
+        Unit,
         Spell,
     }
 }

@@ -55,6 +55,10 @@ public struct Color
 
     public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
 
+    public static Color red => new Color(1, 0, 0, 1);
+
+    public static Color white => new Color(1, 1, 1, 1);
+
     public static Color Lerp(Color a, Color b, float t)
     {
         t = Mathf.Clamp01(t);

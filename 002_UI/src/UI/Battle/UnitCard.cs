@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using JetBrains.Annotations;
 using Model;
 using NorleTia;
 using UnityEngine;
@@ -71,15 +74,23 @@ namespace UI.Battle
     }
 
     /// <summary>
-    /// The card shown in one board cell; the next-turn mark shows that the unit acts next.
+    /// The card shown in one board cell or choose-row slot; the next-turn mark shows that the unit acts next.
     /// </summary>
     public class UnitCardVisual : UnitCard
     {
         public ColorDemandsView ColorDemands;
         [SerializeField] public UILabel _title;
         [SerializeField] public UILabel _attack;
+        [SerializeField] public UILabel _health;
+        [SerializeField] public UILabel _mana;
+        [SerializeField] public ExtShaderUISprite _art;
         [SerializeField] public GameObject _nextTurnMark;
         private UnitCardEffectsController _actions;
+
+        /// <summary>
+        /// A tap on the card or on its cell.
+        /// </summary>
+        public event Action<UnitCardVisual> OnTap;
 
         /// <summary>
         /// Only a card on show takes the mark.
@@ -95,12 +106,21 @@ namespace UI.Battle
         }
 
         /// <summary>
-        /// Draws the unit's stats.
+        /// Draws the unit's stats, and its colour demands at the price place.
         /// </summary>
         public void Set(IUnit unit)
         {
             _title.text = Locale.GetText(unit.prototypeUnit.title);
             _attack.text = unit.attack.ToString();
+            _health.text = unit.info.health.ToString();
+            _mana.text = unit.info.mana.ToString();
+            ColorDemands.PricePlace.text = string.Join(" ", unit.prototypeUnit.colorDemands.Select(x => x.count + " " + x.color));
+        }
+
+        [UsedImplicitly]
+        private void OnClick()
+        {
+            OnTap.Fire(this);
         }
 
         public void EnableGrayScale(bool enable)
@@ -120,10 +140,10 @@ namespace UI.Battle
     }
 
     /// <summary>
-    /// The card's colour demands; PricePlace is where they are drawn.
+    /// The card's colour demands, the gems its attack costs; PricePlace is where they are drawn.
     /// </summary>
     public class ColorDemandsView : MonoBehaviour
     {
-        public Transform PricePlace;
+        public UILabel PricePlace;
     }
 }

@@ -6,9 +6,9 @@ using NorleTia.JSON;
 namespace Model.Impl.Battle
 {
     /// <summary>
-    /// "client.battle.battleState": {"currentPlayer", "gameType", "match3": {"field"}, "boards": [{"playerId",
-    /// "cells": [a unit {"id", "unitId", "attack", "attackType"}, or {} for an empty cell]}],
-    /// "tutorialHints": [{"name", "path": [{"x", "y"}]}]}.
+    /// "client.battle.battleState": {"currentPlayer", "gameType", "match3": {"field"}, "boards": [{"playerId", "health",
+    /// "cells": [a unit {"id", "unitId", "attack", "attackType", "health"}, or {} for an empty cell]}], "row": [a unit
+    /// or {}], "mana", "canApplyAbility", "tutorialHints": [{"name", "path": [{"x", "y"}]}]}.
     /// </summary>
     public class BattleState : IBattleState
     {
@@ -20,9 +20,13 @@ namespace Model.Impl.Battle
             playersBoards = Items(data.GetArray("boards")).Select(x => new PlayerBoard
             {
                 playerId = x.GetInt64("playerId"),
-                cells = Items(x.GetArray("cells")).Select(u => new BoardCell(u.GetInt("id", 0) == 0 ? null : new Unit(u, catalog))).ToList()
+                health = x.GetInt("health"),
+                cells = Items(x.GetArray("cells")).Select(u => new BoardCell(Unit.Parse(u, catalog))).ToList()
             }).ToList();
             tutorialHints = Items(data.GetArray("tutorialHints")).ToDictionary(x => x.GetString("name"), Path);
+            row = Items(data.GetArray("row")).Select(u => Unit.Parse(u, catalog)).ToList();
+            mana = data.GetInt("mana");
+            canApplyAbility = data.GetBoolean("canApplyAbility");
         }
 
         public IMatch3State match3State { get; private set; }
@@ -30,6 +34,9 @@ namespace Model.Impl.Battle
         public GameTypes gameType { get; private set; }
         public IEnumerable<IPlayerBoard> playersBoards { get; private set; }
         public IDictionary<string, PointsPath> tutorialHints { get; private set; }
+        public IList<IUnit> row { get; private set; }
+        public int mana { get; private set; }
+        public bool canApplyAbility { get; private set; }
 
         public static IMatch3State ParseMatch3(JsonObject data)
         {
@@ -51,6 +58,7 @@ namespace Model.Impl.Battle
     public class PlayerBoard : IPlayerBoard
     {
         public long playerId { get; set; }
+        public int health { get; set; }
         public IEnumerable<IBoardCell> cells { get; set; }
     }
 
@@ -70,8 +78,21 @@ namespace Model.Impl.Battle
         {
             id = data.GetInt("id");
             prototypeUnit = catalog.GetUnitById(data.GetInt("unitId"));
-            attack = data.GetInt("attack");
-            attackType = data.GetEnum<AttackType>("attackType");
+            info = new UnitVisualInfo
+            {
+                attack = data.GetInt("attack"),
+                attackType = data.GetEnum<AttackType>("attackType"),
+                health = data.GetInt("health"),
+                mana = prototypeUnit.mana
+            };
+        }
+
+        /// <summary>
+        /// Null for {}, an empty cell or slot.
+        /// </summary>
+        public static IUnit Parse(JsonObject data, ICatalog catalog)
+        {
+            return data.GetInt("id", 0) == 0 ? null : new Unit(data, catalog);
         }
 
         public int id { get; private set; }
@@ -85,8 +106,17 @@ namespace Model.Impl.Battle
             get { return Enumerable.Empty<IUnitEffect>(); }
         }
 
-        public int attack { get; private set; }
-        public AttackType attackType { get; private set; }
+        public UnitVisualInfo info { get; private set; }
+
+        public int attack
+        {
+            get { return info.attack; }
+        }
+
+        public AttackType attackType
+        {
+            get { return info.attackType; }
+        }
     }
 
     /// <summary>

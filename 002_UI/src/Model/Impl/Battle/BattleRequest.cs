@@ -95,6 +95,16 @@ namespace Model.Impl.Battle
             _communicator.Send("battle.action.userActivity", new {action = "iAmHere"});
         }
 
+        public void PlaceCard(int card, int cell)
+        {
+            _communicator.Send("battle.action.placeCard", new {card, x = cell});
+        }
+
+        public void UseHeroAbility(int cell)
+        {
+            _communicator.Send("battle.action.heroAbility", new {x = cell});
+        }
+
         /// <summary>
         /// The next battle notification, parsed, or null: an IBattleState, IDoAction, ITimerInfo, a match-3 turn
         /// (IUserMatch3FinalTurn or IUserMatch3PatrialTurn) or the battle's end (a BattleEnd). They wait here until

@@ -85,6 +85,7 @@ namespace Model.Impl.Catalog
         public bool isDustable { get; set; }
         public int buyPrice { get; set; }
         public UnitColorDemand[] colorDemands { get; set; }
+        public UnitType type { get; set; }
 
         /// <summary>
         /// The arena that first unlocks the unit.
