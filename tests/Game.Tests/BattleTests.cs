@@ -61,8 +61,6 @@ namespace Game.Tests
 
         private static void Start() => UICamera.Click(TutorialObject.GetTutorialObject("tutor.battle.button").gameObject);
 
-        private static void Completed(params string[] lessons) => Array.ForEach(lessons, x => Model.userSettings.SetValue("tc." + x, "1"));
-
         // Taps the object each frame until the lesson posts that step.
         private static void Tap(Func<GameObject> target, string step) => Assert.True(Engine.RunUntil(() =>
         {
@@ -175,7 +173,7 @@ namespace Game.Tests
         {
             using var test = WithDeck(x => x["battle"]["match3Seconds"] = 5.0);
             var user = test.server.users.Values.Single();
-            Completed("explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton");
+            TestEngine.Completed("explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton");
             new BattleRequestor(Model).MakeRequest();
 
             // The user's first match-3 stage hints a path: the tutorial blocks every other cell.
@@ -312,7 +310,7 @@ namespace Game.Tests
                 data["battle"]["abilityGems"] = 3;
                 data["battle"]["match3Seconds"] = 60.0;
             });
-            Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack");
+            TestEngine.Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack");
             Log.Clear();
             Start();
 

@@ -141,8 +141,7 @@ namespace Game.Tests
             var user = test.user;
             var (_, slots) = Lobby();
             // The first chest's lessons, which keep its hints up, are over.
-            Main.Game.GetModel().userSettings.SetValue("tc.explainFirstChest.startOpen", "1");
-            Main.Game.GetModel().userSettings.SetValue("tc.explainFirstChest.waitForReady", "1");
+            TestEngine.Completed("explainFirstChest.startOpen", "explainFirstChest.waitForReady");
             var now = DateTime.UtcNow;
             test.server.AddEvent(user, "chestBattle", new Node(), now, now.AddHours(1));
             test.server.FinishBattle(user, true);

@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             using var test = TwoDecks();
             var system = TestEngine.Initialized().tutorialSystem;
-            Model.userSettings.SetValue("tc.explainFirstChest.content", "1");
+            TestEngine.Completed("explainFirstChest.content");
             Model.viewController.SetView(GameViews.MainMenu, true, false, null);
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("urgeSelectAnotherDeck"), 10));
             UICamera.Click(Named("tutor.deckSelect.button"));

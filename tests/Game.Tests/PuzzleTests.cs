@@ -88,7 +88,7 @@ namespace Game.Tests
         {
             using var test = TestEngine.MainMenu(x => x["profile"]["losesInRow"] = 2);
             var done = new[] { "explainFirstChest.content", "congratsAfterTutor", "urgeLobbyBattle", "urgeSelectAnotherDeck", "dustDes.toNextScreen", "dustCraft.toNextScreen" };
-            done.ToList().ForEach(x => Main.Game.GetModel().userSettings.SetValue("tc." + x, "1"));
+            TestEngine.Completed(done);
             Assert.True(Engine.RunUntil(() => done.All(x => (string)test.user.settings["tc." + x] == "1"), 5));
             var model = Main.Game.GetModel();
             Main.Game.RestartGame();

@@ -79,6 +79,12 @@ namespace Game.Tests
             return test;
         }
 
+        /// <summary>
+        /// Marks the lessons completed for the user, as if they had been played.
+        /// </summary>
+        public static void Completed(params string[] lessons) =>
+            Array.ForEach(lessons, x => Main.Game.GetModel().userSettings.SetValue("tc." + x, "1"));
+
         public const System.Reflection.BindingFlags Fields = Host.Scenes.Fields;
 
         public static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
