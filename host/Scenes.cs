@@ -67,13 +67,20 @@ namespace Host
         }
 
         /// <summary>
-        /// A button that calls the target's method when tapped, standing for the name.
+        /// Makes the object a button that calls the target's method when tapped.
+        /// </summary>
+        private static void OnTap(GameObject button, MonoBehaviour target, string method) =>
+            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+
+        /// <summary>
+        /// A button that calls the target's method when tapped, standing for the name when one is given.
         /// </summary>
         private static GameObject Button(Transform parent, MonoBehaviour target, string method, string objectName)
         {
             var button = Child(parent, method);
-            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-            TutorialObject.Mark(button, objectName);
+            OnTap(button, target, method);
+            if (objectName != null)
+                TutorialObject.Mark(button, objectName);
             return button;
         }
 
@@ -127,10 +134,10 @@ namespace Host
             gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
             var deckButton = TutorialObject.Mark(Field<DeckSelectionButton>(lobby, "deckButton").gameObject, "tutor.deckSelect.button").transform;
             TutorialObject.AddChildren(deckButton, "tutor.deckSelect.arrow", "tutor.deckSelect.hint");
-            Field<GameObject>(lobby, "createDeckButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(lobby, "CreateNewDeck"));
+            OnTap(Field<GameObject>(lobby, "createDeckButton"), lobby, "CreateNewDeck");
             var editOrCreate = lobby.collectionWindow.deckButton;
-            editOrCreate.editDeckButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(editOrCreate, "ShowSelectDeckToEdit"));
-            editOrCreate.createDeckButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(editOrCreate, "CreateNewDeck"));
+            OnTap(editOrCreate.editDeckButton, editOrCreate, "ShowSelectDeckToEdit");
+            OnTap(editOrCreate.createDeckButton, editOrCreate, "CreateNewDeck");
             var tab = Button(lobby.transform, lobby, "ScrollToCollections", "lobby.tab.collections.btn").transform;
             TutorialObject.AddChildren(tab, "lobby.tab.collections.arrow", "tutor.disenchant.hint");
             var sell = Button(lobby.collectionWindow.transform, lobby.collectionWindow, "SellUnusedCards", "collection.desinchantAll").transform;

@@ -320,21 +320,20 @@ public partial class Server
 
     // The card of that row slot, when its mana is paid, goes to the player's free cell x, or as a spell hits the
     // opponent's unit there with its attack; the next card of the pile takes the slot.
-    private bool Place(Battle battle, int player, int card, int x)
+    private void Place(Battle battle, int player, int card, int x)
     {
         var unit = battle.rows[player][card];
         var spell = IsSpell(unit);
         var board = battle.boards[spell ? 1 - player : player];
         var cost = (int)Unit(unit)["mana"];
         if (cost > battle.mana[player] || Occupied(board[x]) != spell)
-            return false;
+            return;
         battle.mana[player] -= cost;
         battle.rows[player][card] = Draw(battle, player);
         if (spell)
             Hit(battle, 1 - player, x, (int)unit["attack"]);
         else
             board[x] = unit;
-        return true;
     }
 
     // The next card of the player's pile, which starts again with the deck when it runs out.
