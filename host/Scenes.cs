@@ -109,6 +109,7 @@ namespace Host
             root.AddComponent<BeginCrossfadeOnLoadScene>();
             root.AddComponent<EndCrossfade>();
             var view = Build<TutorialExecutionContext>(root.transform, model).View;
+            Field<GameObject>(view, "_clickBlocker").SetActive(false);
             var templates = new GameObject("templates").transform;
             templates.parent = view.transform;
             Set(view, "_hintTemplates", new[] { "SmallHint", "ArenaHint", "ArenaHintWithTimer" }.Select(x =>
@@ -128,7 +129,12 @@ namespace Host
 
             var lobby = Build<LobbyScreen>(root, model);
             lobby.collectionsController.scrollItem.scrollView.gameObject.AddComponent<UIPanel>();
-            Set(Field<ArenaViewInitializer>(lobby, "arenaViewInitializer"), "views", catalog.arenas.Select(_ => new ArenaViewInitializer.ArenaView()).ToList());
+            // Each arena's icon, back and shadow: blank widgets (missing art), kept under a hidden object as prefabs are.
+            var arenaArt = Child(root, "arenaArt");
+            arenaArt.SetActive(false);
+            UIWidget Art(string name) => Child(arenaArt.transform, name).AddComponent<UIWidget>();
+            Set(Field<ArenaViewInitializer>(lobby, "arenaViewInitializer"), "views", catalog.arenas.Select(x => new ArenaViewInitializer.ArenaView
+                { iconPrefab = Art("icon" + x.id), backPrefab = Art("back" + x.id), shadowPrefab = Art("shadow" + x.id) }).ToList());
             var gui = lobby.collectionWindow.gui;
             gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
             gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
@@ -144,22 +150,30 @@ namespace Host
             TutorialObject.AddChildren(sell, "collection.desinchantAll.arrow", "collection.desinchantAll.hint");
             TutorialObject.AddChildren(lobby.collectionWindow.transform, "collection.canCraft.hintAvoidScroll");
 
-            // The server's four chest slots, each with an object per chest visual.
+            // The server's four chest slots and the daily bonus's timed slots 5 and 6, each a button with an object per chest visual.
             var finish = Build<FinishBattleLobbyController>(root, model);
             var chests = Build<LobbyChestController>(root, model, finish);
+            T Slot<T>() where T : LobbyChestSlotBase
+            {
+                var slot = Build<T>(chests.transform, model);
+                OnTap(slot.gameObject, slot, "OnButtonClick");
+                slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
+                    new LobbyChestVisualSetUp.ChestVisualConfig { type = x, chest = Child(slot.chestVisual.transform, x.ToString()) }).ToList();
+                return slot;
+            }
+            var timed = Slot<LobbyChestTimedSlot>();
+            timed.Slots = new[] { 5, 6 };
+            Set(timed, "_secondChest", Build<DailyBonusChestView>(timed.transform));
             Set(chests, "chests", Enumerable.Range(1, 4).Select(i =>
             {
-                var slot = Build<LobbyChestSlot>(chests.transform, model);
+                var slot = Slot<LobbyChestSlot>();
                 slot.SlotIndex = i;
                 slot.hintPrefab.defaultTimeToHide = 2;
                 slot.hintPrefab.parents = new LobbyChestHint.HintParentWithDirection[0];
-                slot.chestVisual.config = Enum.GetValues<ChestVisualTypes>().Select(x =>
-                    new LobbyChestVisualSetUp.ChestVisualConfig { type = x, chest = Child(slot.chestVisual.transform, x.ToString()) }).ToList();
                 return (LobbyChestSlotBase)slot;
-            }).ToList());
+            }).Append(timed).ToList());
             TutorialObject.Mark(Field<List<LobbyChestSlotBase>>(chests, "chests")[0].gameObject, "chests.slot0");
             TutorialObject.AddChildren(chests.transform, "chests.slot0.hint", "chests.slot0.arrow");
-            Build<DailyBonusChestView>(root);
 
             var bank = Build<LobbyBankItem>(root);
             bank.cardInstances = new[] { CurrencyType.Chest, CurrencyType.HardCurrency }

@@ -1,6 +1,7 @@
 // Stand-in for the game server (see Server.cs): each user's chest slots, chestHourly events {"state", "slot", "chestId"}
-// unlocked one at a time, and the content of an opened chest, a chestContent event {"chestId", "bonuses": [{"res",
-// "amount", "cardId", "isNovelty"}]} credited to the user's cards by user.chest.content.
+// unlocked one at a time; a chest in each timed slot of the data ({"slot", "chestId"}), unlocked on its own from when it is
+// put there, and put again once opened; and the content of an opened chest, a chestContent event {"chestId", "bonuses":
+// [{"res", "amount", "cardId", "isNovelty"}]} credited to the user's cards by user.chest.content.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +27,7 @@ public partial class Server
         Events(user, kind).FirstOrDefault(x => (int)x["id"] == (int)p["id"]) ?? throw new RpcException(-32602, "No " + kind + " event " + p["id"]);
 
     // An event that lasts until the client answers it.
-    private void AddEvent(User user, string kind, JsonObject parameters) => AddEvent(user, kind, parameters, DateTime.UtcNow, DateTime.UtcNow);
+    private JsonObject AddEvent(User user, string kind, JsonObject parameters) => AddEvent(user, kind, parameters, DateTime.UtcNow, DateTime.UtcNow);
 
     private void RemoveEvent(User user, JsonObject evt)
     {
@@ -47,13 +48,27 @@ public partial class Server
         return slot;
     }
 
-    // With no chest active, the idle one in the lowest slot becomes active; its prototype's unlockSeconds later, ready.
+    // With no chest of the slots active, the idle one in the lowest slot becomes active.
     private void StartUnlock(User user)
     {
-        var chests = Events(user, "chestHourly").ToList();
+        var chests = Events(user, "chestHourly").Where(x => (int)x["parameters"]["slot"] <= (int)data["chestSlots"]).ToList();
         var next = chests.Where(x => (string)x["parameters"]["state"] == "idle").MinBy(x => (int)x["parameters"]["slot"]);
-        if (next == null || chests.Any(x => (string)x["parameters"]["state"] == "active"))
-            return;
+        if (next != null && !chests.Any(x => (string)x["parameters"]["state"] == "active"))
+            Unlock(user, next);
+    }
+
+    // Puts a chest into each empty timed slot, unlocking at once.
+    private void FillTimedSlots(User user)
+    {
+        foreach (var timed in data["timedChestSlots"].AsArray())
+            if (!Events(user, "chestHourly").Any(x => (int)x["parameters"]["slot"] == (int)timed["slot"]))
+                Unlock(user, AddEvent(user, "chestHourly",
+                    new JsonObject { ["state"] = "idle", ["slot"] = (int)timed["slot"], ["chestId"] = (int)timed["chestId"] }));
+    }
+
+    // The chest becomes active; its prototype's unlockSeconds later, ready.
+    private void Unlock(User user, JsonObject next)
+    {
         var seconds = (int)ChestPrototype((int)next["parameters"]["chestId"])["unlockSeconds"];
         next["parameters"]["state"] = "active";
         next["startTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -82,6 +97,7 @@ public partial class Server
         RemoveEvent(user, chest);
         AddContent(user, (int)chest["parameters"]["chestId"]);
         StartUnlock(user);
+        FillTimedSlots(user);
         return null;
     }
 

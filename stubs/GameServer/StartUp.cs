@@ -61,9 +61,13 @@ public partial class Server
     [Rpc(Methods.CatalogGet)]
     private object CatalogGet(Client client, User user, JsonNode p) => Reply(user, Methods.ClientCatalogGet, data["catalog"]);
 
+    // The user's events, once each empty timed slot has its chest.
     [Rpc(Methods.UserEventsGet)]
-    private object UserEventsGet(Client client, User user, JsonNode p) =>
-        Reply(user, Methods.ClientUserEventsGet, new { user.events, removedIds = new int[0] });
+    private object UserEventsGet(Client client, User user, JsonNode p)
+    {
+        FillTimedSlots(user);
+        return Reply(user, Methods.ClientUserEventsGet, new { user.events, removedIds = new int[0] });
+    }
 
     [Rpc(Methods.UserSettingsGet)]
     private object UserSettingsGet(Client client, User user, JsonNode p) => Reply(user, Methods.ClientUserSettingsGet, user.settings);

@@ -27,8 +27,12 @@ namespace Game.Tests
         private static (LobbyChestController, LobbyChestSlot[]) Lobby()
         {
             var lobby = TestEngine.Scene<LobbyChestController>();
-            return (lobby, TestEngine.Field<System.Collections.Generic.List<LobbyChestSlotBase>>(lobby, "chests").Cast<LobbyChestSlot>().ToArray());
+            return (lobby, TestEngine.Field<System.Collections.Generic.List<LobbyChestSlotBase>>(lobby, "chests").OfType<LobbyChestSlot>().ToArray());
         }
+
+        // The cards that the collection's page shows.
+        private static int Collected() => TestEngine.Scene<UI.Lobby.LobbyScreen>().collectionsController.scrollItem.grid
+            .GetComponentsInChildren<UI.Collection.CollectionCard>().Sum(x => int.Parse(x.count.text.Split('/')[0]));
 
         private static bool Shows(LobbyChestSlot slot, ChestVisualTypes type) => slot.chestVisual.config.All(x => x.chest.activeSelf == (x.type == type));
 
@@ -72,7 +76,13 @@ namespace Game.Tests
         [Fact]
         public void G5_Chests()
         {
-            using var test = TestEngine.MainMenu(x => x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1);
+            // The wooden chest holds only cards of the first faction, whose page the collection shows.
+            using var test = TestEngine.MainMenu(x =>
+            {
+                x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1;
+                x["catalog"]["units"][2]["arenaId"] = 2;
+                x["catalog"]["units"][3]["arenaId"] = 2;
+            });
             var user = test.user;
             var (_, slots) = Lobby();
             test.server.FinishBattle(user, true);
@@ -84,7 +94,7 @@ namespace Game.Tests
             Assert.Equal("Arena 1", slots[1].ArenaLabel.text);
             Assert.True(Engine.RunUntil(() => Shows(slots[0], ChestVisualTypes.Wooden) && !slots[0].RemainingGameObject.activeSelf && slots[0].OpenGameObject.activeSelf, 5));
 
-            slots[0].OnButtonClick();
+            UICamera.Click(slots[0].gameObject);
             var window = Manager.windows.OfType<OpenChestWindow>().Single();
             Assert.Equal(ChestVisualTypes.Wooden, window.info.chestVisual);
             Assert.True(Engine.RunUntil(() => window.info.content != null, 5));
@@ -95,10 +105,26 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => slots[1].RemainingLabel.text == "2h 59m", 5));
             Assert.True(slots[1].RemainingGameObject.activeSelf && !slots[1].WaitGameObject.activeSelf);
 
-            var cards = user.units.Values.Sum();
+            // The cards collected reach the collection's page.
+            var cards = Collected();
             window.Get();
-            Assert.True(Engine.RunUntil(() => Events.GetEvent<ChestContentEvent>() == null, 5));
-            Assert.Equal(cards + 3, user.units.Values.Sum());
+            Assert.True(Engine.RunUntil(() => Collected() == cards + 3, 5));
+        }
+
+        [Fact]
+        public void Daily_bonus_slot_shows_its_chests_and_opens_a_ready_one()
+        {
+            using var test = TestEngine.MainMenu(x => x["catalog"]["chestPrototypes"][0]["unlockSeconds"] = 1);
+            var slot = TestEngine.Scene<LobbyChestTimedSlot>();
+            var views = new[] {"_firstChest", "_secondChest"}.Select(x => TestEngine.Field<GameObject>(TestEngine.Field<DailyBonusChestView>(slot, x), "_enabled"));
+            bool Shown(params bool[] enabled) => views.Select(x => x.activeSelf).SequenceEqual(enabled);
+
+            // Both chests ready: both views on. One opened: a new chest unlocks in its slot, and only the first view is on.
+            Assert.True(Engine.RunUntil(() => Shown(true, true) && slot.OpenGameObject.activeSelf, 5));
+            UICamera.Click(slot.gameObject);
+            var window = Manager.windows.OfType<OpenChestWindow>().Single();
+            Assert.True(Engine.RunUntil(() => window.info.content != null && Shown(true, false), 5));
+            Assert.True(Engine.RunUntil(() => Shown(true, true), 5));
         }
 
         [Fact]
@@ -149,8 +175,8 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => slots[1].WaitLabel.text == "3h", 5));
 
             // A running unlock is priced by its time left; an idle chest by its whole unlock time.
-            slots[0].OnButtonClick();
-            slots[1].OnButtonClick();
+            UICamera.Click(slots[0].gameObject);
+            UICamera.Click(slots[1].gameObject);
             Engine.RunFrame();
             var hints = slots.Take(2).Select(x => x.hintPlaceholder.GetComponentInChildren<LobbyChestHint>()).ToArray();
             Assert.Equal(new[] {"2", "18"}, hints.Select(x => x.hintContent.openPayValue.text));

@@ -42,6 +42,9 @@ namespace Game.Tests
             var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
             Assert.Equal("Arena 1", TestEngine.Field<UILabel>(lobby, "currentArenaName").text);
             Assert.Equal("0/400", Progress(lobby));
+            var arenaIcon = TestEngine.Field<GameObject>(TestEngine.Field<ArenaViewInitializer>(lobby, "arenaViewInitializer"), "iconParent");
+            string Icons() => string.Join(",", arenaIcon.GetComponentsInChildren<UIWidget>().Select(x => x.name));
+            Assert.Equal("icon1(Clone)", Icons());
             Assert.True(TestEngine.Field<GameObject>(lobby, "createDeckButton").activeSelf);
             Assert.False(deckButton.gameObject.activeSelf);
 
@@ -54,7 +57,7 @@ namespace Game.Tests
             test.user.profile["cups"] = 600;
             test.user.profile["arenaId"] = 2;
             PushProfile(test);
-            Assert.True(Engine.RunUntil(() => Progress(lobby) == "600/800", 5));
+            Assert.True(Engine.RunUntil(() => Progress(lobby) == "600/800" && Icons() == "icon2(Clone)", 5));
             Assert.Equal(0.5f, TestEngine.Field<UIProgressBar>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "progressBar").value);
 
             lobby.ScrollToBank();

@@ -82,7 +82,8 @@ namespace Game.Tests
         [Fact]
         public void Events_are_loaded_and_follow_the_server_pushes()
         {
-            using var test = TestEngine.Started();
+            // No timed chest slots: the only events are the test's.
+            using var test = TestEngine.Started(x => x["timedChestSlots"] = new System.Text.Json.Nodes.JsonArray());
             var model = TestEngine.Initialized();
             var events = model.eventManager;
             var user = test.user;

@@ -23,6 +23,7 @@ namespace Game.Tests
             var system = model.tutorialSystem;
             var context = TestEngine.Scene<TutorialExecutionContext>();
             var view = context.View;
+            Assert.False(TestEngine.Field<GameObject>(view, "_clickBlocker").activeSelf); // no lesson yet
             var hintAt = TutorialObject.GetTutorialObject("chests.slot0.hint").transform;
             var arrowAt = TutorialObject.GetTutorialObject("chests.slot0.arrow").transform;
             hintAt.position = new Vector3(2, 1, 0);

@@ -137,7 +137,7 @@ namespace Game.Tests
             using var test = TestEngine.Started();
             var model = TestEngine.Initialized();
             ChestsOnly(test, Tomorrow(2));
-            Assert.True(Engine.RunUntil(() => model.eventManager.GetEvent<Model.Chest.IChestInSlot>() != null, 5));
+            Assert.True(Engine.RunUntil(() => model.eventManager.GetEvents<Model.Chest.IChestInSlot>().Count() == 1, 5));
             Engine.Pause(true);
             var notification = Assert.Single(LocalNotification.GetSheduledNotifications());
             Assert.Equal(Tomorrow(7), notification.when);

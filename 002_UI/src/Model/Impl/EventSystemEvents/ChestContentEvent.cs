@@ -41,6 +41,8 @@ namespace Model.Impl.EventSystemEvents
             // The request carries only this event's id; the server resolves which chest content is
             // claimed.
             _model.communicator.Send("user.chest.content", new {id});
+            // Asked after the claim, so the collection reloads with the cards credited.
+            _model.profileController.collectionInfo.UpdateCollectionInfo();
             Tutorial.Base.TutorialEvents.Raise(Tutorial.Base.TutorialEvents.ChestCollected);
         }
 
