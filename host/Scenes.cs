@@ -175,6 +175,8 @@ namespace Host
             hidden.modelProvider = model;
             var training = Button(lobby.transform, lobby, "ShowTutorialsList", "tutor.training.button");
             TutorialObject.AddChildren(training.transform, "tutor.training.arrow", "tutor.training.hint");
+            Button(lobby.transform, lobby, "ShowInGameMenu", null);
+            Button(lobby.transform, lobby, "ShowArenasInfo", null);
             Build<SwitchGameViewsHelper>(root, model);
             root.gameObject.SetActive(true);
         }

@@ -54,12 +54,14 @@ namespace Game.Tests
             var info = (WinLooseBattleInfo)Manager.windows.OfType<WndWinLooseBattle>().Single().info;
             Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800),
                 (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena));
-            var rateUs = Events.GetEvent<RateUsEvent>();
             Assert.Equal(2, Main.Game.GetModel().profileController.profile.arenaId);
-            Assert.Equal((1, RateUsEvent.Action.Rate), (rateUs.stage, rateUs.type));
-            Manager.windows.OfType<NewArenaWindow>().Single().Ok();
+            var newArena = Manager.windows.OfType<NewArenaWindow>().Single();
+            Assert.Equal(new[] { "ARENA_2", "Purple", "UNIT_KNIGHT", "UNIT_SORCERER" }, TestEngine.Labels(newArena));
+            UICamera.Click(TestEngine.Child(newArena, "ok"));
             Assert.True(Engine.RunUntil(() => Events.GetEvent<NewArena>() == null, 5));
-            Manager.windows.OfType<RateUsWindow>().Single().Answer(false);
+            var rateUs = Manager.windows.OfType<RateUsWindow>().Single();
+            Assert.Equal((1, RateUsEvent.Action.Rate, "ET_RATE"), (rateUs.info.stage, rateUs.info.type, TestEngine.Labels(rateUs).Single()));
+            UICamera.Click(TestEngine.Child(rateUs, "no"));
             Assert.True(Engine.RunUntil(() => Events.GetEvent<RateUsEvent>() == null, 5));
 
             // Get acknowledges the result, then the won chest drops into its slot once no window is open.

@@ -10,14 +10,13 @@ using UI.Windows.Match3.Wnd.CardCraft;
 using UI.Windows.Match3.Wnd.DeckSelection;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestEngine;
 
 namespace Game.Tests
 {
     public class DecksTests
     {
         private static IGameModel Model => Main.Game.GetModel();
-
-        private static GameObject Named(string name) => TutorialObject.GetTutorialObject(name).gameObject;
 
         private static T Window<T>() => WinManager.instance.windows.OfType<T>().Single();
 
@@ -83,7 +82,7 @@ namespace Game.Tests
 
             UICamera.Click(Named("deckEditionMode.firstCardInDeck"));
             UICamera.Click(first.gameObject);
-            editor.Save();
+            UICamera.Click(Named("tutor.deckEdit.deckSaveButton"));
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.GetDeckById(2).units[3] == 3, 5));
             Assert.Equal(new[] { 3, 4, 4, 3 }, Units(test.user.decks[1]));
             Assert.Equal(1, (int)test.user.profile["currentDeckId"]);
@@ -105,7 +104,7 @@ namespace Game.Tests
             UICamera.Click(Cards(false)[0].gameObject);
             Assert.Equal(new[] { 1, 2, 5, 7 }, Cards(false).Select(x => x.unitId));
             new[] { 0, 1, 1 }.ToList().ForEach(i => UICamera.Click(Cards(false)[i].gameObject));
-            editor.Save();
+            UICamera.Click(Named("tutor.deckEdit.deckSaveButton"));
 
             var deckButton = TestEngine.Field<DeckSelectionButton>(lobby, "deckButton");
             Assert.True(Engine.RunUntil(() => decks.editDeckButton.activeSelf && deckButton.factionName.text == "ET_KNIGHTS", 5));

@@ -10,13 +10,16 @@ using UI.Bank;
 using UI.Collection;
 using UI.Lobby;
 using UI.Windows.Match3;
-using UI.Windows.Match3.Wnd.CardCraft;
+using Audio;
+using UI.Windows.Match3.Wnd.ArenasInfo;
+using UI.Windows.Match3.Wnd.InGameMenu;
 using UI.Windows.Match3.Wnd.DeckSelection;
 using UI.Windows.Match3.Wnd.Disenchant;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using User;
 using Xunit;
+using static Game.Tests.TestEngine;
 
 namespace Game.Tests
 {
@@ -59,8 +62,30 @@ namespace Game.Tests
 
             lobby.ScrollToBank();
             Assert.Equal(LobbyScreen.CurrentScreenState.Bank, lobby.currentScreenState);
-            UICamera.Click(Tutorial.Base.TutorialObject.GetTutorialObject("lobby.tab.collections.btn").gameObject);
+            UICamera.Click(Named("lobby.tab.collections.btn"));
             Assert.Equal(LobbyScreen.CurrentScreenState.Collection, lobby.currentScreenState);
+
+            // The arenas with the cups each takes, the player's marked.
+            UICamera.Click(Child(lobby, "ShowArenasInfo"));
+            var arenas = Manager.windows.OfType<ArenasWindow>().Single();
+            Assert.Equal(new[] { "ARENA_1 0", "ARENA_2 400", "ARENA_3 800" }, Labels(arenas));
+            Assert.Equal(new[] { false, true, false }, arenas.GetComponentsInChildren<UILabel>().Select(x => Child(x, "current").activeSelf));
+            arenas.Close();
+
+            // The options menu's switches mute and unmute the music and the sounds, and the choice is kept.
+            bool Muted(NorleTia.Audio.IChannel channel) => ((Component)channel).GetComponent<AudioSource>().mute;
+            UICamera.Click(Child(lobby, "ShowInGameMenu"));
+            var menu = Manager.windows.OfType<InGameMenuWindow>().Single();
+            UICamera.Click(Child(menu, "music"));
+            UICamera.Click(Child(menu, "sound"));
+            Assert.True(Muted(M3AudioController.musicChannel) && Muted(M3AudioController.eventChannel));
+            menu.Close();
+            UICamera.Click(Child(lobby, "ShowInGameMenu"));
+            menu = Manager.windows.OfType<InGameMenuWindow>().Single();
+            Assert.False(Child(menu, "music").GetComponent<UIToggle>().value || Child(menu, "sound").GetComponent<UIToggle>().value);
+            UICamera.Click(Child(menu, "music"));
+            Assert.False(Muted(M3AudioController.musicChannel));
+            Assert.Equal((1, 0), (PlayerPrefs.GetInt("NorleTia.Audio.musicOn"), PlayerPrefs.GetInt("NorleTia.Audio.soundOn")));
         }
 
         [Fact]
@@ -100,7 +125,8 @@ namespace Game.Tests
         [Fact]
         public void G6_Collection()
         {
-            using var test = TestEngine.MainMenu();
+            // The mages' apprentice below its limit: its craft costs more dust than is left once the fire adept is crafted.
+            using var test = TestEngine.MainMenu(data => data["collection"]["startUnits"]["3"] = 1);
             var lobby = TestEngine.Scene<LobbyScreen>();
             var gui = lobby.collectionWindow.gui;
             var page = lobby.collectionsController.scrollItem;
@@ -115,13 +141,20 @@ namespace Game.Tests
             page = lobby.collectionsController.GetCurrentPage();
             Assert.Same(page.scrollView, lobby.mainScrollDragger.scrollView);
             Assert.Equal(new[] { "UNIT_APPRENTICE", "UNIT_FIRE_ADEPT", "UNIT_SORCERER", "UNIT_ARCHMAGE" }, Titles(page));
-            Assert.Equal("1", gui.craftMarkerValue.text);
+            Assert.Equal("2", gui.craftMarkerValue.text);
 
             // A tap opens the card's craft window; crafting spends the faction's dust and updates the page.
             Cards(page)[1].OnClick();
-            ((WndCardCraft)Manager.windows.Single()).Craft();
+            UICamera.Click(Named("craftWnd.btnCreate"));
             Assert.True(Engine.RunUntil(() => Cards(page)[1].count.text == "2/2", 5));
             Assert.Equal("0", gui.craftMarkerValue.text);
+
+            // Without the dust the craft button is off: its tap neither crafts nor closes the window.
+            Cards(page)[0].OnClick();
+            UICamera.Click(Named("craftWnd.btnCreate"));
+            Engine.RunFrames(5);
+            Assert.True(Manager.IsWindowOpened(EWindowType.CollectionCardCraft));
+            Manager.CloseWindow(EWindowType.CollectionCardCraft);
 
             gui.searchInput.value = "adept";
             Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_FIRE_ADEPT" }), 2));
@@ -153,9 +186,9 @@ namespace Game.Tests
 
             Load(() => { });
             Assert.Equal(4, info.GetCardThatCanBeCraftedByDefault().id);
-            Assert.Equal(10, info.GetExcessOfUnitsCost(1));
-            DisenchantWindow.Show(new DisenchantWindowInfo(10, info));
-            ((DisenchantWindow)Manager.windows.Single()).Disenchant();
+            UICamera.Click(Named("collection.desinchantAll"));
+            Assert.Equal("10", Labels(Manager.windows.Single()).Single());
+            UICamera.Click(Named("disenchantWnd.btn"));
             Assert.True(Engine.RunUntil(() => info.userUnits.GetItemCount(1) == 2, 5));
             Assert.Equal(10, info.GetDustAmountForFaction(1));
             Assert.Equal(0, info.GetExcessOfUnitsCost(1));

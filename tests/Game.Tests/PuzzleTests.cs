@@ -32,6 +32,9 @@ namespace Game.Tests
             driver.FingerUp();
         }
 
+        private static void Start() =>
+            UICamera.Click(TutorialObject.GetTutorialObject("tutorial.puzzle.element").GetComponentInChildren<UIButton>().gameObject);
+
         private static GameObject SolvedMark(PuzzleListWindow list) => TestEngine.Field<GameObject[]>(list, "_solvedMarks")[0];
 
         [Fact]
@@ -45,7 +48,7 @@ namespace Game.Tests
             Assert.False(SolvedMark(list).activeSelf);
 
             // Six red gems in two moves: the first row's three, then the three that fell into their place.
-            list.StartPuzzle(0);
+            Start();
             var solve = Opened<PuzzleSolveWindow>();
             Assert.Equal(("Red 6", "2"), (Text("tutor.puzzleGoal.view"), Text("tutor.puzzleGoalMoves.view")));
             TakeRow(solve, 0);
@@ -67,7 +70,8 @@ namespace Game.Tests
         {
             using var test = TestEngine.MainMenu(x => x["catalog"]["puzzles"][0]["moves"] = 1);
             TestEngine.Scene<UI.Lobby.LobbyScreen>().ShowTutorialsList();
-            Opened<PuzzleListWindow>().StartPuzzle(0);
+            Opened<PuzzleListWindow>();
+            Start();
             var solve = Opened<PuzzleSolveWindow>();
             var driver = solve.GetComponentInChildren<Match3Driver>();
             TakeRow(solve, 0);
@@ -97,13 +101,13 @@ namespace Game.Tests
             // A tap before the lesson waits for it still ends the lesson, and the list opens.
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("urgeTrainingWindow"), 10));
             UICamera.Click(TutorialObject.GetTutorialObject("tutor.training.button").gameObject);
-            var list = Opened<PuzzleListWindow>();
+            Opened<PuzzleListWindow>();
 
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("startFirstTraining"), 5));
             var highlightRoot = TestEngine.Field<Transform>(TestEngine.Scene<Tutorial.TutorialView>(), "_highlightRoot");
             Assert.True(Engine.RunUntil(() => TutorialObject.GetTutorialObject("tutorial.puzzle.element").transform.parent == highlightRoot, 5));
             Engine.RunFrames(10);
-            list.StartPuzzle(0);
+            Start();
             var solve = Opened<PuzzleSolveWindow>();
 
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainPuzzleSolutionUI"), 5));

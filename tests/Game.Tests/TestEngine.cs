@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,21 @@ namespace Game.Tests
         /// The scene's one object of that type.
         /// </summary>
         public static T Scene<T>() where T : UnityEngine.Object => System.Linq.Enumerable.Single(UnityEngine.Object.FindObjectsOfType<T>());
+
+        /// <summary>
+        /// The object that stands for the name.
+        /// </summary>
+        public static GameObject Named(string name) => Tutorial.Base.TutorialObject.GetTutorialObject(name).gameObject;
+
+        /// <summary>
+        /// The object's child of that name.
+        /// </summary>
+        public static GameObject Child(Component parent, string name) => parent.transform.Cast<Transform>().Single(x => x.name == name).gameObject;
+
+        /// <summary>
+        /// The texts of the labels below the object, in order.
+        /// </summary>
+        public static string[] Labels(Component parent) => parent.GetComponentsInChildren<UILabel>().Select(x => x.text).ToArray();
     }
 
     /// <summary>

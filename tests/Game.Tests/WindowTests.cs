@@ -9,7 +9,6 @@ using UI.Windows.Common;
 using UI.Windows.Match3;
 using UI.Windows.Match3.View.HighlightedObject;
 using UI.Windows.Match3.Wnd;
-using UI.Windows.Match3.Wnd.CardCraft;
 using UI.Windows.Match3.Wnd.LookingForOpp;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UI.Windows.Match3.Wnd.OpenChest;
@@ -172,8 +171,8 @@ namespace Game.Tests
             Assert.Equal(1, pressed);
             Assert.Null(Manager.GetActiveWindow());
 
-            WndCardCraft.Show(new WndCardCraftInfo());
-            Manager.CloseWindow((WindowType)(M3WindowType)EWindowType.CollectionCardCraft);
+            WaitWindow.Show();
+            Manager.CloseWindow((WindowType)(M3WindowType)EWindowType.Wait);
             Assert.Null(Manager.GetActiveWindow());
         }
 

@@ -50,11 +50,17 @@ namespace Model
             // Returns null when no catalog unit passes all filters. Of those that do, the cheapest
             // by mana, then rarity, then title, wins.
             return collectionInfo.catalog.units
-                .Where(u => collectionInfo.AvailableByArena(u) && u.isDustable)
-                .Where(u => collectionInfo.userUnits.GetItemCount(u.id) < collectionInfo.MaxCardsByRarity(u.rarity))
-                .Where(u => u.buyPrice <= collectionInfo.GetDustAmountForFaction(u.factionId))
+                .Where(collectionInfo.CanCraft)
                 .OrderBy(u => u, new ComparisonToComparerAdapter<IUnitInfo>(CompareUnitsByManaRarityAndName))
                 .FirstOrDefault();
+        }
+
+        // Available in the player's arena, dustable, below its rarity's limit and within its faction's dust.
+        public static bool CanCraft(this User.UserCollectionInfo collectionInfo, IUnitInfo u)
+        {
+            return collectionInfo.AvailableByArena(u) && u.isDustable
+                && collectionInfo.userUnits.GetItemCount(u.id) < collectionInfo.MaxCardsByRarity(u.rarity)
+                && u.buyPrice <= collectionInfo.GetDustAmountForFaction(u.factionId);
         }
     }
 }

@@ -127,8 +127,7 @@ namespace User
         /// </summary>
         public int GetCraftCount(int factionId)
         {
-            return catalog.units.Count(x => x.factionId == factionId && AvailableByArena(x) && x.isDustable &&
-                                            _data.GetItemCount(x.id) < MaxCardsByRarity(x.rarity) && x.buyPrice <= GetDustAmountForFaction(factionId));
+            return catalog.units.Count(x => x.factionId == factionId && this.CanCraft(x));
         }
 
         private class Data : IInventory

@@ -35,9 +35,17 @@ public class UIProgressBar : MonoBehaviour
     }
 }
 
+// A tap flips the value, then runs onChange.
 public class UIToggle : MonoBehaviour
 {
     public bool value;
+    public List<EventDelegate> onChange = new();
+
+    private void OnClick()
+    {
+        value = !value;
+        onChange.ForEach(x => x.Execute());
+    }
 }
 
 // Setting a new value shows it on the label (the default text when empty) and runs onChange.
@@ -68,22 +76,28 @@ public class UIInput : MonoBehaviour
     }
 }
 
-// Calls the target's method by name, private ones included; equal when target and method name are.
+// Calls the target's method by name, private ones included, or the callback; equal when target, method name and callback are.
 public class EventDelegate
 {
+    public delegate void Callback();
+
     private readonly MonoBehaviour _target;
     private readonly string _methodName;
+    private readonly Callback _call;
 
     public EventDelegate(MonoBehaviour target, string methodName) => (_target, _methodName) = (target, methodName);
 
+    public EventDelegate(Callback call) => _call = call;
+
     public void Execute()
     {
+        _call?.Invoke();
         if (_target)
             _target.GetType().GetMethod(_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
                 ?.Invoke(_target, null);
     }
 
-    public override bool Equals(object obj) => obj is EventDelegate d && ReferenceEquals(d._target, _target) && d._methodName == _methodName;
+    public override bool Equals(object obj) => obj is EventDelegate d && ReferenceEquals(d._target, _target) && d._methodName == _methodName && Equals(d._call, _call);
 
     public override int GetHashCode() => HashCode.Combine(_target, _methodName);
 }

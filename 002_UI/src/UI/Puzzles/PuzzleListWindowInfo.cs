@@ -4,6 +4,7 @@ using Model;
 using Model.Profile;
 using NorleTia.WinSystem;
 using Tutorial.Base;
+using UI.Windows;
 using UI.Windows.Match3;
 using UnityEngine;
 
@@ -28,7 +29,8 @@ namespace UI.Puzzles
     }
 
     /// <summary>
-    /// An element for each of the catalog's puzzles, with its title and a mark shown once the controller reports it solved.
+    /// An element for each of the catalog's puzzles, with its title, its start button and a mark shown once the controller
+    /// reports it solved.
     /// </summary>
     public class PuzzleListWindow : Window<PuzzleListWindowInfo>
     {
@@ -45,9 +47,8 @@ namespace UI.Puzzles
                 {
                     TutorialObject.Mark(element, "tutorial.puzzle.element");
                 }
-                var mark = new GameObject("solved");
-                mark.transform.parent = element.transform;
-                return mark;
+                WindowParts.Button(element.transform, "start", () => StartPuzzle(i));
+                return WindowParts.Child(element.transform, "solved");
             }).ToArray();
             TutorialObject.AddChildren(transform, "tutor.puzzleList.hint", "tutor.puzzleList.arrow");
             info.puzzleController.OnUpdate += ShowSolved;

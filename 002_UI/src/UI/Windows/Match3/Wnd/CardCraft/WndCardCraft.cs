@@ -10,7 +10,8 @@ using User;
 namespace UI.Windows.Match3.Wnd.CardCraft
 {
     /// <summary>
-    /// Card details and crafting; from battle it shows battleUnit and has no deck info.
+    /// Card details and crafting; from battle it shows battleUnit and has no deck info. The craft button is on only for a
+    /// card the collection's rules let the player craft.
     /// </summary>
     public class WndCardCraftInfo : WindowInfo<WndCardCraft>
     {
@@ -29,7 +30,10 @@ namespace UI.Windows.Match3.Wnd.CardCraft
     {
         private void Awake()
         {
-            TutorialObject.AddChildren(transform, "craftWnd.hint", "craftWnd.btnCreate", "craftWnd.btnCreate.arrow");
+            TutorialObject.AddChildren(transform, "craftWnd.hint", "craftWnd.btnCreate.arrow");
+            var create = TutorialObject.Mark(WindowParts.Button(transform, "create", Craft), "craftWnd.btnCreate");
+            var collection = info.userCollectionInfo;
+            create.gameObject.SetActive(collection.isLoaded && collection.CanCraft(collection.catalog.GetUnitById(info.unitId)));
         }
 
         /// <summary>

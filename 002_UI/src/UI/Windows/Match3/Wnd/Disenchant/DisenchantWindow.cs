@@ -15,17 +15,24 @@ namespace UI.Windows.Match3.Wnd.Disenchant
         public DisenchantWindowInfo(int excessOfUnitsCost, UserCollectionInfo collectionInfo)
             : base((M3WindowType)EWindowType.Disenchant)
         {
+            this.excessOfUnitsCost = excessOfUnitsCost;
             this.collectionInfo = collectionInfo;
         }
 
+        public int excessOfUnitsCost { get; }
         public UserCollectionInfo collectionInfo { get; }
     }
 
+    /// <summary>
+    /// Shows the dust the surplus is worth, with the button that disenchants it.
+    /// </summary>
     public class DisenchantWindow : Window<DisenchantWindowInfo>
     {
         private void Awake()
         {
-            TutorialObject.AddChildren(transform, "disenchantWnd.hint", "disenchantWnd.btn", "disenchantWnd.btn.arrow");
+            TutorialObject.AddChildren(transform, "disenchantWnd.hint", "disenchantWnd.btn.arrow");
+            WindowParts.Label(transform, info.excessOfUnitsCost.ToString());
+            TutorialObject.Mark(WindowParts.Button(transform, "disenchant", Disenchant), "disenchantWnd.btn");
         }
 
         /// <summary>

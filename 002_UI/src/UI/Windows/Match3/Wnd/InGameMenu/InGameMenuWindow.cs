@@ -1,3 +1,5 @@
+using System;
+using Audio;
 using Model;
 using NorleTia.WinSystem;
 
@@ -11,9 +13,21 @@ namespace UI.Windows.Match3.Wnd.InGameMenu
     }
 
     /// <summary>
-    /// The lobby's options menu.
+    /// The lobby's options menu: the music and sound switches, kept in the user's audio settings.
     /// </summary>
     public class InGameMenuWindow : Window<InGameMenuWindowInfo>
     {
+        private void Awake()
+        {
+            Switch("music", M3AudioController.musicOn, x => M3AudioController.musicOn = x);
+            Switch("sound", M3AudioController.audioEffectsOn, x => M3AudioController.audioEffectsOn = x);
+        }
+
+        private void Switch(string name, bool on, Action<bool> set)
+        {
+            var toggle = WindowParts.Child(transform, name).AddComponent<UIToggle>();
+            toggle.value = on;
+            toggle.onChange.Add(new EventDelegate(() => set(toggle.value)));
+        }
     }
 }

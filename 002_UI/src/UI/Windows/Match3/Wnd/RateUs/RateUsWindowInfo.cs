@@ -14,14 +14,28 @@ namespace UI.Windows.Match3.Wnd.RateUs
         {
             this.communicator = communicator;
             this.eventId = eventId;
+            this.type = type;
+            this.stage = stage;
         }
 
         public ICommunicator communicator { get; }
         public int eventId { get; }
+        public RateUsEvent.Action type { get; }
+        public int stage { get; }
     }
 
+    /// <summary>
+    /// The prompt for its type (ET_LIKE or ET_RATE), with a yes and a no button.
+    /// </summary>
     public class RateUsWindow : Window<RateUsWindowInfo>
     {
+        private void Awake()
+        {
+            WindowParts.Label(transform, Locale.GetText("ET_" + info.type.ToString().ToUpperInvariant()));
+            WindowParts.Button(transform, "yes", () => Answer(true));
+            WindowParts.Button(transform, "no", () => Answer(false));
+        }
+
         /// <summary>
         /// The player's answer to the prompt acknowledges the event.
         /// </summary>
