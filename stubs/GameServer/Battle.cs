@@ -8,10 +8,11 @@
 // or battle.action.userActivity. After a move the mover's units whose colour demands its gems meet attack, and the
 // gems charge the hero ability, which kills an opponent's unit. A hero with no health left ends the battle, as do the
 // given turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first
-// two battles are tutorial ones, their rows starting with data.json's tutorialRows: their states carry
-// tutorialBattle1 or 2, the first battle's user match-3 stage until the first move the tutorialHints, each with a legal
-// path, and tutorialExplainGemsCount after a user's move that made no unit attack; the second battle's useHeroAbility
-// while the ability can be used. A session started mid-battle gets its info again.
+// two battles are tutorial ones, waiting for the lessons: their units stages last tutorialUnitsSeconds, so that the
+// next-stage button ends them, and the hero ability takes tutorialAbilityGems (one a battle). Their rows start with the
+// tutorialRows, and their states carry tutorialBattle1 or 2, the first battle's user match-3 stage until the first move
+// the tutorialHints, each with a legal path, and tutorialExplainGemsCount after a user's move that made no unit attack;
+// the second battle's useHeroAbility while the ability can be used. A session started mid-battle gets its info again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +57,9 @@ public partial class Server
     private float Seconds(string name) => (float)(double)rules[name + "Seconds"];
 
     private int Rule(string name) => (int)rules[name];
+
+    private int AbilityGems(Battle battle) =>
+        battle.tutorial > 0 ? (int)rules["tutorialAbilityGems"][battle.tutorial - 1] : Rule("abilityGems");
 
     // The user's current deck, when it is correct, against a bot of the user's arena.
     [Rpc(Methods.BattleRequest)]
@@ -164,7 +168,7 @@ public partial class Server
         if (IsUserPhase(user, "units"))
         {
             var battle = user.battle;
-            if (battle.charge[0] >= Rule("abilityGems") && Occupied(battle.boards[1][(int)p["x"]]))
+            if (battle.charge[0] >= AbilityGems(battle) && Occupied(battle.boards[1][(int)p["x"]]))
             {
                 battle.charge[0] = 0;
                 battle.boards[1][(int)p["x"]] = new JsonObject();
@@ -207,7 +211,7 @@ public partial class Server
         }
         Push(user, Methods.ClientBattleDoAction, new { action = "unitChoose" });
         PushState(user);
-        Phase(user, "units", Seconds("units"), () => Match3Phase(user));
+        Phase(user, "units", Seconds(battle.tutorial > 0 ? "tutorialUnits" : "units"), () => Match3Phase(user));
     }
 
     // The match-3 stage's action, then its state; a stage that passes with no move marks the user idle.
@@ -375,7 +379,7 @@ public partial class Server
     {
         var battle = user.battle;
         var t = battle.tutorial;
-        var ability = battle.charge[0] >= Rule("abilityGems");
+        var ability = battle.charge[0] >= AbilityGems(battle);
         var path = t == 1 && battle.current == 0 && battle.phase == "match3" && battle.gems[0] == 0 ? Solve(battle.field) : null;
         var names = new[] { "tutorialBattle" + t, "useHeroAbility", "tutorialExplainGemsCount" }
             .Where((x, i) => new[] { t > 0, t == 2 && ability, t == 1 && battle.missed }[i]);

@@ -38,10 +38,10 @@ namespace Game.Tests
 
         static BattleTests() => Application.logMessageReceived += (text, _, _) => Log.Add(text);
 
-        // The main menu with a correct current deck and quick battles, the data changed then.
-        private static TestServer WithDeck(Action<JsonObject> change = null)
+        // The main menu with a correct current deck and, unless not quick, quick battles, the data changed then.
+        private static TestServer WithDeck(Action<JsonObject> change = null, bool quick = true)
         {
-            var test = TestEngine.MainMenu(data =>
+            var test = TestEngine.MainMenu(!quick ? change : data =>
             {
                 var rules = data["battle"];
                 rules["matchSeconds"] = 1.0;
@@ -126,7 +126,7 @@ namespace Game.Tests
         [Fact]
         public void G9_Match3Battle()
         {
-            using var test = WithDeck();
+            using var test = WithDeck(x => x["battle"]["tutorialUnitsSeconds"] = 0.5);
             var user = test.server.users.Values.Single();
             var errors = new List<string>();
             Application.LogCallback log = (text, _, type) =>
@@ -169,15 +169,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void First_battle_teaches_a_match3_move()
+        public void First_battle_teaches_a_match3_move_after_a_restart()
         {
             using var test = WithDeck(x => x["battle"]["match3Seconds"] = 5.0);
             var user = test.server.users.Values.Single();
             TestEngine.Completed("explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton");
             new BattleRequestor(Model).MakeRequest();
 
+            // A restart in the units stage goes back to the battle, where the next-stage button ends the stage.
+            Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose, 5));
+            var model = Model;
+            Main.Game.RestartGame();
+            Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle(), 10));
+            UICamera.Click(TutorialObject.GetTutorialObject("battle.nextStepBtn").gameObject);
+
             // The user's first match-3 stage hints a path: the tutorial blocks every other cell.
-            Assert.True(Engine.RunUntil(() => InBattle() && !Tutorial.Base.TutorialObject.GetTutorialObject("battle.settings").gameObject.activeSelf
+            Assert.True(Engine.RunUntil(() => !Tutorial.Base.TutorialObject.GetTutorialObject("battle.settings").gameObject.activeSelf
                 && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.Match3Move
                 && !TestEngine.Scene<TimerController>()._battleComponent.GetComponent<AnimationPlayer>().isRunning, 5));
             var timers = TestEngine.Scene<TimerController>();
@@ -191,17 +198,12 @@ namespace Game.Tests
             path.Skip(1).ToList().ForEach(driver.FingerMove);
             driver.FingerUp();
             Assert.True(Engine.RunUntil(() => Model.userSettings.GetValue("tc.battleMakeExactMoveShow", null) == "1" && user.battle.gems[0] == 3, 3));
-
-            // A restart mid-battle goes back to the battle.
-            var model = Model;
-            Main.Game.RestartGame();
-            Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle(), 10));
         }
 
         [Fact]
         public void First_battle_lessons_run_one_after_another()
         {
-            using var test = WithDeck(x => x["battle"]["unitsSeconds"] = 60.0);
+            using var test = WithDeck(quick: false);
             Log.Clear();
             Start();
 
@@ -212,6 +214,8 @@ namespace Game.Tests
 
             // The one card the mana pays for is chosen, its stats read and it is placed; then the mana and the gems it needs.
             Tap("battle.characterSelect.2", "b1.firstSelect");
+            // The stats read for longer than another battle's units stage: the tutorial battle waits.
+            Engine.RunUntil(() => false, (float)test.server.data["battle"]["unitsSeconds"]);
             var row = boards._rowCards;
             Assert.True(row[1]._selection.activeSelf);
             Assert.Equal((Color.red, Color.white), (row[0]._mana.color, row[1]._mana.color));
@@ -229,8 +233,12 @@ namespace Game.Tests
             Next("b1.nextBtnPress.1");
             Assert.Equal("match3", test.user.battle.phase);
             Assert.Equal(new[] { 3, 1 }, test.user.battle.boards[0].Where(x => x["id"] != null).Select(x => (int)x["unitId"]));
-            var lessons = new[] { "explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton" };
+
+            // The match-3 stage's lesson shows the move to make.
+            Assert.True(Engine.RunUntil(() => Log.Any(x => x.StartsWith("[TS] start battleMakeExactMoveShow")), 5));
+            var lessons = new[] { "explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton", "battleMakeExactMove", "battleMakeExactMoveShow" };
             Assert.Equal(lessons, Log.Where(x => x.StartsWith("[TS] start ")).Select(x => x.Split(' ', ',')[2]).Where(lessons.Contains));
+            Assert.DoesNotContain(Log, x => x.Contains("Exception"));
         }
 
         // A third battle, which the user starts, on an all-blue field, with a long units stage; the deck is a sorcerer
@@ -246,9 +254,9 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void Placement_refused_for_want_of_mana()
+        public void Placement_refused_for_want_of_mana_or_place()
         {
-            using var test = Blue();
+            using var test = Blue(x => x["battle"]["boardSize"] = 1);
             Start();
             var battle = test.user;
             Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose, 10));
@@ -261,13 +269,14 @@ namespace Game.Tests
             Assert.False(row[0]._selection.activeSelf);
             ((IBattleContext)Model.activeBattleRequest).PlaceCard(0, 0);
 
-            // An apprentice is paid for.
+            // An apprentice is paid for; the next one is not chosen, as the board has no free cell.
             UICamera.Click(Cell(row, 1));
-            UICamera.Click(Cell(boards._userCards, 2));
+            UICamera.Click(Cell(boards._userCards, 0));
             Assert.True(Engine.RunUntil(() => boards._mana.text == "1", 5));
-            Assert.Equal(new[] { "{}", "{}" }, battle.battle.boards[0].Take(2).Select(x => x.ToJsonString()));
-            Assert.Equal(3, (int)battle.battle.boards[0][2]["unitId"]);
+            Assert.Equal(3, (int)battle.battle.boards[0][0]["unitId"]);
             Assert.Equal(6, (int)battle.battle.rows[0][0]["unitId"]);
+            UICamera.Click(Cell(row, 1));
+            Assert.False(row[1]._selection.activeSelf);
         }
 
         [Fact]
@@ -306,13 +315,16 @@ namespace Game.Tests
             using var test = WithDeck(data =>
             {
                 data["profile"]["battles"] = 1;
-                data["battle"]["unitsSeconds"] = 60.0;
-                data["battle"]["abilityGems"] = 3;
                 data["battle"]["match3Seconds"] = 60.0;
             });
             TestEngine.Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack");
             Log.Clear();
             Start();
+
+            // A chest of the first slot, whose lessons wait for the lobby.
+            Assert.True(Engine.RunUntil(InBattle, 5));
+            test.server.AddEvent(test.user, "chestHourly", new JsonObject { ["state"] = "active", ["slot"] = 1, ["chestId"] = 1 },
+                DateTime.UtcNow, DateTime.UtcNow.AddHours(1));
 
             // The bot starts; then the spell in the second slot of the user's row hits one of its units.
             Tap("battle.characterSelect.2", "b2.pickSpell");
@@ -330,6 +342,7 @@ namespace Game.Tests
             Assert.True(boards._opponentCards[1]._hint.activeSelf);
             Tap(() => Cell(boards._opponentCards, 1), "b2.heroAbility.pickTarget");
             Assert.True(Engine.RunUntil(() => test.user.battle.boards[1][1]["id"] == null && !boards._opponentCards[1].gameObject.activeSelf, 5));
+            Assert.DoesNotContain(Log, x => x.StartsWith("[TS] start explainFirstChest"));
         }
 
         [Fact]

@@ -28,6 +28,11 @@ namespace Game.Tests
             hintAt.position = new Vector3(2, 1, 0);
             arrowAt.position = new Vector3(3, 1, 0);
 
+            // The new player's surplus cards start their lesson in the main menu with no tap; on the collection tab it ends.
+            Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("dustDes.toNextScreen"), 3));
+            Tutorial.Script.CanDisenchantCard.MarkAsComplete();
+            UICamera.Click(TutorialObject.GetTutorialObject("lobby.tab.collections.btn").gameObject);
+
             // An idle chest in the first slot starts the first chest lesson: hint and arrow over the named objects, the
             // slot highlighted.
             var user = test.user;
@@ -52,7 +57,7 @@ namespace Game.Tests
             chest["parameters"]["state"] = "active";
             test.server.PushEvents(user, new[] { chest });
             Assert.True(Engine.RunUntil(() => system.IsTutorialPlayedNow("explainFirstChest.waitForReady"), 3));
-            Assert.True(Engine.RunUntil(() => (string)user.settings["tc.explainFirstChest.startOpen"] == "1" && user.startedTutorials.Count == 2, 3));
+            Assert.True(Engine.RunUntil(() => (string)user.settings["tc.explainFirstChest.startOpen"] == "1" && user.startedTutorials.Count == 3, 3));
 
             // The tutor prize: the epic card chosen goes to the server, and the step ends with the message box.
             var scenario = new Scenario(context, system, 1);
@@ -168,9 +173,15 @@ namespace Game.Tests
             Raise(system, "other");
             Assert.Equal(new[] { 0, 1, 0, 1 }, started);
 
-            // An urgent lesson cancels a cancellable one, which ends at once.
+            // An urgent lesson cancels a cancellable one, which ends at once. A state that fired meanwhile but no longer holds
+            // when its lesson's turn comes does not start it.
             Raise(system, "long");
             Assert.True(system.IsTutorialPlayedNow("long"));
+            state = false;
+            Raise(system, "other");
+            state = true;
+            Raise(system, "other");
+            state = false;
             Raise(system, "urgent");
             Assert.Equal(new[] { 0, 1, 0, 1, 2, 3 }, started);
 

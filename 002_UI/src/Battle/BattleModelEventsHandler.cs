@@ -27,6 +27,7 @@ namespace Battle
         private AnimationPlayer _player;
         private IBattleState _state;
         private TimerState _stage;
+        private IDoAction _actionBeforeState;
 
         /// <summary>
         /// Every BattleHandler in the scene gets the model's active request.
@@ -63,9 +64,10 @@ namespace Battle
             var part = e as IUserMatch3PatrialTurn;
             var action = e as IDoAction;
             var timers = e as ITimerInfo;
+            var initial = state != null && _state == null;
             foreach (var handler in _handlers)
             {
-                if (state != null && _state == null)
+                if (initial)
                     handler.OnInitialState(state, animations);
                 else if (state != null)
                     handler.OnBattleState(state, animations);
@@ -96,6 +98,12 @@ namespace Battle
                 animations.AppendAction(_driver.ResumeUserInteractions);
             if (e is BattleEnd)
                 animations.AppendAction(EndBattle);
+            // A battle joined mid-way, after a restart, may get its stage's action before its first state: the action
+            // is handled again after that state.
+            if (action != null && _state == null)
+                _actionBeforeState = action;
+            else if (initial && _actionBeforeState != null)
+                Handle(_actionBeforeState, animations);
         }
 
         /// <summary>
@@ -134,11 +142,18 @@ namespace Battle
         public BattleAction action { get; private set; }
 
         /// <summary>
-        /// Only in the units stage; a card can be applied when the mana pays for it.
+        /// Only in the units stage; a card can be applied when the mana pays for it and it has a place: a unit a free
+        /// cell on the user's board, a spell a unit on the opponent's.
         /// </summary>
         public (UnitType? type, bool canApply)[] chooseRow => action != BattleAction.UnitChoose
             ? new (UnitType?, bool)[0]
-            : _state.row.Select(x => (x?.prototypeUnit.type, x != null && x.info.mana <= _state.mana)).ToArray();
+            : _state.row.Select(x => (x?.prototypeUnit.type, x != null && x.info.mana <= _state.mana && HasPlace(x))).ToArray();
+
+        private bool HasPlace(IUnit card)
+        {
+            var spell = card.prototypeUnit.type == UnitType.Spell;
+            return _state.playersBoards.Any(x => (x.playerId == _model.userInfo.userId) != spell && x.cells.Any(c => (c.unit != null) == spell));
+        }
 
         public bool canApplyAbility => action == BattleAction.UnitChoose && _state.canApplyAbility;
 

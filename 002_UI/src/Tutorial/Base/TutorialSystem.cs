@@ -18,6 +18,7 @@ namespace Tutorial.Base
         private readonly List<ITutorial> _tutorials = new List<ITutorial>();
         private readonly List<ITutorial> _pended = new List<ITutorial>();
         private readonly HashSet<ITutorial> _held = new HashSet<ITutorial>();
+        private readonly Dictionary<ITutorial, (string name, object arg)> _firedAt = new Dictionary<ITutorial, (string, object)>();
         private readonly Dictionary<ITutorial, int> _runs = new Dictionary<ITutorial, int>();
         private ITutorialExecutionContext _context;
         private IGameModel _model;
@@ -97,14 +98,21 @@ namespace Tutorial.Base
         }
 
         /// <summary>
-        /// Starts the best pended lesson once no scenario plays: urgent ones first and at once, the others when the
-        /// battle animations are over; then the highest priority, then registration order.
+        /// Weighs the state triggers, then starts the best pended lesson once no scenario plays: urgent ones first and
+        /// at once, the others when the battle animations are over; then the highest priority, then registration
+        /// order. It starts only if its condition, and its trigger at the event it fired on, still hold; otherwise it
+        /// waits until its trigger fires anew.
         /// </summary>
         public void Update()
         {
             if (_context == null)
             {
                 return;
+            }
+
+            if (_tracking)
+            {
+                OnEvent(null, null);
             }
 
             if (_scenario != null)
@@ -131,9 +139,14 @@ namespace Tutorial.Base
             }
 
             _pended.Remove(next);
-            if (next.isNotCompleted && MayRun(next))
+            var (eventName, arg) = _firedAt[next];
+            if (next.isNotCompleted && MayRun(next) && Fires(next, eventName, arg))
             {
                 Play(next);
+            }
+            else
+            {
+                _held.Remove(next);
             }
         }
 
@@ -173,6 +186,14 @@ namespace Tutorial.Base
             _disposed = true;
         }
 
+        private static bool Fires(ITutorial tutorial, string eventName, object arg)
+        {
+            var trigger = tutorial.whenStart;
+            var condition = tutorial.additionalStartCondition;
+            return TutorialEvents.Holds(trigger, () => trigger.IsFired(eventName, arg)) &&
+                   TutorialEvents.Holds(condition, condition.IsMet);
+        }
+
         private bool MayRun(ITutorial tutorial)
         {
             return tutorial.globalStepLimit < 0 || _runs.GetValueOrDefault(tutorial) < tutorial.globalStepLimit;
@@ -198,30 +219,25 @@ namespace Tutorial.Base
         }
 
         /// <summary>
-        /// A lesson is pended when its trigger fires anew (a state that holds on does not count again), its extra
-        /// condition holds at that moment, it is not completed and not already pended or playing. One that
-        /// substitutes lower priorities removes them from the queue and keeps them out. An urgent one cancels the
-        /// playing lesson unless that is unclosable, one of higher priority cancels it if it is cancellable.
+        /// A lesson is pended when its trigger fires anew (a state that holds on after it was pended does not count
+        /// again; with no event, only states fire), its extra condition holds at that moment, it is not completed and
+        /// not already pended or playing. One that substitutes lower priorities removes them from the queue and keeps
+        /// them out. An urgent one cancels the playing lesson unless that is unclosable, one of higher priority
+        /// cancels it if it is cancellable.
         /// </summary>
         private void OnEvent(string eventName, object arg)
         {
             foreach (var tutorial in _tutorials)
             {
                 var trigger = tutorial.whenStart;
-                var condition = tutorial.additionalStartCondition;
-                var fired = TutorialEvents.Holds(trigger, () => trigger.IsFired(eventName, arg)) &&
-                            !_held.Contains(tutorial);
-                if (TutorialEvents.Holds(trigger, () => trigger.IsFired(null, null)))
-                {
-                    _held.Add(tutorial);
-                }
-                else
+                var holds = TutorialEvents.Holds(trigger, () => trigger.IsFired(null, null));
+                if (!holds)
                 {
                     _held.Remove(tutorial);
                 }
 
-                if (!fired || tutorial == _playing || _pended.Contains(tutorial) || !tutorial.isNotCompleted ||
-                    !MayRun(tutorial) || !TutorialEvents.Holds(condition, condition.IsMet))
+                if (_held.Contains(tutorial) || tutorial == _playing || _pended.Contains(tutorial) ||
+                    !tutorial.isNotCompleted || !MayRun(tutorial) || !Fires(tutorial, eventName, arg))
                 {
                     continue;
                 }
@@ -237,6 +253,12 @@ namespace Tutorial.Base
                 }
 
                 _pended.Add(tutorial);
+                _firedAt[tutorial] = (eventName, arg);
+                if (holds)
+                {
+                    _held.Add(tutorial);
+                }
+
                 if (_scenario != null && (tutorial.urgentStart ? !_playing.unclosable
                         : _playing.cancellable && tutorial.priority > _playing.priority))
                 {

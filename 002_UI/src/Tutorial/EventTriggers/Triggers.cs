@@ -5,6 +5,7 @@ using Model;
 using Model.Chest;
 using Model.Impl.EventSystemEvents;
 using Tutorial.Base;
+using Tutorial.EventTriggers.Lobby;
 
 namespace Tutorial.EventTriggers
 {
@@ -160,17 +161,17 @@ namespace Tutorial.EventTriggers
     }
 
     /// <summary>
-    /// Holds while the chest in that slot (1-based) is in that state.
+    /// Holds while the chest in that slot (1-based) is in that state, in the lobby, where the chests are.
     /// </summary>
-    public class WhenChestInState(int slotIndex, ChestInSlotState state) : TutorialStateTrigger(() =>
+    public class WhenChestInState(int slotIndex, ChestInSlotState state) : TutorialStateTrigger(() => LobbyTab.Is(null) &&
         Main.Game.GetModel().eventManager
             .GetEvent<IChestInSlot>(x => x.slotIndex == slotIndex && x.state == state) != null);
 
     /// <summary>
-    /// Holds when chest content has been received.
+    /// Holds when chest content has been received, in the lobby.
     /// </summary>
     public class WhenChestContentIsGot()
-        : TutorialStateTrigger(() => Main.Game.GetModel().eventManager.GetEvent<ChestContentEvent>() != null);
+        : TutorialStateTrigger(() => LobbyTab.Is(null) && Main.Game.GetModel().eventManager.GetEvent<ChestContentEvent>() != null);
 
     /// <summary>
     /// Fires when the player picks up the chest rewards.

@@ -1,7 +1,7 @@
 namespace Tutorial.Base.Conditions
 {
     /// <summary>
-    /// A condition checked at the moment a lesson's start trigger fires.
+    /// A condition checked at the moment a lesson's start trigger fires, and again when its turn to start comes.
     /// </summary>
     public interface ITutorialCondition
     {
