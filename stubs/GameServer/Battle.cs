@@ -8,11 +8,13 @@
 // or battle.action.userActivity. After a move the mover's units whose colour demands its gems meet attack, and the
 // gems charge the hero ability, which kills an opponent's unit. A hero with no health left ends the battle, as do the
 // given turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first
-// two battles are tutorial ones, waiting for the lessons: their units stages last tutorialUnitsSeconds, so that the
-// next-stage button ends them, and the hero ability takes tutorialAbilityGems (one a battle). Their rows start with the
+// two battles are tutorial ones, waiting for the lessons: their units stages, and the first battle's user match-3 stage
+// until its first move, last tutorialSeconds, so that the next-stage button or the move ends them, and the hero ability
+// takes tutorialAbilityGems (one a battle). Their rows start with the
 // tutorialRows, and their states carry tutorialBattle1 or 2, the first battle's user match-3 stage until the first move
 // the tutorialHints, each with a legal path, and tutorialExplainGemsCount after a user's move that made no unit attack;
-// the second battle's useHeroAbility while the ability can be used. A session started mid-battle gets its info again.
+// the second battle's useHeroAbility while the ability can be used. A session started mid-battle gets its info again, and
+// with its events its state, the user's stage and the timers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -211,20 +213,31 @@ public partial class Server
         }
         Push(user, Methods.ClientBattleDoAction, new { action = "unitChoose" });
         PushState(user);
-        Phase(user, "units", Seconds(battle.tutorial > 0 ? "tutorialUnits" : "units"), () => Match3Phase(user));
+        Phase(user, "units", Seconds(battle.tutorial > 0 ? "tutorial" : "units"), () => Match3Phase(user));
     }
 
     // The match-3 stage's action, then its state; a stage that passes with no move marks the user idle.
     private void Match3Phase(User user)
     {
         Push(user, Methods.ClientBattleDoAction, new { action = "match3Move" });
-        user.battle.phase = "match3";
+        var battle = user.battle;
+        battle.phase = "match3";
         PushState(user);
-        Phase(user, "match3", Seconds("match3"), () =>
+        Phase(user, "match3", Seconds(battle.tutorial == 1 && battle.gems[0] == 0 ? "tutorial" : "match3"), () =>
         {
             user.battle.idle = true;
             EndTurn(user);
         });
+    }
+
+    // The state, then the user's stage and the timers, for a session started mid-battle.
+    private void ResumeBattle(User user)
+    {
+        var battle = user.battle;
+        PushState(user);
+        if (battle.current == 0 && battle.phase is "units" or "match3")
+            Push(user, Methods.ClientBattleDoAction, new { action = battle.phase == "units" ? "unitChoose" : "match3Move" });
+        PushTimers(user);
     }
 
     // An idle user's phases last idleSeconds. The server waits a second longer than the client's timer.

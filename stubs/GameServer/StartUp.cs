@@ -61,12 +61,16 @@ public partial class Server
     [Rpc(Methods.CatalogGet)]
     private object CatalogGet(Client client, User user, JsonNode p) => Reply(user, Methods.ClientCatalogGet, data["catalog"]);
 
-    // The user's events, once each empty timed slot has its chest.
+    // The user's events, once each empty timed slot has its chest; then a battle in progress again, as the client has its
+    // catalog by now.
     [Rpc(Methods.UserEventsGet)]
     private object UserEventsGet(Client client, User user, JsonNode p)
     {
         FillTimedSlots(user);
-        return Reply(user, Methods.ClientUserEventsGet, new { user.events, removedIds = new int[0] });
+        Reply(user, Methods.ClientUserEventsGet, new { user.events, removedIds = new int[0] });
+        if (user.battle?.started == true)
+            ResumeBattle(user);
+        return null;
     }
 
     [Rpc(Methods.UserSettingsGet)]

@@ -126,7 +126,7 @@ namespace Game.Tests
         [Fact]
         public void G9_Match3Battle()
         {
-            using var test = WithDeck(x => x["battle"]["tutorialUnitsSeconds"] = 0.5);
+            using var test = WithDeck(x => x["battle"]["tutorialSeconds"] = 0.5);
             var user = test.server.users.Values.Single();
             var errors = new List<string>();
             Application.LogCallback log = (text, _, type) =>
@@ -171,16 +171,18 @@ namespace Game.Tests
         [Fact]
         public void First_battle_teaches_a_match3_move_after_a_restart()
         {
-            using var test = WithDeck(x => x["battle"]["match3Seconds"] = 5.0);
+            using var test = WithDeck();
             var user = test.server.users.Values.Single();
             TestEngine.Completed("explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton");
             new BattleRequestor(Model).MakeRequest();
 
-            // A restart in the units stage goes back to the battle, where the next-stage button ends the stage.
+            // A restart in the units stage goes back to the battle in that stage, its row drawn; the next-stage button ends it.
             Assert.True(Engine.RunUntil(() => InBattle() && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose, 5));
             var model = Model;
             Main.Game.RestartGame();
-            Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle(), 10));
+            Assert.True(Engine.RunUntil(() => Model != model && Model != null && InBattle()
+                && TestEngine.Scene<BattleModelEventsHandler>().action == BattleAction.UnitChoose
+                && TestEngine.Scene<BattleBoards>()._rowCards[1]._title.text == "UNIT_APPRENTICE", 10));
             UICamera.Click(TutorialObject.GetTutorialObject("battle.nextStepBtn").gameObject);
 
             // The user's first match-3 stage hints a path: the tutorial blocks every other cell.

@@ -27,7 +27,6 @@ namespace Battle
         private AnimationPlayer _player;
         private IBattleState _state;
         private TimerState _stage;
-        private IDoAction _actionBeforeState;
 
         /// <summary>
         /// Every BattleHandler in the scene gets the model's active request.
@@ -64,10 +63,9 @@ namespace Battle
             var part = e as IUserMatch3PatrialTurn;
             var action = e as IDoAction;
             var timers = e as ITimerInfo;
-            var initial = state != null && _state == null;
             foreach (var handler in _handlers)
             {
-                if (initial)
+                if (state != null && _state == null)
                     handler.OnInitialState(state, animations);
                 else if (state != null)
                     handler.OnBattleState(state, animations);
@@ -98,12 +96,6 @@ namespace Battle
                 animations.AppendAction(_driver.ResumeUserInteractions);
             if (e is BattleEnd)
                 animations.AppendAction(EndBattle);
-            // A battle joined mid-way, after a restart, may get its stage's action before its first state: the action
-            // is handled again after that state.
-            if (action != null && _state == null)
-                _actionBeforeState = action;
-            else if (initial && _actionBeforeState != null)
-                Handle(_actionBeforeState, animations);
         }
 
         /// <summary>
