@@ -49,9 +49,7 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
                     TutorialObject.Mark(button.gameObject, "selectDeck.targetButton");
                 }
             }
-            var edit = TutorialObject.Mark(new GameObject("edit"), "editCurrentDeck.targetButton");
-            edit.transform.parent = transform;
-            edit.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(this, "EditCurrentDeck"));
+            TutorialObject.Mark(WindowParts.Button(transform, "edit", EditCurrentDeck), "editCurrentDeck.targetButton");
         }
 
         /// <summary>
