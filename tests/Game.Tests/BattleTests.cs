@@ -17,7 +17,6 @@ using Tutorial.Base;
 using UI.Battle;
 using UI.Windows.Match3;
 using UI.Windows.Match3.Wnd;
-using UI.Windows.Match3.Wnd.LookingForOpp;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -110,7 +109,7 @@ namespace Game.Tests
             UICamera.Click(button);
             var box = (WndMessageBox)Manager.windows.Single();
             Assert.Equal("ET_NO_USER_DECKS", box.info.text);
-            box.Press(0);
+            UICamera.Click(TestEngine.Child(box, "yes"));
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.decks?.Length > 0, 5));
 
             // The button hides while the request is in progress.
@@ -157,7 +156,7 @@ namespace Game.Tests
             // A turn let pass makes the next timers sped up: the are-you-here window opens, and the answer reaches the server.
             Assert.True(Engine.RunUntil(() => Manager.IsWindowOpened(EWindowType.AreYouHere), 8));
             Assert.True(user.battle.idle);
-            ((WndAreYouHere)Manager.windows.Single()).IAmHere();
+            UICamera.Click(TestEngine.Child(Manager.windows.Single(), "here"));
             Assert.True(Engine.RunUntil(() => !user.battle.idle, 2));
 
             // The battle ends with a finishBattle event, back in the main menu.
@@ -356,7 +355,7 @@ namespace Game.Tests
             Assert.Throws<InvalidOperationException>(() => new BattleRequestor(Model).MakeRequest());
 
             // Cancelled before the bot is found: no battle starts.
-            ((LookingForOpponentWindow)Manager.windows.Single()).Cancel();
+            UICamera.Click(TestEngine.Child(Manager.windows.Single(), "cancel"));
             Assert.Null(Model.activeBattleRequest);
             Assert.False(Engine.RunUntil(InBattle, 1));
             Assert.Null(user.battle);

@@ -70,7 +70,7 @@ namespace Game.Tests
 
             // Get acknowledges the result, then the won chest drops into its slot once no window is open.
             var animator = TestEngine.Field<Animator>(lobby, "animator");
-            ((WndWinLooseBattle)Manager.windows.Single()).Get();
+            UICamera.Click(TestEngine.Child(Manager.windows.Single(), "get"));
             Assert.True(Engine.RunUntil(() => Events.GetEvent<FinishBattle>() == null && animator.GetBool("chestDrop"), 5));
             Assert.Equal(1, animator.GetInteger("chestNumber"));
         }
@@ -109,7 +109,7 @@ namespace Game.Tests
 
             // The cards collected reach the collection's page.
             var cards = Collected();
-            window.Get();
+            UICamera.Click(TestEngine.Child(window, "get"));
             Assert.True(Engine.RunUntil(() => Collected() == cards + 3, 5));
         }
 

@@ -7,7 +7,6 @@ using Tutorial.Base;
 using NorleTia.WinSystem;
 using Tutorial.EventTriggers;
 using UI.Windows.Match3.Wnd.MessageBox;
-using UI.Windows.Match3.Wnd.SelectFaction;
 using UnityEngine;
 using Xunit;
 
@@ -65,9 +64,9 @@ namespace Game.Tests
             new Tutorial.TutorPrize.ShowTutorPrizeWindow().OnStep(scenario);
             scenario.Play();
             var windows = WinManager.instance.windows;
-            ((WndSelectFaction)windows.Single()).Select(8);
+            UICamera.Click(TestEngine.Child(windows.Single(), "8"));
             Assert.True(Engine.RunUntil(() => windows.Count == 1 && windows[0] is WndMessageBox, 3));
-            ((WndMessageBox)windows[0]).Press(0);
+            UICamera.Click(TestEngine.Child(windows[0], "close"));
             Assert.True(Engine.RunUntil(() => scenario.isOver, 2));
             Assert.Equal(1, user.units[8]);
             Assert.Equal("1", model.userSettings.GetValue("tc.congratsAfterTutor", null));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using M3;
 using Model;
+using Model.Impl.Chest;
 using NorleTia.WinSystem;
 using UI.Windows;
 using UI.Windows.Common;
@@ -38,12 +39,12 @@ namespace Game.Tests
             Assert.Equal(new[] {"ET_NO_USER_DECKS", "card added"}, boxes.Select(x => x.info.text));
 
             // Each press closes its box first, then runs the button's callback.
-            boxes[1].Press(0);
-            boxes[0].Press(0);
+            UICamera.Click(TestEngine.Child(boxes[1], "close"));
+            UICamera.Click(TestEngine.Child(boxes[0], "yes"));
             Assert.Equal(new WindowInfo[] {boxes[0].info, null}, seen);
 
             WndMessageBox.ShowLocalized("ET_NO_USER_DECKS", boxes[0].info.buttons);
-            ((WndMessageBox)Manager.windows[0]).Press(1);
+            UICamera.Click(TestEngine.Child(Manager.windows[0], "no"));
             Assert.Empty(Manager.windows);
         }
 
@@ -77,7 +78,7 @@ namespace Game.Tests
             WndWinLooseBattle.Show(new WinLooseBattleInfo(), () => order.Add("get, open " + (Manager.GetActiveWindow() != null)));
             // Re-shown on every events change while pending: still one window.
             WndWinLooseBattle.Show(new WinLooseBattleInfo(), () => order.Add("second"));
-            ((WndWinLooseBattle)Manager.windows.Single()).Get();
+            UICamera.Click(TestEngine.Child(Manager.windows.Single(), "get"));
             Manager.OnWindowClosed -= closed;
 
             Assert.Equal(new[] {"closed AreYouHere", "get, open True", "closed WinLooseBattle"}, order);
@@ -94,10 +95,12 @@ namespace Game.Tests
             Assert.Null(window.info.content);
 
             int got = 0;
-            var content = new OpenChestInfo {title = "wooden"};
+            var content = new OpenChestInfo {title = "wooden", Contents = new[] {new ChestContent {Count = 20, ChestContentType = ChestContentTypes.None}}};
             info.OnChestContentRecieved(content, () => got++);
             Assert.Same(content, window.info.content);
-            window.Get();
+            Engine.RunFrame();
+            Assert.Equal(new[] {"20 None"}, TestEngine.Labels(window));
+            UICamera.Click(TestEngine.Child(window, "get"));
             Assert.Equal(1, got);
             Assert.False(Manager.IsWindowOpened(EWindowType.OpenChest));
         }
@@ -167,7 +170,7 @@ namespace Game.Tests
 
             Manager.CloseWindow(EWindowType.BadConnection);
             Assert.Same(here, Manager.GetActiveWindow());
-            ((WndAreYouHere)Manager.windows[0]).IAmHere();
+            UICamera.Click(TestEngine.Child(Manager.windows[0], "here"));
             Assert.Equal(1, pressed);
             Assert.Null(Manager.GetActiveWindow());
 

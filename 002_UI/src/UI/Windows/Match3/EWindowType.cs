@@ -68,6 +68,11 @@ namespace UI.Windows.Match3
 
     public class WndAreYouHere : Window<WndAreYouHereInfo>
     {
+        private void Awake()
+        {
+            WindowParts.Button(transform, "here", IAmHere);
+        }
+
         public void IAmHere()
         {
             info.onIAmHerePressed.Fire();

@@ -28,6 +28,11 @@ namespace UI.Windows.Match3.Wnd.LookingForOpp
     /// </summary>
     public class LookingForOpponentWindow : Window<LookingForOpponentWindowInfo>
     {
+        private void Awake()
+        {
+            WindowParts.Button(transform, "cancel", Cancel);
+        }
+
         private void OnEnable()
         {
             info.request.RequestAccepted += Accepted;

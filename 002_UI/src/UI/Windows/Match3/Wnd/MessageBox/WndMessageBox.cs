@@ -41,8 +41,23 @@ namespace UI.Windows.Match3.Wnd.MessageBox
         public override bool unique => false;
     }
 
+    /// <summary>
+    /// The text, and a button for each of the buttons, named by its type.
+    /// </summary>
     public class WndMessageBox : Window<MessageBoxInfo>
     {
+        private void Awake()
+        {
+            WindowParts.Label(transform, info.text);
+            for (var i = 0; i < info.buttons.Length; i++)
+            {
+                var index = i;
+                var type = info.buttons[i].type;
+                var button = WindowParts.Button(transform, type.ToString().ToLowerInvariant(), () => Press(index));
+                WindowParts.Label(button.transform, type == MessageBoxButtonType.CustomGreen ? Locale.GetText(info.buttons[i].customButtonTitle) : type.ToString());
+            }
+        }
+
         /// <summary>
         /// textKey is a locale key.
         /// </summary>

@@ -38,13 +38,30 @@ namespace UI.Windows.Match3.Wnd.OpenChest
     }
 
     /// <summary>
-    /// Shows info.content once it has arrived.
+    /// Shows info.content once it has arrived: a label for each reward (its count and card, or its type), and the Get
+    /// button.
     /// </summary>
     public class OpenChestWindow : Window<OpenChestWindowInfo>
     {
+        private bool _shown;
+
         private void Awake()
         {
             TutorialObject.AddChildren(transform, "chest.gatherGoogs");
+        }
+
+        private void Update()
+        {
+            if (_shown || info.content == null)
+            {
+                return;
+            }
+            _shown = true;
+            foreach (var reward in info.content.Contents)
+            {
+                WindowParts.Label(transform, reward.Count + " " + (reward.Card != null ? Locale.GetText(reward.Card.title) : reward.ChestContentType.ToString()));
+            }
+            WindowParts.Button(transform, "get", Get);
         }
 
         public void Get()

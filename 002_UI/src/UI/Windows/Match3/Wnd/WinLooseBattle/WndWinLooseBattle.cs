@@ -47,6 +47,11 @@ namespace UI.Windows.Match3.Wnd.WinLooseBattle
             WinManager.instance.ShowWindow(info);
         }
 
+        private void Awake()
+        {
+            WindowParts.Button(transform, "get", Get);
+        }
+
         public void Get()
         {
             info.onGetPressed.Fire();
