@@ -18,6 +18,7 @@ using UI.Lobby;
 using UI.Windows.Match3.Wnd.DeckSelection;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UnityEngine;
+using static UI.Windows.WindowParts;
 
 namespace Host
 {
@@ -58,13 +59,6 @@ namespace Host
         private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Fields).GetValue(o);
 
         private static void Set(object o, string name, object value) => o.GetType().GetField(name, Fields).SetValue(o, value);
-
-        private static GameObject Child(Transform parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.parent = parent;
-            return child;
-        }
 
         /// <summary>
         /// Makes the object a button that calls the target's method when tapped.
