@@ -96,9 +96,7 @@ namespace Game.Tests
             }
             Assert.True(Engine.RunUntil(() => battle.action == BattleAction.Match3Move && !player.isRunning, 5));
             var path = Move(user);
-            battle._driver.FingerDown(path[0]);
-            path.Skip(1).ToList().ForEach(battle._driver.FingerMove);
-            battle._driver.FingerUp();
+            TestEngine.Swipe(battle._driver, path);
         }
 
         [Fact]
@@ -193,11 +191,9 @@ namespace Game.Tests
             var path = Move(user);
             var starts = 0;
             driver.OnMoveStart += _ => starts++;
-            driver.FingerDown(user.battle.field.cells.First(x => !path.Contains(x)));
+            TestEngine.Swipe(driver, new[] { user.battle.field.cells.First(x => !path.Contains(x)) });
             Assert.Equal(0, starts);
-            driver.FingerDown(path[0]);
-            path.Skip(1).ToList().ForEach(driver.FingerMove);
-            driver.FingerUp();
+            TestEngine.Swipe(driver, path);
             Assert.True(Engine.RunUntil(() => Model.userSettings.GetValue("tc.battleMakeExactMoveShow", null) == "1" && user.battle.gems[0] == 3, 3));
         }
 

@@ -25,11 +25,7 @@ namespace Game.Tests
         /// </summary>
         private static void TakeRow(PuzzleSolveWindow window, int y)
         {
-            var driver = window.GetComponentInChildren<Match3Driver>();
-            driver.FingerDown(new Point(0, y));
-            driver.FingerMove(new Point(1, y));
-            driver.FingerMove(new Point(2, y));
-            driver.FingerUp();
+            TestEngine.Swipe(window.GetComponentInChildren<Match3Driver>(), new[] { new Point(0, y), new Point(1, y), new Point(2, y) });
         }
 
         private static void Start() =>

@@ -106,6 +106,13 @@ namespace Game.Tests
         public static GameObject Child(Component parent, string name) => parent.transform.Cast<Transform>().Single(x => x.name == name).gameObject;
 
         /// <summary>
+        /// A finger swiped over the driver's gems along the path.
+        /// </summary>
+        public static void Swipe(M3.Components.Match3Driver driver, System.Collections.Generic.IEnumerable<M3.Point> path) =>
+            UICamera.Swipe(path.Select(p => driver.GetComponentsInChildren<M3.Components.Match3GemTouch>()
+                .Single(x => x.transform.localPosition.Equals(new Vector3(p.x, p.y, 0))).gameObject).ToArray());
+
+        /// <summary>
         /// The texts of the labels below the object, in order.
         /// </summary>
         public static string[] Labels(Component parent) => parent.GetComponentsInChildren<UILabel>().Select(x => x.text).ToArray();

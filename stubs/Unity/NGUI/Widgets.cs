@@ -2,6 +2,7 @@
 // buttons): they hold their values; nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -114,6 +115,23 @@ public class UICamera : MonoBehaviour
         foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())
             if (c.gameObject == go)
                 new EventDelegate(c, "OnClick").Execute();
+    }
+
+    // A finger put on the first object, dragged over the others in turn and lifted: the first gets OnPress(true), each
+    // object reached OnDragOver with the first, and the first OnPress(false), as NGUI sends them.
+    public static void Swipe(params GameObject[] objects)
+    {
+        Send(objects[0], "OnPress", true);
+        foreach (var go in objects.Skip(1))
+            Send(go, "OnDragOver", objects[0]);
+        Send(objects[0], "OnPress", false);
+    }
+
+    private static void Send(GameObject go, string message, object arg)
+    {
+        foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())
+            if (c.gameObject == go)
+                Engine.Call(c, message, arg);
     }
 }
 

@@ -282,7 +282,7 @@ public static class Engine
 
     // Calls a message method, private and inherited ones included (never Reset or OnValidate: they are not asked for).
     // An exception in it is logged and the loop goes on, as in Unity.
-    private static object Call(MonoBehaviour b, string message, params object[] args)
+    internal static object Call(MonoBehaviour b, string message, params object[] args)
     {
         var key = (b.GetType(), message);
         if (!_messages.TryGetValue(key, out var m))

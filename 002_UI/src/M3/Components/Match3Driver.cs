@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using JetBrains.Annotations;
 using M3.Animations;
 using NorleTia;
 using UnityEngine;
@@ -286,6 +287,7 @@ namespace M3.Components
             var gem = new GameObject(_field[p].ToString());
             gem.transform.parent = transform;
             gem.transform.localPosition = new Vector3(p.x, p.y, 0);
+            gem.AddComponent<Match3GemTouch>().driver = this;
             _gems[p.x, p.y] = gem;
         }
 
@@ -321,6 +323,39 @@ namespace M3.Components
             }
             _trail.Setup(path);
             _trail.ShowEffect();
+        }
+    }
+
+    /// <summary>
+    /// A gem's touch, the finger input of its cell (the gem stands at its cell): pressed it starts a move, reached by the
+    /// dragging finger it joins the move, released it ends the move.
+    /// </summary>
+    public class Match3GemTouch : MonoBehaviour
+    {
+        public Match3Driver driver;
+
+        private Point cell
+        {
+            get { return new Point((int)transform.localPosition.x, (int)transform.localPosition.y); }
+        }
+
+        [UsedImplicitly]
+        private void OnPress(bool pressed)
+        {
+            if (pressed)
+            {
+                driver.FingerDown(cell);
+            }
+            else
+            {
+                driver.FingerUp();
+            }
+        }
+
+        [UsedImplicitly]
+        private void OnDragOver(GameObject dragged)
+        {
+            driver.FingerMove(cell);
         }
     }
 }
