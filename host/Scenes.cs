@@ -14,6 +14,7 @@ using UI;
 using UI.Battle;
 using UI.Bank;
 using UI.Chest;
+using UI.Collection;
 using UI.Lobby;
 using UI.Windows.Match3.Wnd.DeckSelection;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
@@ -130,8 +131,20 @@ namespace Host
             Set(Field<ArenaViewInitializer>(lobby, "arenaViewInitializer"), "views", catalog.arenas.Select(x => new ArenaViewInitializer.ArenaView
                 { iconPrefab = Art("icon" + x.id), backPrefab = Art("back" + x.id), shadowPrefab = Art("shadow" + x.id) }).ToList());
             var gui = lobby.collectionWindow.gui;
-            gui.rarityCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
-            gui.manaCheckBoxes = Enumerable.Range(0, 4).Select(_ => Build<UIToggle>(gui.transform)).ToList();
+            // The filters' check boxes, each applying its row's filter when tapped; the faction, filter and search buttons.
+            List<UIToggle> Toggles(string method) => Enumerable.Range(0, 4).Select(_ =>
+            {
+                var toggle = Build<UIToggle>(gui.transform);
+                toggle.onChange.Add(new EventDelegate(gui, method));
+                return toggle;
+            }).ToList();
+            gui.rarityCheckBoxes = Toggles("ToggleRarityCheckBox");
+            gui.manaCheckBoxes = Toggles("ToggleManaCheckBox");
+            foreach (var method in new[] { "FractionLeft", "FractionRight", "ShowFilters", "ShowSearch" })
+                Button(gui.transform, gui, method, null);
+            var factions = Field<CollectionSelectButtons>(lobby, "collectionSelectButtons");
+            foreach (var method in new[] { "ShowPanel", "ShowKnights", "ShowMages" })
+                Button(factions.transform, factions, method, null);
             var deckButton = TutorialObject.Mark(Field<DeckSelectionButton>(lobby, "deckButton").gameObject, "tutor.deckSelect.button").transform;
             TutorialObject.AddChildren(deckButton, "tutor.deckSelect.arrow", "tutor.deckSelect.hint");
             OnTap(Field<GameObject>(lobby, "createDeckButton"), lobby, "CreateNewDeck");
@@ -164,6 +177,8 @@ namespace Host
                 slot.SlotIndex = i;
                 slot.hintPrefab.defaultTimeToHide = 2;
                 slot.hintPrefab.parents = new LobbyChestHint.HintParentWithDirection[0];
+                var hint = slot.hintPrefab.hintContent;
+                new[] { hint.openPayButton, hint.openFreeButton, hint.buyButton }.ToList().ForEach(x => OnTap(x, slot.hintPrefab, "Tap"));
                 return (LobbyChestSlotBase)slot;
             }).Append(timed).ToList());
             TutorialObject.Mark(Field<List<LobbyChestSlotBase>>(chests, "chests")[0].gameObject, "chests.slot0");
@@ -183,8 +198,8 @@ namespace Host
             hidden.modelProvider = model;
             var training = Button(lobby.transform, lobby, "ShowTutorialsList", "tutor.training.button");
             TutorialObject.AddChildren(training.transform, "tutor.training.arrow", "tutor.training.hint");
-            Button(lobby.transform, lobby, "ShowInGameMenu", null);
-            Button(lobby.transform, lobby, "ShowArenasInfo", null);
+            foreach (var method in new[] { "ShowInGameMenu", "ShowArenasInfo", "ScrollToBank", "ScrollToMainLobby", "GoToDecksScene", "GoToDeckEdit" })
+                Button(lobby.transform, lobby, method, null);
             Build<SwitchGameViewsHelper>(root, model);
             root.gameObject.SetActive(true);
         }

@@ -184,9 +184,9 @@ namespace Game.Tests
             Assert.Equal(new[] {"2", "18"}, hints.Select(x => x.hintContent.openPayValue.text));
             Assert.True(hints[1].hintContent.openPayButton.activeSelf);
 
-            hints[0].Tap();
+            UICamera.Click(hints[0].hintContent.openPayButton);
             Assert.IsNotType<WndMessageBox>(Manager.windows[^1]);
-            hints[1].Tap();
+            UICamera.Click(hints[1].hintContent.openPayButton);
             Assert.Equal("ET_NO_ENOUGH_GOLD", ((WndMessageBox)Manager.windows[^1]).info.text);
             Assert.True(Engine.RunUntil(() => hints[0] == null && hints[1] == null, 3));
         }

@@ -55,7 +55,7 @@ namespace Game.Tests
 
             // So does the lobby's, once the decks asked again have come, with the wait window closed.
             Window<DeckEditionWindow>().Close();
-            TestEngine.Scene<LobbyScreen>().GoToDecksScene();
+            UICamera.Click(TestEngine.Child(TestEngine.Scene<LobbyScreen>(), "GoToDecksScene"));
             Assert.True(Engine.RunUntil(() => WinManager.instance.windows.OfType<DeckEditionWindow>().Any(), 5));
             Assert.Single(WinManager.instance.windows);
             Assert.Equal(new[] { 3, 3, 4, 4 }, Cards(true).Select(x => x.unitId));

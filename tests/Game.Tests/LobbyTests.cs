@@ -63,7 +63,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Progress(lobby) == "600/800" && Icons() == "icon2(Clone)", 5));
             Assert.Equal(0.5f, TestEngine.Field<UIProgressBar>(TestEngine.Field<CupsProgressView>(lobby, "progressView"), "progressBar").value);
 
-            lobby.ScrollToBank();
+            UICamera.Click(Child(lobby, "ScrollToBank"));
             Assert.Equal(LobbyScreen.CurrentScreenState.Bank, lobby.currentScreenState);
             UICamera.Click(Named("lobby.tab.collections.btn"));
             Assert.Equal(LobbyScreen.CurrentScreenState.Collection, lobby.currentScreenState);
@@ -139,7 +139,7 @@ namespace Game.Tests
                 page.grid.GetComponentsInChildren<UILabel>().Where(x => x.transform.parent == page.grid.transform).Select(x => x.text));
             Assert.Equal("3/2", Cards(page)[0].count.text);
 
-            gui.FractionRight();
+            UICamera.Click(Child(gui, "FractionRight"));
             Assert.True(Engine.RunUntil(() => lobby.mainScrollDragger.scrollView != null, 5));
             page = lobby.collectionsController.GetCurrentPage();
             Assert.Same(page.scrollView, lobby.mainScrollDragger.scrollView);
@@ -162,13 +162,10 @@ namespace Game.Tests
             gui.searchInput.value = "adept";
             Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_FIRE_ADEPT" }), 2));
             gui.searchInput.value = "";
-            gui.rarityCheckBoxes[2].value = true;
-            gui.ToggleRarityCheckBox();
+            UICamera.Click(gui.rarityCheckBoxes[2].gameObject);
             Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_SORCERER" }), 2));
-            gui.rarityCheckBoxes[2].value = false;
-            gui.ToggleRarityCheckBox();
-            gui.manaCheckBoxes[3].value = true;
-            gui.ToggleManaCheckBox();
+            UICamera.Click(gui.rarityCheckBoxes[2].gameObject);
+            UICamera.Click(gui.manaCheckBoxes[3].gameObject);
             Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_ARCHMAGE" }), 2));
         }
 

@@ -78,12 +78,14 @@ public class UIInput : MonoBehaviour
 }
 
 // Calls the target's method by name, private ones included, or the callback; equal when target, method name and callback are.
+// Target and method name are serialized, as NGUI's are, so that a copy of a prefab's button calls the copy's target.
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
-    private readonly MonoBehaviour _target;
-    private readonly string _methodName;
+    [SerializeField] private MonoBehaviour _target;
+    [SerializeField] private string _methodName;
     private readonly Callback _call;
 
     public EventDelegate(MonoBehaviour target, string methodName) => (_target, _methodName) = (target, methodName);
