@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 3, 3, 4, 4 }, Cards(true).Select(x => x.unitId));
 
             // So does the lobby's, once the decks asked again have come, with the wait window closed.
-            Window<DeckEditionWindow>().Close();
+            UICamera.Click(TestEngine.Child(Window<DeckEditionWindow>(), "close"));
             UICamera.Click(TestEngine.Child(TestEngine.Scene<LobbyScreen>(), "GoToDecksScene"));
             Assert.True(Engine.RunUntil(() => WinManager.instance.windows.OfType<DeckEditionWindow>().Any(), 5));
             Assert.Single(WinManager.instance.windows);
@@ -77,7 +77,7 @@ namespace Game.Tests
             UICamera.Click(first.gameObject);
             first.GetComponent<DeckEditionCard>().OnLongTap();
             Assert.Equal(3, Window<WndCardCraft>().info.unitId);
-            Window<WndCardCraft>().Close();
+            UICamera.Click(TestEngine.Child(Window<WndCardCraft>(), "close"));
             DeckEditionModeTutorial.DisableInfoTutorialModeForCard(first);
 
             UICamera.Click(Named("deckEditionMode.firstCardInDeck"));

@@ -73,7 +73,7 @@ namespace Game.Tests
             var arenas = Manager.windows.OfType<ArenasWindow>().Single();
             Assert.Equal(new[] { "ARENA_1 0", "ARENA_2 400", "ARENA_3 800" }, Labels(arenas));
             Assert.Equal(new[] { false, true, false }, arenas.GetComponentsInChildren<UILabel>().Select(x => Child(x, "current").activeSelf));
-            arenas.Close();
+            UICamera.Click(Child(arenas, "close"));
 
             // The options menu's switches mute and unmute the music and the sounds, and the choice is kept.
             bool Muted(NorleTia.Audio.IChannel channel) => ((Component)channel).GetComponent<AudioSource>().mute;
@@ -82,7 +82,7 @@ namespace Game.Tests
             UICamera.Click(Child(menu, "music"));
             UICamera.Click(Child(menu, "sound"));
             Assert.True(Muted(M3AudioController.musicChannel) && Muted(M3AudioController.eventChannel));
-            menu.Close();
+            UICamera.Click(Child(menu, "close"));
             UICamera.Click(Child(lobby, "ShowInGameMenu"));
             menu = Manager.windows.OfType<InGameMenuWindow>().Single();
             Assert.False(Child(menu, "music").GetComponent<UIToggle>().value || Child(menu, "sound").GetComponent<UIToggle>().value);
@@ -157,7 +157,7 @@ namespace Game.Tests
             UICamera.Click(Named("craftWnd.btnCreate"));
             Engine.RunFrames(5);
             Assert.True(Manager.IsWindowOpened(EWindowType.CollectionCardCraft));
-            Manager.CloseWindow(EWindowType.CollectionCardCraft);
+            UICamera.Click(Child(Manager.windows.Single(), "close"));
 
             gui.searchInput.value = "adept";
             Assert.True(Engine.RunUntil(() => Titles(page).SequenceEqual(new[] { "UNIT_FIRE_ADEPT" }), 2));

@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 1 }, test.user.solvedPuzzles);
 
             // The list opened again shows it solved.
-            list.Close();
+            UICamera.Click(TestEngine.Child(list, "close"));
             UICamera.Click(button);
             list = Opened<PuzzleListWindow>();
             Assert.True(Engine.RunUntil(() => SolvedMark(list).activeSelf, 5));
@@ -112,7 +112,7 @@ namespace Game.Tests
             UICamera.Click(solve.gameObject);
             Assert.True(Engine.RunUntil(() => (string)test.user.settings["tc.explainPuzzleSolutionUI"] == "1", 5));
 
-            solve.Close();
+            UICamera.Click(TestEngine.Child(solve, "close"));
             Assert.True(Engine.RunUntil(() => new[] { "sayContinueWithTraining", "urgeTrainingWindow", "startFirstTraining" }
                 .All(x => (string)test.user.settings["tc." + x] == "1"), 5));
         }

@@ -38,6 +38,7 @@ namespace UI.Puzzles
 
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             _solvedMarks = info.puzzles.puzzles.Select((puzzle, i) =>
             {
                 var element = new GameObject(puzzle.title);

@@ -7,6 +7,7 @@ using Model;
 using Model.Profile;
 using NorleTia.WinSystem;
 using Tutorial.Base;
+using UI.Windows;
 using UI.Windows.Match3;
 using UnityEngine;
 
@@ -40,6 +41,7 @@ namespace UI.Puzzles
 
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             _goal = View("tutor.puzzleGoal.view", "tutor.puzzleGoal.hint");
             _moves = View("tutor.puzzleGoalMoves.view", "tutor.puzzleGoalMoves.arrow");
             _driver = new GameObject("field").AddComponent<Match3Driver>();

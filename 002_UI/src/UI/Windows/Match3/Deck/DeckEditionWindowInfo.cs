@@ -58,6 +58,7 @@ namespace UI.Windows.Match3.Deck
 
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             TutorialObject.AddChildren(transform, "tutor.deckEdit.deckCardArrow", "tutor.deckEdit.deckCardHint",
                 "tutor.deckEdit.deckInfoHint", "tutor.deckEdit.cardWindowHint", "tutor.deckEdit.cardWindowArrow",
                 "tutor.deckEdit.cardWindowCloseArrow");

@@ -26,6 +26,7 @@ namespace UI.Windows.Match3.Wnd.ArenasInfo
     {
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             foreach (var arena in info.catalog.arenas)
             {
                 var label = WindowParts.Label(transform, Locale.GetText(arena.title) + " " + arena.cups);

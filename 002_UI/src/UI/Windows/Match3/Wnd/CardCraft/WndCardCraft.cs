@@ -30,6 +30,7 @@ namespace UI.Windows.Match3.Wnd.CardCraft
     {
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             TutorialObject.AddChildren(transform, "craftWnd.hint", "craftWnd.btnCreate.arrow");
             var create = TutorialObject.Mark(WindowParts.Button(transform, "create", Craft), "craftWnd.btnCreate");
             var collection = info.userCollectionInfo;

@@ -35,6 +35,7 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
     {
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             var profile = Game.GetModel().profileController;
             var decks = profile.deckController.decks;
             var target = decks.OrderBy(x => x.id == profile.profile.currentDeckId).FirstOrDefault();

@@ -30,6 +30,7 @@ namespace UI.Windows.Match3.Wnd.Disenchant
     {
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             TutorialObject.AddChildren(transform, "disenchantWnd.hint", "disenchantWnd.btn.arrow");
             WindowParts.Label(transform, info.excessOfUnitsCost.ToString());
             TutorialObject.Mark(WindowParts.Button(transform, "disenchant", Disenchant), "disenchantWnd.btn");

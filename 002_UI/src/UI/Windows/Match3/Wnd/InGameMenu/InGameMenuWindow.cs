@@ -19,6 +19,7 @@ namespace UI.Windows.Match3.Wnd.InGameMenu
     {
         private void Awake()
         {
+            WindowParts.Button(transform, "close", Close);
             Switch("music", M3AudioController.musicOn, x => M3AudioController.musicOn = x);
             Switch("sound", M3AudioController.audioEffectsOn, x => M3AudioController.audioEffectsOn = x);
         }
