@@ -208,6 +208,9 @@ namespace Host
         {
             var root = Root(new GameObject("model").AddComponent<GameModelProvider>());
             var timers = Build<TimerController>(root);
+            // The lessons wait for the battle's animations.
+            root.Cast<Transform>().Select(x => x.GetComponent<TutorialExecutionContext>()).First(x => x != null).Player =
+                timers._battleComponent.gameObject.AddComponent<M3.Components.AnimationPlayer>();
             var driver = timers._match3Component.Match3Driver;
             Build<BattleMatch3Help>(root, driver);
             var boards = timers._battleComponent._boards;

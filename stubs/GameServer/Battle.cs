@@ -10,7 +10,7 @@
 // given turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first
 // two battles are tutorial ones, waiting for the lessons: their units stages, and the first battle's user match-3 stage
 // until its first move, last tutorialSeconds, so that the next-stage button or the move ends them, and the hero ability
-// takes tutorialAbilityGems (one a battle). Their rows start with the
+// takes tutorialAbilityGems (one a battle); the chest they win unlocks in tutorialChestSeconds. Their rows start with the
 // tutorialRows, and their states carry tutorialBattle1 or 2, the first battle's user match-3 stage until the first move
 // the tutorialHints, each with a legal path, and tutorialExplainGemsCount after a user's move that made no unit attack;
 // the second battle's useHeroAbility while the ability can be used. A session started mid-battle gets its info again, and
@@ -275,7 +275,7 @@ public partial class Server
         {
             PushTimers(user);
             user.battle = null;
-            FinishBattle(user, battle.heroes[0] > battle.heroes[1]);
+            FinishBattle(user, battle.heroes[0] > battle.heroes[1], battle.tutorial > 0);
             Push(user, Methods.ClientBattleFinish, new { });
             return;
         }

@@ -14,6 +14,9 @@ public partial class User
 {
     // Card id → count.
     public readonly Dictionary<int, int> units = new();
+
+    // The chests won in a tutorial battle.
+    public readonly HashSet<JsonObject> tutorialChests = new();
 }
 
 public partial class Server
@@ -36,13 +39,15 @@ public partial class Server
     }
 
     // Puts the chest idle into the lowest free slot; the slot, or 0 when all are taken.
-    private int AddChest(User user, int chestId)
+    private int AddChest(User user, int chestId, bool tutorial)
     {
         var taken = Events(user, "chestHourly").Select(x => (int)x["parameters"]["slot"]).ToList();
         var slot = Enumerable.Range(1, (int)data["chestSlots"]).FirstOrDefault(x => !taken.Contains(x));
         if (slot != 0)
         {
-            AddEvent(user, "chestHourly", new JsonObject { ["state"] = "idle", ["slot"] = slot, ["chestId"] = chestId });
+            var chest = AddEvent(user, "chestHourly", new JsonObject { ["state"] = "idle", ["slot"] = slot, ["chestId"] = chestId });
+            if (tutorial)
+                user.tutorialChests.Add(chest);
             StartUnlock(user);
         }
         return slot;
@@ -66,10 +71,12 @@ public partial class Server
                     new JsonObject { ["state"] = "idle", ["slot"] = (int)timed["slot"], ["chestId"] = (int)timed["chestId"] }));
     }
 
-    // The chest becomes active; its prototype's unlockSeconds later, ready.
+    // The chest becomes active; its prototype's unlockSeconds later, or a tutorial battle's chest tutorialChestSeconds later,
+    // ready.
     private void Unlock(User user, JsonObject next)
     {
-        var seconds = (int)ChestPrototype((int)next["parameters"]["chestId"])["unlockSeconds"];
+        var seconds = user.tutorialChests.Contains(next) ? Rule("tutorialChestSeconds")
+            : (int)ChestPrototype((int)next["parameters"]["chestId"])["unlockSeconds"];
         next["parameters"]["state"] = "active";
         next["startTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         next["endTime"] = (long)next["startTime"] + seconds;

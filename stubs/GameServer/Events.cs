@@ -16,7 +16,7 @@ public partial class User
 public partial class Server
 {
     // The arena is the last one whose cups the user has; a win puts the next chest its arena offers into a free slot.
-    public void FinishBattle(User user, bool win)
+    public void FinishBattle(User user, bool win, bool tutorial = false)
     {
         lock (_sync)
         {
@@ -31,7 +31,7 @@ public partial class Server
             {
                 var chests = data["catalog"]["chestPrototypes"].AsArray().Where(x => (int)x["arenaId"] <= arenaId).ToList();
                 chestId = (int)chests[user.wins++ % chests.Count]["id"];
-                slot = AddChest(user, chestId);
+                slot = AddChest(user, chestId, tutorial);
             }
             if (arenaId > (int)profile["arenaId"])
                 AddEvent(user, "newArena", new JsonObject { ["arenaId"] = arenaId });

@@ -235,6 +235,15 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Log.Any(x => x.StartsWith("[TS] start battleMakeExactMoveShow")), 5));
             var lessons = new[] { "explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton", "battleMakeExactMove", "battleMakeExactMoveShow" };
             Assert.Equal(lessons, Log.Where(x => x.StartsWith("[TS] start ")).Select(x => x.Split(' ', ',')[2]).Where(lessons.Contains));
+
+            // The move, the bot's hero having no health left, wins the battle; the chest won is ready within the tutorial's
+            // time, and its lesson urges the player to open it.
+            test.user.battle.heroes[1] = 0;
+            TestEngine.Swipe(TestEngine.Scene<BattleModelEventsHandler>()._driver, Move(test.user));
+            Assert.True(Engine.RunUntil(() => Manager.GetActiveWindow() is UI.Windows.Match3.Wnd.WinLooseBattle.WinLooseBattleInfo, 10));
+            UICamera.Click(TestEngine.Child(Manager.windows.Single(), "get"));
+            Assert.True(Engine.RunUntil(() => Model.tutorialSystem.IsTutorialPlayedNow("explainFirstChest.urgeOpen"),
+                (float)test.server.data["battle"]["tutorialChestSeconds"]));
             Assert.DoesNotContain(Log, x => x.Contains("Exception"));
         }
 
@@ -330,9 +339,11 @@ namespace Game.Tests
             Tap(() => Cell(boards._opponentCards, 0), "b2.pickSpellTarget");
             Assert.True(Engine.RunUntil(() => (int)bot[0]["health"] == 2, 2));
 
-            // With nothing left to pay for, the next stage; the move's gems allow the hero ability in the next turn.
+            // With nothing left to pay for, the next stage; the move's gems, explained once they have fallen, allow the hero
+            // ability in the next turn.
             Next("b2.nextBtnPress.1");
             PlayMove(test.user, false);
+            Tap("battle.match3Result", "b2.explainGemsForAbility");
 
             // The ability lights the bot's units, and the one picked is killed.
             Tap("battle.heroAbility", "b2.heroAbility.press");

@@ -3,7 +3,6 @@ using System.Text.Json.Nodes;
 using Model;
 using NorleTia.WinSystem;
 using Tutorial.Base;
-using Tutorial.DeckEditionTutorial;
 using UI.Lobby;
 using UI.Windows.Match3.Deck;
 using UI.Windows.Match3.Wnd.CardCraft;
@@ -25,11 +24,17 @@ namespace Game.Tests
         private static DeckEditionCard[] Cards(bool inDeck) =>
             Window<DeckEditionWindow>().GetComponentsInChildren<DeckEditionCard>().Where(x => x.inDeck == inDeck).ToArray();
 
-        // The knights' deck current, and the mages' one; no surplus card or dust, whose lessons would come first.
-        private static TestServer TwoDecks() => TestEngine.MainMenu(data =>
+        // No surplus card or dust, whose lessons would come first.
+        private static void NoDustLessons(JsonObject data)
         {
             data["collection"]["startUnits"]["1"] = 2;
             data["collection"]["startDust"]["2"] = 0;
+        }
+
+        // The knights' deck current, and the mages' one.
+        private static TestServer TwoDecks() => TestEngine.MainMenu(data =>
+        {
+            NoDustLessons(data);
             data["profile"]["currentDeckId"] = 1;
             data["decks"] = JsonNode.Parse(
                 "[{\"id\": 1, \"factionId\": 1, \"units\": [1, 1, 2, 2]}, {\"id\": 2, \"factionId\": 2, \"units\": [3, 3, 4, 4]}]");
@@ -61,27 +66,49 @@ namespace Game.Tests
             Assert.Equal(new[] { 3, 3, 4, 4 }, Cards(true).Select(x => x.unitId));
         }
 
+        private static Tutorial.TutorialView View => TestEngine.Scene<Tutorial.TutorialExecutionContext>().View;
+
+        // The named object, once the lesson highlights it and its hint reads the text, and so waits for the player.
+        private static GameObject Prompted(string name, string text)
+        {
+            var highlighted = TestEngine.Field<Transform>(View, "_highlightRoot");
+            Assert.True(Engine.RunUntil(() => TutorialObject.GetTutorialObject(name)?.transform.parent == highlighted
+                && TestEngine.Labels(View).Contains(text), 5), text);
+            return Named(name);
+        }
+
+        // Taps on the lesson's click blocker until the condition holds.
+        private static void TapBlocker(System.Func<bool> until)
+        {
+            var blocker = TestEngine.Field<GameObject>(View, "_clickBlocker");
+            Assert.True(Engine.RunUntil(() =>
+            {
+                UICamera.Click(blocker);
+                return until();
+            }, 5));
+        }
+
         [Fact]
         public void Edit_and_save_a_deck()
         {
             using var test = TwoDecks();
-            // From the collection the deck picked is edited.
+            // From the collection the deck picked is edited, its lesson followed as the player taps what it highlights.
             UICamera.Click(TestEngine.Scene<LobbyScreen>().collectionWindow.deckButton.editDeckButton);
             UICamera.Click(Named("selectDeck.targetButton"));
             var editor = Window<DeckEditionWindow>();
             Assert.Equal(2, editor.info.deckId);
+            UICamera.Click(Prompted("deckEditionMode.firstCardInDeck", "ET_TUTOR_DECK_EDIT1"));
 
-            // A card highlighted for a long tap takes no short tap; its long tap shows the card.
-            var first = TutorialObject.GetTutorialObject("deckEditionMode.firstCardToAdd");
-            DeckEditionModeTutorial.EnableLongTapTutorialModeForCard(first);
-            UICamera.Click(first.gameObject);
-            first.GetComponent<DeckEditionCard>().OnLongTap();
+            // The card to add, highlighted for a long tap, takes no short tap; a finger held on it shows the card.
+            var first = Prompted("deckEditionMode.firstCardToAdd", "ET_TUTOR_CARD_LONG_TAP");
+            UICamera.Click(first);
+            Assert.Single(WinManager.instance.windows);
+            UICamera.Hold(first, 1);
             Assert.Equal(3, Window<WndCardCraft>().info.unitId);
-            UICamera.Click(TestEngine.Child(Window<WndCardCraft>(), "close"));
-            DeckEditionModeTutorial.DisableInfoTutorialModeForCard(first);
+            TapBlocker(() => !WinManager.instance.windows.OfType<WndCardCraft>().Any());
 
-            UICamera.Click(Named("deckEditionMode.firstCardInDeck"));
-            UICamera.Click(first.gameObject);
+            UICamera.Click(Prompted("deckEditionMode.firstCardToAdd", "ET_TUTOR_CARD_TAP_TO_ADD"));
+            TapBlocker(() => Model.userSettings.GetValue("tc.deckEditionModeTutorial", null) == "1");
             UICamera.Click(Named("tutor.deckEdit.deckSaveButton"));
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.GetDeckById(2).units[3] == 3, 5));
             Assert.Equal(new[] { 3, 4, 4, 3 }, Units(test.user.decks[1]));
@@ -91,13 +118,20 @@ namespace Game.Tests
         [Fact]
         public void Create_a_deck()
         {
-            using var test = TestEngine.MainMenu();
+            using var test = TestEngine.MainMenu(NoDustLessons);
             var lobby = TestEngine.Scene<LobbyScreen>();
             var decks = lobby.collectionWindow.deckButton;
             Assert.True(Engine.RunUntil(() => decks.createDeckButton.activeSelf && !decks.editDeckButton.activeSelf, 5));
             UICamera.Click(TestEngine.Field<GameObject>(lobby, "createDeckButton"));
             var editor = Window<DeckEditionWindow>();
             Assert.True(editor.info.isNew);
+
+            // Its lesson: a finger held on the first card shows it, a tap puts it in and one takes it out again.
+            UICamera.Hold(Prompted("deckEditionMode.firstCardToAdd", "ET_TUTOR_CARD_LONG_TAP"), 1);
+            TapBlocker(() => !WinManager.instance.windows.OfType<WndCardCraft>().Any());
+            UICamera.Click(Prompted("deckEditionMode.firstCardToAdd", "ET_TUTOR_CARD_TAP_TO_ADD"));
+            UICamera.Click(Prompted("deckEditionMode.firstCardInDeck", "ET_TUTOR_DECK_EDIT1"));
+            Assert.True(Engine.RunUntil(() => Model.userSettings.GetValue("tc.deckEditionModeTutorial", null) == "1", 5));
 
             // Every card is offered until the first one gives the deck its faction.
             Assert.Equal(8, Cards(false).Length);

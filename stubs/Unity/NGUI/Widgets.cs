@@ -129,6 +129,16 @@ public class UICamera : MonoBehaviour
         Send(objects[0], "OnPress", false);
     }
 
+    // A finger put on the object, held there while the frame loop runs for that many seconds and lifted: OnPress(true),
+    // then OnPress(false) and the tap (Click), as NGUI sends them.
+    public static void Hold(GameObject go, float seconds)
+    {
+        Send(go, "OnPress", true);
+        Engine.RunUntil(() => false, seconds);
+        Send(go, "OnPress", false);
+        Click(go);
+    }
+
     private static void Send(GameObject go, string message, object arg)
     {
         foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())

@@ -192,6 +192,16 @@ public class Transform : Component, IEnumerable
 
     public int childCount => _children.Count;
 
+    public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
+
+    public void SetSiblingIndex(int index)
+    {
+        if (_parent == null)
+            return;
+        _parent._children.Remove(this);
+        _parent._children.Insert(Math.Min(index, _parent._children.Count), this);
+    }
+
     // Links without keeping the world position or sending messages.
     internal void Attach(Transform parent)
     {

@@ -119,7 +119,8 @@ namespace M3.Components
         }
 
         /// <summary>
-        /// The finger lifts: a move is played and ends with OnMoveEnd, a shorter path is dropped.
+        /// The finger lifts: a move is played, the tutorial hears of its collapse, and it ends with OnMoveEnd; a shorter
+        /// path is dropped.
         /// </summary>
         public void FingerUp()
         {
@@ -135,6 +136,7 @@ namespace M3.Components
                 _paused = true;
                 TakeGems(path);
                 Fall();
+                Main.Game.TriggerTutorialEvent("match3.afterCollapse");
                 if (_allowed != null)
                 {
                     _allowed = null;

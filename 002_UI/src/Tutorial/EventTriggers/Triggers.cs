@@ -74,14 +74,10 @@ namespace Tutorial.EventTriggers
         : TutorialEventTrigger(TutorialEvents.Named, x => (string)x == eventName);
 
     /// <summary>
-    /// Fires with each battle state that carries the named tutorial hint, and when tracking starts in one.
+    /// Holds while the active battle carries the named tutorial hint.
     /// </summary>
-    public class WhenBattleTutorialHint(string hintName) : IGameEventTriger
-    {
-        public bool IsFired(string eventName, object arg) =>
-            (eventName == TutorialEvents.Battle || eventName == TutorialEvents.Started) &&
-            TutorialBattle.Holds(x => x.hints.Contains(hintName));
-    }
+    public class WhenBattleTutorialHint(string hintName)
+        : TutorialStateTrigger(() => TutorialBattle.Holds(x => x.hints.Contains(hintName)));
 
     /// <summary>
     /// Holds while the active battle is a tutorial battle awaiting the local player.

@@ -16,15 +16,12 @@ namespace Tutorial.Script {
     const string HINT = "defaultHint";
     const string ARROW = "defaultArrow";
 
-    /// <summary>
-    /// AfterMatch3CollapseExplainPlayerAbility is not registered here, so it only runs if something
-    /// else registers it.
-    /// </summary>
     public static void FillTutorial(TutorialSystem<IGameModel> tutorialSystem) {
       tutorialSystem.RegisterTutorial(ExplainNextButton);
       tutorialSystem.RegisterTutorial(ExplainHeroAbility);
       tutorialSystem.RegisterTutorial(FirstBattleExplainUnitChooseSecondStage2);
       tutorialSystem.RegisterTutorial(ExplainSpell1);
+      tutorialSystem.RegisterTutorial(AfterMatch3CollapseExplainPlayerAbility);
     }
 
     /// <summary>

@@ -149,18 +149,44 @@ namespace UI.Windows.Match3.Deck
     }
 
     /// <summary>
-    /// A card of the deck or one to put in it.
+    /// A card of the deck or one to put in it. A press held LONG_TAP_SECONDS or more is a long tap when the finger lifts, and
+    /// the click of that release is no tap.
     /// </summary>
     public class DeckEditionCard : MonoBehaviour
     {
+        private const float LONG_TAP_SECONDS = 0.5f;
+
         public DeckEditionWindow window;
         public bool inDeck;
         public int unitId;
+        private float _pressedAt;
+        private bool _longTapped;
+
+        [UsedImplicitly]
+        private void OnPress(bool pressed)
+        {
+            if (pressed)
+            {
+                _pressedAt = Time.unscaledTime;
+            }
+            else
+            {
+                _longTapped = Time.unscaledTime - _pressedAt >= LONG_TAP_SECONDS;
+                if (_longTapped)
+                {
+                    OnLongTap();
+                }
+            }
+        }
 
         [UsedImplicitly]
         public void OnClick()
         {
-            window.Tap(this, false);
+            if (!_longTapped)
+            {
+                window.Tap(this, false);
+            }
+            _longTapped = false;
         }
 
         public void OnLongTap()

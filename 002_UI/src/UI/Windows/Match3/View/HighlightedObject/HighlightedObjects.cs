@@ -43,18 +43,20 @@ namespace UI.Windows.Match3.View.HighlightedObject
     }
 
     /// <summary>
-    /// Moves an object under the highlight root; Dispose restores its parent and position.
+    /// Moves an object under the highlight root; Dispose restores its parent, its place among its siblings and its position.
     /// </summary>
     public class HierarchyBasedHighlightedObject : IHighlightedObject
     {
         private readonly Transform _target;
         private readonly Transform _parent;
+        private readonly int _siblingIndex;
         private readonly Vector3 _localPosition;
 
         public HierarchyBasedHighlightedObject(GameObject target, Transform highlightRoot)
         {
             _target = target.transform;
             _parent = _target.parent;
+            _siblingIndex = _target.GetSiblingIndex();
             _localPosition = _target.localPosition;
             _target.parent = highlightRoot;
         }
@@ -64,6 +66,7 @@ namespace UI.Windows.Match3.View.HighlightedObject
             if (_target == null)
                 return;
             _target.parent = _parent;
+            _target.SetSiblingIndex(_siblingIndex);
             _target.localPosition = _localPosition;
         }
     }
