@@ -4,17 +4,17 @@
 // its row of three cards (drawn from its deck, the bot's from its arena's units) places units on its board or casts
 // spells, each card paid with its mana and replaced by the next; then one match-3 move. The user's units stage has a
 // timer (ended early by battle.action.beginTurn) and so has its match-3 stage; the bot places what it can afford and
-// plays after botSeconds with the game's solver. A user who lets a turn pass gets short, sped-up timers until a move
-// or battle.action.userActivity. After a move the mover's units whose colour demands its gems meet attack, and the
-// gems charge the hero ability, which kills an opponent's unit. A hero with no health left ends the battle, as do the
-// given turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first
-// two battles are tutorial ones, waiting for the lessons: their units stages, and the first battle's user match-3 stage
-// until its first move, last tutorialSeconds, so that the next-stage button or the move ends them, and the hero ability
-// takes tutorialAbilityGems (one a battle); the chest they win unlocks in tutorialChestSeconds. Their rows start with the
-// tutorialRows, and their states carry tutorialBattle1 or 2, the first battle's user match-3 stage until the first move
-// the tutorialHints, each with a legal path, and tutorialExplainGemsCount after a user's move that made no unit attack;
-// the second battle's useHeroAbility while the ability can be used. A session started mid-battle gets its info again, and
-// with its events its state, the user's stage and the timers.
+// plays after botSeconds with the game's solver. A user who lets a turn pass gets short, sped-up timers until a move or
+// battle.action.userActivity. After a move the mover's units whose colour demands its gems meet attack, and the gems
+// charge the hero ability, which kills an opponent's unit. A hero with no health left ends the battle, as do the given
+// turns each, won by the healthier hero; the end is a finishBattle event and client.battle.finish. A user's first two
+// battles are tutorial ones, won by the user and waiting for the lessons: their units stages, and the first battle's
+// user match-3 stage until its first move, last tutorialSeconds, so that the next-stage button or the move ends them,
+// and the hero ability takes tutorialAbilityGems (one a battle); the chest they win unlocks in tutorialChestSeconds.
+// Their rows start with the tutorialRows, and their states carry tutorialBattle1 or 2, the first battle's user match-3
+// stage until the first move the tutorialHints, each with a legal path, and tutorialExplainGemsCount after a user's
+// move that made no unit attack; the second battle's useHeroAbility while the ability can be used. A session started
+// mid-battle gets its info again, and with its events its state, the user's stage and the timers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -275,7 +275,7 @@ public partial class Server
         {
             PushTimers(user);
             user.battle = null;
-            FinishBattle(user, battle.heroes[0] > battle.heroes[1], battle.tutorial > 0);
+            FinishBattle(user, battle.tutorial > 0 || battle.heroes[0] > battle.heroes[1], battle.tutorial > 0);
             Push(user, Methods.ClientBattleFinish, new { });
             return;
         }

@@ -236,9 +236,9 @@ namespace Game.Tests
             var lessons = new[] { "explainMana", "explainUnitChooseFirst", "firstBattleChooseUnit", "explainNextButton", "battleMakeExactMove", "battleMakeExactMoveShow" };
             Assert.Equal(lessons, Log.Where(x => x.StartsWith("[TS] start ")).Select(x => x.Split(' ', ',')[2]).Where(lessons.Contains));
 
-            // The move, the bot's hero having no health left, wins the battle; the chest won is ready within the tutorial's
-            // time, and its lesson urges the player to open it.
-            test.user.battle.heroes[1] = 0;
+            // The move, the user's hero having no health left, ends the battle, a tutorial one and so won; the chest won is
+            // ready within the tutorial's time, and its lesson urges the player to open it.
+            test.user.battle.heroes[0] = 0;
             TestEngine.Swipe(TestEngine.Scene<BattleModelEventsHandler>()._driver, Move(test.user));
             Assert.True(Engine.RunUntil(() => Manager.GetActiveWindow() is UI.Windows.Match3.Wnd.WinLooseBattle.WinLooseBattleInfo, 10));
             UICamera.Click(TestEngine.Child(Manager.windows.Single(), "get"));
