@@ -174,8 +174,11 @@ public static partial class CrossfadeEffect
             yield return new WaitForEndOfFrame();
         }
 
-        // isActive is cleared only after the overlay is destroyed, so a new effect never finds a
-        // live object.
+        // isActive is cleared only after the overlay, its sprite and the capture are destroyed, so
+        // a new effect never finds a live object.
+        if (_back != null)
+            Object.Destroy(_back.sprite);
+        Object.Destroy(_texture);
         _texture = null;
         _camera = null;
         _back = null;

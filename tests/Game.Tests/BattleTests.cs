@@ -323,7 +323,8 @@ namespace Game.Tests
                 data["profile"]["battles"] = 1;
                 data["battle"]["match3Seconds"] = 60.0;
             });
-            TestEngine.Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack");
+            // The card choice's lesson, which would follow the hero ability's, is over.
+            TestEngine.Completed("FirstBigScreen.beforeAttack", "FirstBigScreen.afterAttack", "secondBattleChooseUnit");
             Log.Clear();
             Start();
 
@@ -337,6 +338,14 @@ namespace Game.Tests
             var boards = TestEngine.Scene<BattleBoards>();
             var bot = test.user.battle.boards[1];
             Tap(() => Cell(boards._opponentCards, 0), "b2.pickSpellTarget");
+            // Each lesson over, its click blocker is off.
+            var blocker = TestEngine.Field<GameObject>(TestEngine.Scene<Tutorial.TutorialExecutionContext>().View, "_clickBlocker");
+            void Ended(string lesson)
+            {
+                Assert.True(Engine.RunUntil(() => !Model.tutorialSystem.IsTutorialPlayedNow(lesson), 3));
+                Assert.False(blocker.activeSelf, lesson);
+            }
+            Ended("secondBattle.ExplainSpell.1");
             Assert.True(Engine.RunUntil(() => (int)bot[0]["health"] == 2, 2));
 
             // With nothing left to pay for, the next stage; the move's gems, explained once they have fallen, allow the hero
@@ -350,6 +359,7 @@ namespace Game.Tests
             Assert.True(boards._opponentCards[1]._hint.activeSelf);
             Tap(() => Cell(boards._opponentCards, 1), "b2.heroAbility.pickTarget");
             Assert.True(Engine.RunUntil(() => test.user.battle.boards[1][1]["id"] == null && !boards._opponentCards[1].gameObject.activeSelf, 5));
+            Ended("secondBattle.HeroAbility");
             Assert.DoesNotContain(Log, x => x.StartsWith("[TS] start explainFirstChest"));
         }
 

@@ -56,8 +56,9 @@ namespace Game.Tests
             // The lobby shows the result, the new arena and the rate-us prompt; each answer acknowledges its event.
             Assert.True(Engine.RunUntil(() => Manager.windows.OfType<RateUsWindow>().Any() && Manager.windows.OfType<NewArenaWindow>().Any(), 5));
             var info = (WinLooseBattleInfo)Manager.windows.OfType<WndWinLooseBattle>().Single().info;
-            Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800),
-                (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena));
+            Assert.Equal((true, 30, ChestVisualTypes.Wooden, "ARENA_2", "ARENA_3", 20, 800, 0.05f),
+                (info.IsVictory, info.CupsEarned, info.ChestVisualType, info.CurrentArenaName, info.NextArenaName, info.Cups, info.CupsNeededToNextArena,
+                    info.CupsProgressBar));
             Assert.Equal(2, Main.Game.GetModel().profileController.profile.arenaId);
             var newArena = Manager.windows.OfType<NewArenaWindow>().Single();
             Assert.Equal(new[] { "ARENA_2", "Purple", "UNIT_KNIGHT", "UNIT_SORCERER" }, TestEngine.Labels(newArena));
@@ -101,7 +102,7 @@ namespace Game.Tests
             Assert.Equal(ChestVisualTypes.Wooden, window.info.chestVisual);
             Assert.True(Engine.RunUntil(() => window.info.content != null, 5));
             Assert.Equal(3, window.info.content.Contents.Sum(x => x.Count));
-            Assert.True(slots[0].chestVisual.emptyContainer.activeSelf);
+            Assert.True(slots[0].chestVisual.emptyContainer.activeSelf && !slots[0].OpenGameObject.activeSelf);
 
             // Then the silver one unlocks, its timer running.
             Assert.True(Engine.RunUntil(() => slots[1].RemainingLabel.text == "2h 59m", 5));
@@ -165,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void Idle_slot_hint_offers_paid_opening_at_its_price()
         {
-            using var test = TestEngine.MainMenu(x => x["profile"]["moneyHard"] = 5);
+            using var test = TestEngine.MainMenu(x => x["profile"]["moneyHard"] = 2);
             var user = test.user;
             var (_, slots) = Lobby();
             // The first chest's lessons, which keep its hints up, are over.
@@ -184,6 +185,7 @@ namespace Game.Tests
             Assert.Equal(new[] {"2", "18"}, hints.Select(x => x.hintContent.openPayValue.text));
             Assert.True(hints[1].hintContent.openPayButton.activeSelf);
 
+            // Funds equal to the price pay for it.
             UICamera.Click(hints[0].hintContent.openPayButton);
             Assert.IsNotType<WndMessageBox>(Manager.windows[^1]);
             UICamera.Click(hints[1].hintContent.openPayButton);

@@ -108,8 +108,8 @@ namespace Game.Tests
             TapBlocker(() => !WinManager.instance.windows.OfType<WndCardCraft>().Any());
 
             UICamera.Click(Prompted("deckEditionMode.firstCardToAdd", "ET_TUTOR_CARD_TAP_TO_ADD"));
-            TapBlocker(() => Model.userSettings.GetValue("tc.deckEditionModeTutorial", null) == "1");
-            UICamera.Click(Named("tutor.deckEdit.deckSaveButton"));
+            UICamera.Click(Prompted("tutor.deckEdit.deckSaveButton", "ET_TUTOR_DECK_TO_SAVE_PRESS_GREEN_MARK"));
+            Assert.True(Engine.RunUntil(() => Model.userSettings.GetValue("tc.deckEditionModeTutorial", null) == "1", 5));
             Assert.True(Engine.RunUntil(() => Model.profileController.deckController.GetDeckById(2).units[3] == 3, 5));
             Assert.Equal(new[] { 3, 4, 4, 3 }, Units(test.user.decks[1]));
             Assert.Equal(1, (int)test.user.profile["currentDeckId"]);

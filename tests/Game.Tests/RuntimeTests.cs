@@ -1,4 +1,6 @@
 using NorleTia;
+using NorleTia.WinSystem;
+using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +17,15 @@ namespace Game.Tests
             Assert.Equal(user.id, model.userInfo.userId);
             Assert.Equal(user.token, model.userInfo.token);
 
-            Main.Game.RestartGame();
+            // A lost connection's dialog restarts the game, opening no window on the way.
+            var ping = Networking.PingService.instance;
+            typeof(Networking.PingService).GetMethod("SetState", TestEngine.Fields).Invoke(ping, new object[] { Networking.EConnectionState.Error });
+            var box = (WndMessageBox)WinManager.instance.windows[^1];
+            Assert.Equal("Connection lost", box.info.text);
+            var opened = 0;
+            WinManager.instance.OnWindowOpened += _ => opened++;
+            UICamera.Click(TestEngine.Child(box, "customgreen"));
+            Assert.Equal(0, opened);
             var restarted = TestEngine.Initialized(model);
             Assert.Equal(user.id, restarted.userInfo.userId);
             Assert.Single(test.server.users);

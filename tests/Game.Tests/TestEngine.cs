@@ -23,6 +23,8 @@ namespace Game.Tests
             // The audio controller starts once a process; the next game starts it again.
             typeof(Audio.M3AudioController).GetField("s_container", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
                 .SetValue(null, null);
+            // A fade that the last game left running ends with it.
+            typeof(CrossfadeEffect).GetProperty("isActive").SetValue(null, false);
         }
 
         /// <summary>

@@ -70,6 +70,14 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => scenario.isOver, 2));
             Assert.Equal(1, user.units[8]);
             Assert.Equal("1", model.userSettings.GetValue("tc.congratsAfterTutor", null));
+
+            // A choice that gets no answer ends the step all the same.
+            scenario = new Scenario(context, system, 2);
+            new Tutorial.TutorPrize.ShowTutorPrizeWindow().OnStep(scenario);
+            scenario.Play();
+            ((IDisposable)model.communicator).Dispose();
+            UICamera.Click(TestEngine.Child(windows.Single(), "8"));
+            Assert.True(Engine.RunUntil(() => scenario.isOver, 2));
         }
 
         /// <summary>

@@ -95,9 +95,14 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => covered, 1));
             Engine.RunFrames(5);
             Assert.True(CrossfadeEffect.isActive);
+            T Cover<T>(string name) => (T)typeof(CrossfadeEffect).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            var (capture, sprite) = (Cover<Texture2D>("_texture"), Cover<SpriteRenderer>("_back").sprite);
             CrossfadeEffect.EndEffect(0.5f, () => uncovered = true);
             Assert.True(Engine.RunUntil(() => uncovered, 2));
             Assert.False(CrossfadeEffect.isActive);
+            // The capture and its sprite go with the cover.
+            Engine.RunFrame();
+            Assert.True(capture == null && sprite == null && !ReferenceEquals(capture, null));
 
             // SetBW greys every ExtShaderUISprite below it, and finds them again once one of them is gone.
             var root = new GameObject("root");

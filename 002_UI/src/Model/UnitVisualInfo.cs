@@ -12,7 +12,7 @@ namespace Model
     public sealed class UnitVisualInfo : IUnitVisualInfo, IUnitCoreParameters
     {
         [SerializeField] private int _attack;
-        [SerializeField] private UnitColorDemand[] _colorDemands;
+        [SerializeField] private UnitColorDemand[] _colorDemands = new UnitColorDemand[0];
         [SerializeField] private string _graphics;
         [SerializeField] private int _health;
         [SerializeField] private int _mana;

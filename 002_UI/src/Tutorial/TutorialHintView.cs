@@ -23,11 +23,13 @@ namespace Tutorial {
     protected Ease _closeEase = Ease.OutCirc;
 
     /// <summary>
-    /// The object is activated after the scale tween is set, so it opens growing from 0.1 to 1.
+    /// The object is activated after the scale tween is set, so it opens growing from 0.1 to 1; a
+    /// close tween still running is killed first.
     /// </summary>
     public void SetupAndShow(string text) {
       _label.text = text;
 
+      transform.DOKill();
       transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
       transform.DOScale(1, _openAnimationTime).SetEase(_openEase);
       gameObject.SetActive(true);

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): transform tweens advanced by the frame loop, eased, calling OnComplete at the end. A tween
+// Stand-in for DOTween (DG.Tweening): transform tweens advanced by the frame loop, eased, calling OnComplete at the end unless killed. A tween
 // whose target is destroyed is dropped without completing, as DOTween's safe mode does.
 using System;
 using System.Collections.Generic;
@@ -63,6 +63,8 @@ internal sealed class TweenRunner : MonoBehaviour
         return t;
     }
 
+    internal static int Kill(Object target) => _tweens.RemoveAll(t => ReferenceEquals(t._target, target));
+
     private void Update()
     {
         foreach (var t in _tweens.ToArray())
@@ -111,6 +113,9 @@ public static class ShortcutExtensions
             target.localPosition = new Vector3(Snap(p.x, snapping), Snap(p.y, snapping), Snap(p.z, snapping));
         });
     }
+
+    // Drops the target's live tweens unfinished, without their OnComplete; the count dropped.
+    public static int DOKill(this Component target) => TweenRunner.Kill(target);
 
     private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 

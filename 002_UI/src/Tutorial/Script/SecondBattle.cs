@@ -84,6 +84,7 @@ namespace Tutorial.Script {
         .StopHighlight("battle.opponentField")
         .FreeHint(HINT)
         .FreeArrow(ARROW)
+        .DeactivateClickBlocker()
         .DeactivateBlackout()
       , priority: 3, substituteTutorialsWithLowerPriority: true
     );
@@ -154,6 +155,7 @@ namespace Tutorial.Script {
         .WaitForSeconds(0.5f)
         .StopHighlight("battle.opponentField")
         .WaitForSeconds(0.5f)
+        .DeactivateClickBlocker()
         .DeactivateBlackout()
         .FreeHint(HINT)
         .FreeArrow(ARROW)

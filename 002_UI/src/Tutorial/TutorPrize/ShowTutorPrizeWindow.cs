@@ -10,7 +10,7 @@ namespace Tutorial.TutorPrize
 {
     /// <summary>
     /// Shows the reward-card choice and keeps the scenario waiting until the confirmation message
-    /// is closed.
+    /// is closed, or the choice could not be sent.
     /// </summary>
     public class ShowTutorPrizeWindow : TutorialStep 
     {
@@ -38,8 +38,7 @@ namespace Tutorial.TutorPrize
             // Realtime wait, so polling continues while the game time scale is 0.
             var wait = new UnityEngine.WaitForSecondsRealtime(0.3f);
 
-            // The loop ends only when the confirmation closes, so a failed or timed-out send keeps
-            // the step waiting.
+            // The loop ends when the confirmation closes, or when the send fails or times out.
             do {
                 yield return wait;
             } while (_operationComplete == false);
@@ -51,10 +50,10 @@ namespace Tutorial.TutorPrize
 
         private void SendChoosedUnit(int selectedUnitId)
         {
-            // 15f is passed as the message's timeout; an error is only logged.
+            // 15f is passed as the message's timeout; an error is logged and ends the step.
             var cor = _communicator.SendMessage("user.unit.epicChoice", "client.ok", new pt<int>(selectedUnitId),
               (arr) => { OnCardAdded(selectedUnitId); }, 
-              (error) => { Log.Error("user.unit.epicChoice:" + error); }, 15f);
+              (error) => { Log.Error("user.unit.epicChoice:" + error); _operationComplete = true; }, 15f);
             CoroutineHelper.Start(cor);
         }
 

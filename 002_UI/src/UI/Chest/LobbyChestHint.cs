@@ -148,7 +148,7 @@ namespace UI.Chest
         {
             var profile = Main.Game.GetModel().profileController.profile;
             if (_timeLeft > 0.0)
-                return profile.moneyHard > _currentPriceToSpeedUp;
+                return profile.moneyHard >= _currentPriceToSpeedUp;
 
             return _chest.CanBuy(profile);
         }

@@ -90,6 +90,11 @@ namespace UI.Chest
 			if (_chestInSlot == null)
 			{
 				chestVisual.SetChestVisual(ChestVisualTypes.None);
+				OpenGameObject.SetActive(false);
+				ReadyToOpenState.SetActive(false);
+				WaitGameObject.SetActive(false);
+				if (RemainingGameObject != null)
+					RemainingGameObject.SetActive(false);
 				return;
 			}
 

@@ -48,8 +48,9 @@ namespace UI.Collection
 		{
 			gui.onFilter        -= OnNewFilterApply;
 			gui.onFactionSwitch -= SwitchContentToFaction;
-			// Init must have run before destruction, otherwise _userCollectionInfo is null here.
-			_userCollectionInfo.OnUpdateCollectionInfo -= UpdateWindow;
+			// Before Init there is nothing to unsubscribe from.
+			if (_userCollectionInfo != null)
+				_userCollectionInfo.OnUpdateCollectionInfo -= UpdateWindow;
 		}
 
 		void OnNewFilterApply(ItemsFilter filter)

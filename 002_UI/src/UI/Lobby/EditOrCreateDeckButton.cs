@@ -18,10 +18,10 @@ namespace UI.Lobby
 		public void Set(IUserDeckController deckController, User.UserDeckInfo deckInfo)
 		{
 			_deckController = deckController;
+			// The handler leaves the previous deck info, the same or another, before it is added.
+			if (_deckInfo != null)
+				_deckInfo.OnUpdate -= UpdateState;
 			_deckInfo = deckInfo;
-			// Removing before adding stops duplicate handlers when Set is called again with the
-			// same deck info.
-			_deckInfo.OnUpdate -= UpdateState;
 			_deckInfo.OnUpdate += UpdateState;
 			UpdateState();
 		}
@@ -48,11 +48,12 @@ namespace UI.Lobby
 		}
 
 		/// <summary>
-		/// Set must have run first; otherwise _deckInfo is null and unsubscribing throws.
+		/// Before Set there is nothing to unsubscribe from.
 		/// </summary>
 		private void OnDestroy()
 		{
-			_deckInfo.OnUpdate -= UpdateState;
+			if (_deckInfo != null)
+				_deckInfo.OnUpdate -= UpdateState;
 		}
 	}
 }

@@ -107,9 +107,11 @@ namespace UI.Lobby
             _userDeckInfo.OnUpdate += EditDeckHandler;
             _userDeckInfo.UpdateDeckInfo();
 
-            // These handlers are also added in Start, so each call here adds another subscription
-            // and OnCenter then runs more than once per centering.
+            // These handlers are also added in Start; removing them first keeps one subscription,
+            // so OnCenter runs once per centering.
+            centerComponent.onCenter -= OnCenter;
             centerComponent.onCenter += OnCenter;
+            centerComponent.onFinished -= OnSwipeFinished;
             centerComponent.onFinished += OnSwipeFinished;
         }
 
@@ -276,7 +278,9 @@ namespace UI.Lobby
         private void OnDestroy()
         {
             // These fields are set only at the end of Start; if the object is destroyed before
-            // that, they are null here.
+            // that, there is nothing to unsubscribe from.
+            if (_profile == null)
+                return;
             _profile.OnUserProfileUpdate -= UpdateData;
             _eventManager.OnEventsChanged -= UpdateEvents;
             _deckController.OnDecksUpdate -= SetCurrentDeckInfo;

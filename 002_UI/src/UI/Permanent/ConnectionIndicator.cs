@@ -30,9 +30,9 @@ namespace UI.Permanent
             if (_pingService != null)
             {
                 _pingService.OnConnectionStateChanged -= ConnectionStateChangedHandler;
-                // The handler runs once more with the current state after unsubscribing, and then
+                // The handler runs once more as on recovery, closing the warning window, and then
                 // the service reference is dropped.
-                ConnectionStateChangedHandler(_pingService.connectionState);
+                ConnectionStateChangedHandler(EConnectionState.Normal);
                 _pingService = null;
             }
         }

@@ -54,9 +54,14 @@ namespace UI.UIActions
         public void PlayCardAnimation(UIActionType actionType, Action onComplete = null)
         {
             var player = this.GetOrAddComponent<AnimationPlayer>();
-            // The onComplete callback is passed as onBeforeAnimation, so it runs before the
-            // animations rather than after them.
-            player.AddAnimation(BuildCardAnimation(actionType, onComplete));
+            // The onComplete callback runs once the animations have played.
+            var animations = new AnimationsPlayedOneByOne();
+            animations.AddAnimation(BuildCardAnimation(actionType));
+            if (onComplete != null)
+            {
+                animations.AppendAction(onComplete);
+            }
+            player.AddAnimation(animations);
         }
     }
 }

@@ -68,11 +68,12 @@ namespace Model.Impl.EventSystemEvents
                 info.CurrentArenaName = currentArena.title;
                 info.CupsNeededToNextArena = nextArena.cups;
 
-                // Progress fraction: e.g. Cups 50, current 400, next 600 gives liga1 50, liga2
-                // 600, currentInAll 0, so the bar reads 0.
-                int liga1 = Math.Min(info.Cups, currentArena.cups);
-                int liga2 = Math.Max(info.Cups, nextArena.cups);
-                int currentInAll = info.Cups - liga1;
+                // Progress fraction of all the cups: e.g. 450, current 400, next 600 gives liga1
+                // 400, liga2 600, currentInAll 50, so the bar reads 0.25.
+                int allCups = parameters.GetInt("cups");
+                int liga1 = Math.Min(allCups, currentArena.cups);
+                int liga2 = Math.Max(allCups, nextArena.cups);
+                int currentInAll = allCups - liga1;
                 info.CupsProgressBar = (float) currentInAll / (liga2 - liga1);
             }
         }

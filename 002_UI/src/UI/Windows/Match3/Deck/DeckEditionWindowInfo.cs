@@ -61,7 +61,7 @@ namespace UI.Windows.Match3.Deck
             WindowParts.Button(transform, "close", Close);
             TutorialObject.AddChildren(transform, "tutor.deckEdit.deckCardArrow", "tutor.deckEdit.deckCardHint",
                 "tutor.deckEdit.deckInfoHint", "tutor.deckEdit.cardWindowHint", "tutor.deckEdit.cardWindowArrow",
-                "tutor.deckEdit.cardWindowCloseArrow");
+                "tutor.deckEdit.cardWindowCloseArrow", "tutor.deckEdit.deckSaveArrow");
             TutorialObject.Mark(WindowParts.Button(transform, "save", Save), "tutor.deckEdit.deckSaveButton");
             var profile = Game.GetModel().profileController;
             var deckId = info.deckId != 0 || !info.isEdit ? info.deckId : profile.profile.currentDeckId;

@@ -43,7 +43,8 @@ namespace UI.Windows.Match3.View.HighlightedObject
     }
 
     /// <summary>
-    /// Moves an object under the highlight root; Dispose restores its parent, its place among its siblings and its position.
+    /// Moves an object under the highlight root; Dispose restores its parent, its place among its siblings and its position,
+    /// or destroys it when its parent has been destroyed meanwhile, as it would have been with it.
     /// </summary>
     public class HierarchyBasedHighlightedObject : IHighlightedObject
     {
@@ -65,6 +66,11 @@ namespace UI.Windows.Match3.View.HighlightedObject
         {
             if (_target == null)
                 return;
+            if (_parent == null && !ReferenceEquals(_parent, null))
+            {
+                UnityEngine.Object.Destroy(_target.gameObject);
+                return;
+            }
             _target.parent = _parent;
             _target.SetSiblingIndex(_siblingIndex);
             _target.localPosition = _localPosition;
