@@ -52,6 +52,17 @@ namespace NorleTia.Tests
             Notification.SetNotifications(_sink);
 
             Assert.Equal(new[] { _start, _start.AddMinutes(10), _start.AddMinutes(30), _start.AddDays(1) }, _sink.Times("n0", "n1", "n2", "n3"));
+
+            // A gap that runs past the period's end moves to the period that holds it, whose events keep their times.
+            Notification.Clear();
+            Notification.UpdateNotificationTime("late", _start.AddHours(23));
+            Notification.UpdateNotificationTime("next", _start.AddHours(25));
+            Notification.ApplyScheduler(new Scheduler(new RetentionIntervals(_start.AddHours(23), TimeSpan.FromHours(1), TimeSpan.FromHours(1)))
+            {
+                minimumTime = _start,
+            });
+            Notification.SetNotifications(_sink);
+            Assert.Equal(new[] { _start.AddHours(23), _start.AddHours(25) }, _sink.Times("late", "next"));
         }
 
         [Fact]

@@ -54,8 +54,9 @@ namespace NorleTia.Tests
 
             FacebookInitializer.Init(() => calls++);
             Assert.Equal(FacebookInitializer.InitializationState.InitializationInProgress, FacebookInitializer.state);
+            // A second caller's callback waits for the start-up too.
             FacebookInitializer.Init(() => calls += 10);
-            Assert.Equal(10, calls);
+            Assert.Equal(0, calls);
 
             var wait = FacebookInitializer.WaitForInitialization();
             Assert.True(Engine.RunUntil(() => !wait.MoveNext(), 1));

@@ -36,6 +36,14 @@ namespace NorleTia.Tests
                 "user ''", "run post", "post True", "loading finished",
             }, _log);
             Assert.False(network.isLoadingInProgress);
+
+            // Another network's command completing leaves this queue's running command in place.
+            _log.Clear();
+            new Network(_factory, new SNCommandPermissions()).Init(ok => _log.Add("other init"));
+            network.Init(ok => _log.Add("init"));
+            network.Login(token => _log.Add("login"));
+            _factory.CompleteNext();
+            Assert.Equal(new[] { "run init", "loading started", "run init", "other init" }, _log);
         }
 
         [Fact]

@@ -103,11 +103,11 @@ namespace NorleTia.Schedule {
             }
 
             // NOT when < _intervalStart + _intervalSpan
-            // instead we move interval to the closest one
+            // instead we move interval to the closest one, the one that holds when, and the next
+            // free time stays when
 
-            double intervalCounter = 1 + Math.Floor((when - _intervalStart).TotalMinutes / _intervalSpan.TotalMinutes);
+            double intervalCounter = Math.Floor((when - _intervalStart).TotalMinutes / _intervalSpan.TotalMinutes);
             _intervalStart = _intervalStart + TimeSpan.FromMinutes(_intervalSpan.TotalMinutes * intervalCounter);
-            _nextEvent = _intervalStart;
             _eventsInInterval = 0;
         }
 

@@ -162,11 +162,15 @@ namespace NorleTia.Social {
 
         /// <summary>
         /// Running and waiting commands are cleared without completing, so their callbacks never
-        /// run.
+        /// run; loading-finished fires if they were loading.
         /// </summary>
         public virtual void Reset() {
+            bool wasLoading = isLoadingInProgress;
             ClearAllCommands();
             mFriendsController.ResetFriends();
+            if (wasLoading) {
+                OnLoadingFinished.Fire();
+            }
         }
 
         [Obsolete("Use friendsController")]
@@ -215,13 +219,17 @@ namespace NorleTia.Social {
         }
 
         /// <summary>
-        /// Any non-internal completion frees the slot; it is not checked against the current
-        /// command.
+        /// Only the completion of this network's current command frees the slot; other networks'
+        /// commands are heard too, as the event is static.
         /// </summary>
         private void OnCommandComplete(SNBaseCommand completedCommand) {
             if (mCurCommand == null) {
                 // Reset can clear the current command while its callback is still running.
                 Debug.LogWarning("[SNBaseNetwork] looks like Reset() called from the command callback");
+                return;
+            }
+
+            if (completedCommand != mCurCommand) {
                 return;
             }
 

@@ -16,6 +16,7 @@ namespace NorleTia.Social.Facebook {
         
         
         private static InitializationState _currentInitializationState;
+        private static InitDelegate _onInit;
 
         public static void Init(InitDelegate onInit = null) {
             InitializationState state = FacebookInitializer.state;
@@ -26,13 +27,11 @@ namespace NorleTia.Social.Facebook {
                 return;
             }
 
-            // A second call during start-up runs its callback at once, before start-up has
-            // finished.
+            // A second call during start-up has its callback run with the first one, once start-up
+            // has finished.
             if (state == InitializationState.InitializationInProgress) {
                 Log.Warning("Facebook initialization in progress, prevent call to FB.Init again.");
-                if (onInit != null) {
-                    onInit.Invoke();
-                }
+                _onInit += onInit;
                 return;
             }
 
@@ -47,7 +46,8 @@ namespace NorleTia.Social.Facebook {
                 return;
             }
 
-            FB.Init(onInit, null);
+            _onInit = onInit;
+            FB.Init(() => _onInit?.Invoke(), null);
             // The state is set after FB.Init, so a callback that runs at once still sees not
             // initialized.
             _currentInitializationState = InitializationState.InitializationInProgress;
