@@ -379,7 +379,7 @@ namespace NorleTia.Notifications
 
         private class NotificationShowed : INotificationInfo
         {
-            #region INotificationHashData Members
+            #region INotificationInfo Members
 
             public int id
             {

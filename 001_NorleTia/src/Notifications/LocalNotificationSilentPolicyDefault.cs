@@ -33,7 +33,7 @@ namespace NorleTia.Notifications
             // Uses the hour only; 20:59 is daytime and 21:00 is silent. A start hour not below the
             // end hour makes every time silent.
             int hour = when.Hour;
-            var dayTime = (int)hour >= dayStartHour && (int)hour < dayEndHour;
+            var dayTime = hour >= dayStartHour && hour < dayEndHour;
             return !dayTime;
         }
         #endregion

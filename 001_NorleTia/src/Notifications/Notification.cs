@@ -41,8 +41,7 @@ namespace NorleTia.Notifications
         public static void ApplyScheduler(IScheduler scheduler)
         {
             var list = new List<Notification>(_notifications.Values);
-            List<IEventScheduleHolder> list2 = list.ConvertAll(x => (IEventScheduleHolder)x);
-            scheduler.Schedule(list2);
+            scheduler.Schedule(list.ConvertAll(x => (IEventScheduleHolder)x));
         }
 
         public static void Clear()

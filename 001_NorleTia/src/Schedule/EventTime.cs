@@ -31,7 +31,7 @@ namespace NorleTia.Schedule
             {
                 if (!canBeRescheduled)
                 {
-                    throw new InvalidOperationException("[EventTime] get_time: cannot be rescheduled");
+                    throw new InvalidOperationException("[EventTime] set_time: cannot be rescheduled");
                 }
 
                 _list.times[_index] = value;

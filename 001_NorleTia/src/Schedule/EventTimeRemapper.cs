@@ -26,8 +26,8 @@ namespace NorleTia.Schedule
         /// </summary>
         public void Schedule(IList<IEventScheduleHolder> list)
         {
-            EventTimeList list2 = new EventTimeList(list);
-            foreach (var time in list2)
+            EventTimeList eventTimes = new EventTimeList(list);
+            foreach (var time in eventTimes)
             {
                 if (!time.canBeRescheduled)
                 {

@@ -22,9 +22,7 @@ namespace NorleTia.Schedule {
             remainingFraction = Math.Max(0.001, remainingFraction);
 
             // Example: a 15 min base with half the memory left gives a 30 min gap.
-            TimeSpan span = TimeSpan.FromMinutes(_interval.TotalMinutes / remainingFraction);
-
-            return span;
+            return TimeSpan.FromMinutes(_interval.TotalMinutes / remainingFraction);
         }
     
     }

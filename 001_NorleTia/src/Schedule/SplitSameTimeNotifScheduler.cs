@@ -23,8 +23,7 @@ namespace NorleTia.Schedule {
                 if (e.canBeRescheduled) {
                     TimeSpan spanToMinimum = e.time - minimumDate;
                     if (spanToMinimum < _minGapBetweenNotifs) {
-                        var newTime = minimumDate + _minGapBetweenNotifs;
-                        e.time = newTime;
+                        e.time = minimumDate + _minGapBetweenNotifs;
                     }
                 }
 
