@@ -1,10 +1,9 @@
-#pragma warning disable CS8981 // pv and pt keep the library's lower-case names.
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// A text with {name} placeholders, filled from the same-named public properties of an object; a pv fills every placeholder.
+/// A text with {name} placeholders, filled from the same-named public properties of an object; a PositionalValue fills every placeholder.
 /// A placeholder with no value stays as it is.
 /// </summary>
 public class StringTemplate
@@ -45,11 +44,11 @@ internal interface IPositionalValue
 /// <summary>
 /// One unnamed value for StringTemplate.
 /// </summary>
-public class pv<T> : IPositionalValue
+public class PositionalValue<T> : IPositionalValue
 {
     private readonly T _value;
 
-    public pv(T value)
+    public PositionalValue(T value)
     {
         _value = value;
     }
@@ -63,9 +62,9 @@ public class pv<T> : IPositionalValue
 /// <summary>
 /// One value sent as positional JSON-RPC params, [value].
 /// </summary>
-public class pt<T>
+public class PositionalParam<T>
 {
-    public pt(T value)
+    public PositionalParam(T value)
     {
         this.value = value;
     }

@@ -51,7 +51,7 @@ namespace Tutorial.TutorPrize
         private void SendChoosedUnit(int selectedUnitId)
         {
             // 15f is passed as the message's timeout; an error is logged and ends the step.
-            var cor = _communicator.SendMessage("user.unit.epicChoice", "client.ok", new pt<int>(selectedUnitId),
+            var cor = _communicator.SendMessage("user.unit.epicChoice", "client.ok", new PositionalParam<int>(selectedUnitId),
               (arr) => { OnCardAdded(selectedUnitId); }, 
               (error) => { Log.Error("user.unit.epicChoice:" + error); _operationComplete = true; }, 15f);
             CoroutineHelper.Start(cor);
@@ -64,7 +64,7 @@ namespace Tutorial.TutorPrize
 
             StringTemplate template = Locale.GetText("ET_CARD_ADDED");
             IUnitInfo unit = _model.catalog.GetUnitById(selectedUnitId);
-            string never_grow_old = Locale.GetText(template.ToString(new pv<string>(unit.title)));
+            string never_grow_old = Locale.GetText(template.ToString(new PositionalValue<string>(unit.title)));
             // The completion flag is set only when the message box is closed.
             WndMessageBox.ShowMessage(never_grow_old, () => _operationComplete = true);
         }

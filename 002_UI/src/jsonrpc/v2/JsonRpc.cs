@@ -135,9 +135,9 @@ namespace jsonrpc.v2
             var message = new Dictionary<string, object> { { "jsonrpc", "2.0" }, { "method", method } };
             if (parameters != null)
             {
-                // A pt value goes as positional params, [value].
+                // A PositionalParam value goes as positional params, [value].
                 var type = parameters.GetType();
-                message["params"] = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(pt<>)
+                message["params"] = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(PositionalParam<>)
                     ? new[] { type.GetProperty("value").GetValue(parameters) }
                     : parameters;
             }
