@@ -12,7 +12,7 @@ namespace Audio
 	/// </summary>
 	public static class M3AudioController
 	{
-		static IGameModel s_mainController;
+		static IGameModel s_gameModel;
 
 		static AudioContainer s_container;
 
@@ -25,13 +25,13 @@ namespace Audio
 			if (isInited)
 				return;
 			
-			s_mainController = gameModel;
+			s_gameModel = gameModel;
 			// The click and view-change hooks are registered only when a game model is given, so
 			// without one there is no tap sound and no music change.
-			if (s_mainController != null)
+			if (s_gameModel != null)
 			{
 				UICamera.onClick += OnClick;
-				s_mainController.viewController.OnCurrentViewChanged += OnViewChanged;
+				s_gameModel.viewController.OnCurrentViewChanged += OnViewChanged;
 			}
 			s_container = container;
 			_audioSystemImplementation = new CPAudioSystemImplementation();
@@ -158,7 +158,6 @@ namespace Audio
 			SingletonBehaviour<EventDispatcher>.instance.OnLateUpdate -= OnLateUpdateGlobalClickHandler;
 			if (_eventPlayCounter > 0)
 				return;
-			var curView = s_mainController.viewController.current;
 			TryPlaySound(EAudioChannel.Event, EAudioEventTag.MenuTap, false);
 		}
 

@@ -113,14 +113,14 @@ namespace Battle
                 var cells = board.cells.ToList();
                 for (var i = 0; i < cells.Count; i++)
                 {
-                    Update(items[i], cells[i].unit);
+                    UpdateItem(items[i], cells[i].unit);
                 }
                 _health[board.playerId] = board.health;
                 (board.playerId == _userId ? _userHealth : _opponentHealth).text = board.health.ToString();
             }
             for (var i = 0; i < _row.Length; i++)
             {
-                Update(_row[i], state.row[i]);
+                UpdateItem(_row[i], state.row[i]);
             }
             SetManaValue(state.mana);
             SetRedManaOnCards(state.mana);
@@ -134,7 +134,7 @@ namespace Battle
         /// <summary>
         /// A cell or slot that shows another unit is cleaned first: that one died, or was played, in the meantime.
         /// </summary>
-        private static void Update(UIBoardItem item, IUnit unit)
+        private static void UpdateItem(UIBoardItem item, IUnit unit)
         {
             if (unit != null && item.isOccupied && !item.IsOccupiedByUnitWithId(unit.id))
                 item.Clean();

@@ -101,7 +101,7 @@ namespace Model
         public UnitColorDemand[] colorDemands
         {
             // The getter returns a fresh array, so editing it leaves the stored demands unchanged.
-            get { return _colorDemands.Cast<UnitColorDemand>().ToArray(); }
+            get { return _colorDemands.ToArray(); }
             // Each demand is copied on set, so the caller's instances are never shared with this
             // object.
             set { _colorDemands = value.Select(x => new UnitColorDemand(x)).ToArray(); }

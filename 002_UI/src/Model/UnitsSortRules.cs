@@ -15,9 +15,7 @@ namespace Model
             if (y == null)
                 throw new ArgumentNullException("y");
 
-            var unit1 = x.unit;
-            var unit2 = y.unit;
-            return CompareUnitsByManaRarityAndName(unit1, unit2);
+            return CompareUnitsByManaRarityAndName(x.unit, y.unit);
         }
 
         public static int CompareUnitsByManaRarityAndName([NotNull] IUnitInfo unit1, [NotNull] IUnitInfo unit2)
@@ -56,11 +54,11 @@ namespace Model
         }
 
         // Available in the player's arena, dustable, below its rarity's limit and within its faction's dust.
-        public static bool CanCraft(this User.UserCollectionInfo collectionInfo, IUnitInfo u)
+        public static bool CanCraft(this User.UserCollectionInfo collectionInfo, IUnitInfo unit)
         {
-            return collectionInfo.AvailableByArena(u) && u.isDustable
-                && collectionInfo.userUnits.GetItemCount(u.id) < collectionInfo.MaxCardsByRarity(u.rarity)
-                && u.buyPrice <= collectionInfo.GetDustAmountForFaction(u.factionId);
+            return collectionInfo.AvailableByArena(unit) && unit.isDustable
+                && collectionInfo.userUnits.GetItemCount(unit.id) < collectionInfo.MaxCardsByRarity(unit.rarity)
+                && unit.buyPrice <= collectionInfo.GetDustAmountForFaction(unit.factionId);
         }
     }
 }

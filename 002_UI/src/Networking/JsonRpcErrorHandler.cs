@@ -33,21 +33,21 @@ namespace Networking
 
         #region IJsonRpcErrorHandler
 
-        public void OnException(Exception obj)
+        public void OnException(Exception exception)
         {
             // The wrapped handler sees every exception, including null and the DNS ones that are
             // skipped below.
-            _handler.OnException(obj);
+            _handler.OnException(exception);
 
-            if (obj != null)
+            if (exception != null)
             {
                 // DNS failures while offline are kept out of the buffer and the log, so hasErrors
                 // stays false for them.
-                if (SkipErrorsWhileNoInternet(obj))
+                if (SkipErrorsWhileNoInternet(exception))
                     return;
 
-                _errors.AppendLine(obj.Message);
-                _errors.AppendLine(obj.StackTrace);
+                _errors.AppendLine(exception.Message);
+                _errors.AppendLine(exception.StackTrace);
             }
             else
             {
@@ -66,9 +66,9 @@ namespace Networking
             return false;
         }
 
-        public void OnErrorWithText(string obj)
+        public void OnErrorWithText(string text)
         {
-            _errors.AppendLine(obj);
+            _errors.AppendLine(text);
             ToLog();
         }
 

@@ -202,9 +202,9 @@ namespace Networking
             Disconnect();
         }
 
-        private void OnClosed(WebSocket webSocket, UInt16 code, string s)
+        private void OnClosed(WebSocket webSocket, UInt16 code, string message)
         {
-            Log.Warning("Socket closed: {0} {1}", code, s);
+            Log.Warning("Socket closed: {0} {1}", code, message);
             _errorHandler.OnConnectionClosed();
         }
 

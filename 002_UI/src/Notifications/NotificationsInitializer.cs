@@ -17,7 +17,7 @@ namespace Notifications
         ISetNotification
     {
         private const string StorageKey = "notifications.local";
-        private readonly LocalNotificationSilentPolicyDefault _day = new LocalNotificationSilentPolicyDefault();
+        private readonly LocalNotificationSilentPolicyDefault _silentPolicy = new LocalNotificationSilentPolicyDefault();
         private PauseListener _listener;
         private int _lastId;
 
@@ -53,9 +53,9 @@ namespace Notifications
         /// </summary>
         private DateTime ToDaytime(DateTime time)
         {
-            if (!_day.IsNotificationShouldBeSilent(time))
+            if (!_silentPolicy.IsNotificationShouldBeSilent(time))
                 return time;
-            return (time.Hour < _day.dayStartHour ? time.Date : time.Date.AddDays(1)).AddHours(_day.dayStartHour);
+            return (time.Hour < _silentPolicy.dayStartHour ? time.Date : time.Date.AddDays(1)).AddHours(_silentPolicy.dayStartHour);
         }
 
         public void SetNotification(string name, DateTime time, DateTime? expiresOn, Dictionary<string, object> context)

@@ -83,7 +83,7 @@ namespace Tutorial {
       return TutorialObject.GetTutorialObjects(objectName);
     }
 
-    public ITutorialSystem tutorialSystemData {
+    public ITutorialSystem tutorialSystem {
       get { return _tutorialSystem; }
     }
 

@@ -45,12 +45,12 @@ namespace Battle.Match3
 		/// </summary>
 		private static HelpTask BuildHelpTask(IBattleState lastState)
 		{
-			var hetlpTask = new HelpTask(lastState, lastState.currentPlayer);
-			if (hetlpTask.goals.Count == 0)
+			var helpTask = new HelpTask(lastState, lastState.currentPlayer);
+			if (helpTask.goals.Count == 0)
 			{
 				return null;
 			}
-			return hetlpTask;
+			return helpTask;
 		}
 
 
@@ -117,13 +117,13 @@ namespace Battle.Match3
 				return;
 			}
 
-			var hetlpTask = BuildHelpTask(_lastState);
-			if (hetlpTask == null)
+			var helpTask = BuildHelpTask(_lastState);
+			if (helpTask == null)
 			{
 				return;
 			}
 			
-			PendSolver(hetlpTask);
+			PendSolver(helpTask);
 		}
 
 		[UsedImplicitly]
@@ -133,10 +133,10 @@ namespace Battle.Match3
 		}
 
 
-		private void PendSolver(ITask hetlpTask)
+		private void PendSolver(ITask helpTask)
 		{
 			_solutionResult = new SolutionResult();
-			Main.Game.GetModel().PendMatch3TaskForSolve(hetlpTask, _solutionResult);
+			Main.Game.GetModel().PendMatch3TaskForSolve(helpTask, _solutionResult);
 			_coroutine = StartCoroutine(PendShowHelp(_secondsBeforeShowHelp));
 		}
 
@@ -239,9 +239,9 @@ namespace Battle.Match3
 					}
 				}
 				
-				public UnitGoalsInfo AggregateDamage(UnitGoalsInfo i)
+				public UnitGoalsInfo AggregateDamage(UnitGoalsInfo other)
 				{
-					overallDamage += i.overallDamage;
+					overallDamage += other.overallDamage;
 					return this;
 				}
 				

@@ -250,11 +250,11 @@ namespace Model.Impl
             Analytics.InitializeOnce(userInfo.userId.ToString(), Main.Game.GetVersion(), profileController.profile.isTester);
         }
 
-        private void OnActiveBattleInfo(ObjectOrArray obj)
+        private void OnActiveBattleInfo(ObjectOrArray parameters)
         {
             Log.Trace("[GM] OnActiveBattleInfo");
 
-            ActiveBattleInfo info = new ActiveBattleInfo(obj, catalog);
+            ActiveBattleInfo info = new ActiveBattleInfo(parameters, catalog);
 
             // The first notification creates a request; later ones only replace its info, keeping
             // the same object.
@@ -419,10 +419,10 @@ namespace Model.Impl
             _serverSessionInitialized = true;
         }
 
-        private static void OnUserCreated(ObjectOrArray obj)
+        private static void OnUserCreated(ObjectOrArray parameters)
         {
             // Stores the server's user id and token, used by later sessions and funnel tracking.
-            UserInfo.Initialize(obj);
+            UserInfo.Initialize(parameters);
             Funnel.InitializationFunnel.SetUserId(UserInfo.userId.ToString());
         }
 

@@ -105,8 +105,8 @@ namespace Tutorial.Battle
     {
         var scrollView = CollectionPage.screen.collectionsController.GetCurrentPage().scrollView;
         scrollView.ResetPosition();
-        var card = CollectionPage.Card(x).transform.localPosition;
-        scrollView.MoveRelative(new UnityEngine.Vector3(-card.x, -card.y, 0));
+        var cardPosition = CollectionPage.Card(x).transform.localPosition;
+        scrollView.MoveRelative(new UnityEngine.Vector3(-cardPosition.x, -cardPosition.y, 0));
     });
 
     public class HighlightCardThatCanBeCrafted() : TutorialAction(x => x.view.StartHighlight(CollectionPage.Card(x)));

@@ -20,9 +20,9 @@ namespace Tutorial.Deck
     {
         public bool IsMet()
         {
-            var profile = Main.Game.GetModel().profileController;
-            var deck = profile.deckController.GetCurrentDeck(profile);
-            return deck != null && profile.collectionInfo.GetNewCount(deck.factionId) > 0;
+            var profileController = Main.Game.GetModel().profileController;
+            var deck = profileController.deckController.GetCurrentDeck(profileController);
+            return deck != null && profileController.collectionInfo.GetNewCount(deck.factionId) > 0;
         }
     }
 }

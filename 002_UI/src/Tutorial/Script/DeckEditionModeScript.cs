@@ -103,10 +103,10 @@ namespace Tutorial.Script
                 {
                     // A click anywhere closes the card craft window here, so the player cannot end
                     // up with the details window still covering the deck list. The enum is cast
-                    // twice because the window manager takes its own WindowType, reached through
+                    // because the window manager takes its own WindowType, reached through
                     // M3WindowType.
                     Singleton<NorleTia.WinSystem.WinManager>.instance.CloseWindow(
-                    (NorleTia.WinSystem.WindowType)(M3WindowType)EWindowType.CollectionCardCraft);
+                    (M3WindowType)EWindowType.CollectionCardCraft);
                 })
                 .HideArrow(ARROW)
                 .HideHint(HINT)
@@ -188,7 +188,7 @@ namespace Tutorial.Script
                 // This has the same close-on-click behaviour as DeckEdition, but with its own step
                 // id, so the two scenarios are tracked separately.
                 Singleton<NorleTia.WinSystem.WinManager>.instance.CloseWindow(
-                    (NorleTia.WinSystem.WindowType)(M3WindowType)EWindowType.CollectionCardCraft);
+                    (M3WindowType)EWindowType.CollectionCardCraft);
             })
             .HideArrow(ARROW)
             .HideHint(HINT)

@@ -19,7 +19,7 @@ namespace Tutorial.Script {
     public static void FillTutorial(TutorialSystem<IGameModel> tutorialSystem) {
       tutorialSystem.RegisterTutorial(ExplainNextButton);
       tutorialSystem.RegisterTutorial(ExplainHeroAbility);
-      tutorialSystem.RegisterTutorial(FirstBattleExplainUnitChooseSecondStage2);
+      tutorialSystem.RegisterTutorial(SecondBattleExplainUnitChoose);
       tutorialSystem.RegisterTutorial(ExplainSpell1);
       tutorialSystem.RegisterTutorial(AfterMatch3CollapseExplainPlayerAbility);
     }
@@ -28,7 +28,7 @@ namespace Tutorial.Script {
     /// Points the player at one of three selectable cards, then waits for the card to be placed on
     /// the player field.
     /// </summary>
-    public static TutorialTemplate FirstBattleExplainUnitChooseSecondStage2 = new TutorialTemplate(
+    public static TutorialTemplate SecondBattleExplainUnitChoose = new TutorialTemplate(
       "secondBattleChooseUnit", new AllTriggers(
         new TriggerTutorialBattleState(),
         new TriggerUserNeedChooseCards(TriggerUserNeedChooseCards.Condition.CanApplyAnyCard),

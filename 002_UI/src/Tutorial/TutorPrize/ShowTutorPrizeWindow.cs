@@ -64,9 +64,9 @@ namespace Tutorial.TutorPrize
 
             StringTemplate template = Locale.GetText("ET_CARD_ADDED");
             IUnitInfo unit = _model.catalog.GetUnitById(selectedUnitId);
-            string never_grow_old = Locale.GetText(template.ToString(new PositionalValue<string>(unit.title)));
+            string message = Locale.GetText(template.ToString(new PositionalValue<string>(unit.title)));
             // The completion flag is set only when the message box is closed.
-            WndMessageBox.ShowMessage(never_grow_old, () => _operationComplete = true);
+            WndMessageBox.ShowMessage(message, () => _operationComplete = true);
         }
     }
 }

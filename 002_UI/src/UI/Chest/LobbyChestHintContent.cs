@@ -50,7 +50,7 @@ namespace UI.Chest
             // Card grants
             int cardsCountGranted = chest.cardsCount;
             // Cards count is the total; rare and epic values are guaranteed minimums within it.
-            StringTemplate template = (StringTemplate)Locale.GetText("ET_HINT_CARDS");
+            StringTemplate template = Locale.GetText("ET_HINT_CARDS");
             cardsLabelTitle.text = template.ToString(new { count = cardsCountGranted });
 
             var cardsCntMin3 = chest.GetCardsMinByRarity(RarityTypes.Rare3);

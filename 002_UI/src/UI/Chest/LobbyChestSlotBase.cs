@@ -122,8 +122,8 @@ namespace UI.Chest
 
 				// An active, uncompleted chest battle hides the ready-to-open marker even for an
 				// idle chest.
-				var opened = model.eventManager.GetEvents<ChestBattle>().Any(x => !x.IsCompleted() && x.IsActive());
-				ReadyToOpenState.SetActive(!opened);
+				var hasBattleEvents = model.eventManager.GetEvents<ChestBattle>().Any(x => !x.IsCompleted() && x.IsActive());
+				ReadyToOpenState.SetActive(!hasBattleEvents);
 			}
 		}
 

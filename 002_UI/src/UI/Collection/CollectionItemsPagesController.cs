@@ -49,8 +49,8 @@ namespace UI.Collection
 				var id     = info.catalog.factions[i].id;
 				// A given filter is copied per faction with that faction's id, so each page
 				// filters only its own cards.
-				var _filter = filter == null ? ItemsFilter.FilterByFractionId(id) : new ItemsFilter(filter, id);
-				_scrollItems[i].Set(info, _filter, onTap);
+				var pageFilter = filter == null ? ItemsFilter.FilterByFractionId(id) : new ItemsFilter(filter, id);
+				_scrollItems[i].Set(info, pageFilter, onTap);
 				_scrollItems[i].scrollView.panel.ResetAndUpdateAnchors();
 
 				_factionGameObjectsById.Add(info.catalog.factions[i].id, _scrollItems[i]);

@@ -25,10 +25,10 @@ namespace UI.Helpers
 		}
 
 		public void InstantiateAndAddElement(GameObject go, bool title = false)	{
-			GameObject i = (GameObject) GameObject.Instantiate(go, this.transform);
-			i.SetActive(true);
+			GameObject instance = GameObject.Instantiate(go, this.transform);
+			instance.SetActive(true);
 			
-			AddElement(i, title);
+			AddElement(instance, title);
 		}
 
 		public void ClearAllObjects()	{

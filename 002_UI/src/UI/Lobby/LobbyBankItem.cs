@@ -68,7 +68,7 @@ namespace UI.Lobby
 		private void ShowGroup(CurrencyType type, GameObject parent)
 		{
 			var group = GameObjectUtils.AddChild<BankGroupOfCards>(parent, groupOfCardsInstance, true, false);
-			@group.gameObject.SetActive(true);
+			group.gameObject.SetActive(true);
 			// A currency type with no configured prefab passes null to the group.
 			BankCardPrefabConfig prefabConfig = cardInstances.Find(x=>x.type == type);
 			group.Set(prefabConfig, _cards, OnPressCard, _model);

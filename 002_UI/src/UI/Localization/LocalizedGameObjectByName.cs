@@ -25,7 +25,7 @@ namespace UI.Localization
 
 		void UpdateLocalization()
 		{
-			var flag = false;
+			var anyShown = false;
 
 		    foreach (var go in gameObjects)
 		    {
@@ -33,12 +33,12 @@ namespace UI.Localization
                 // not only the first.
                 var isValid = Locale.currentLocale != null && go.name.EndsWith(Locale.currentLocale.locale);
                 go.SetActive(isValid);
-                flag = flag || isValid;
+                anyShown = anyShown || isValid;
 		    }
 
 		    if (defaultGameObject)
 		    {
-		        defaultGameObject.SetActive(!flag);
+		        defaultGameObject.SetActive(!anyShown);
 		    }
 		}
 	}

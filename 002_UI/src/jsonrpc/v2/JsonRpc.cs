@@ -169,9 +169,9 @@ namespace jsonrpc.v2
                 return;
             }
 
-            JsonElement value;
+            JsonElement method;
             if (message.ValueKind != JsonValueKind.Object ||
-                !message.TryGetProperty("method", out value) && !message.TryGetProperty("result", out _) &&
+                !message.TryGetProperty("method", out method) && !message.TryGetProperty("result", out _) &&
                 !message.TryGetProperty("error", out _))
             {
                 _errorHandler.OnWrongMessage(new JsonObject(message));
@@ -180,11 +180,11 @@ namespace jsonrpc.v2
 
             try
             {
-                if (value.ValueKind == JsonValueKind.String)
+                if (method.ValueKind == JsonValueKind.String)
                 {
                     JsonElement parameters;
                     message.TryGetProperty("params", out parameters);
-                    _notificationsHandler.OnNotification(value.GetString(), new ObjectOrArray(parameters), this);
+                    _notificationsHandler.OnNotification(method.GetString(), new ObjectOrArray(parameters), this);
                     return;
                 }
 

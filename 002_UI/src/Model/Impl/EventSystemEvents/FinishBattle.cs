@@ -68,13 +68,13 @@ namespace Model.Impl.EventSystemEvents
                 info.CurrentArenaName = currentArena.title;
                 info.CupsNeededToNextArena = nextArena.cups;
 
-                // Progress fraction of all the cups: e.g. 450, current 400, next 600 gives liga1
-                // 400, liga2 600, currentInAll 50, so the bar reads 0.25.
+                // Progress fraction of all the cups: e.g. 450, current 400, next 600 gives lowerCups
+                // 400, upperCups 600, currentInAll 50, so the bar reads 0.25.
                 int allCups = parameters.GetInt("cups");
-                int liga1 = Math.Min(allCups, currentArena.cups);
-                int liga2 = Math.Max(allCups, nextArena.cups);
-                int currentInAll = allCups - liga1;
-                info.CupsProgressBar = (float) currentInAll / (liga2 - liga1);
+                int lowerCups = Math.Min(allCups, currentArena.cups);
+                int upperCups = Math.Max(allCups, nextArena.cups);
+                int currentInAll = allCups - lowerCups;
+                info.CupsProgressBar = (float) currentInAll / (upperCups - lowerCups);
             }
         }
 

@@ -117,8 +117,7 @@ namespace UI.Battle.VisualModel
             if (targetBoardItem.isOccupied)
                 throw new InvalidOperationException("Target place is occupied");
 
-            var unitInCurrentCell = _unit;
-            targetBoardItem.SetUnit(unitInCurrentCell);
+            targetBoardItem.SetUnit(_unit);
             Clean();
         }
 

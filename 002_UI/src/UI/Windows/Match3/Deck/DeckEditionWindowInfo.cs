@@ -63,9 +63,9 @@ namespace UI.Windows.Match3.Deck
                 "tutor.deckEdit.deckInfoHint", "tutor.deckEdit.cardWindowHint", "tutor.deckEdit.cardWindowArrow",
                 "tutor.deckEdit.cardWindowCloseArrow", "tutor.deckEdit.deckSaveArrow");
             TutorialObject.Mark(WindowParts.Button(transform, "save", Save), "tutor.deckEdit.deckSaveButton");
-            var profile = Game.GetModel().profileController;
-            var deckId = info.deckId != 0 || !info.isEdit ? info.deckId : profile.profile.currentDeckId;
-            _deck = info.isNew ? null : profile.deckController.GetDeckById(deckId);
+            var profileController = Game.GetModel().profileController;
+            var deckId = info.deckId != 0 || !info.isEdit ? info.deckId : profileController.profile.currentDeckId;
+            _deck = info.isNew ? null : profileController.deckController.GetDeckById(deckId);
             if (_deck != null)
             {
                 _units.AddRange(_deck.units);

@@ -36,9 +36,9 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
         private void Awake()
         {
             WindowParts.Button(transform, "close", Close);
-            var profile = Game.GetModel().profileController;
-            var decks = profile.deckController.decks;
-            var target = decks.OrderBy(x => x.id == profile.profile.currentDeckId).FirstOrDefault();
+            var profileController = Game.GetModel().profileController;
+            var decks = profileController.deckController.decks;
+            var target = decks.OrderBy(x => x.id == profileController.profile.currentDeckId).FirstOrDefault();
             foreach (var deck in decks)
             {
                 var button = new GameObject("deck").AddComponent<DeckSelectionButton>();

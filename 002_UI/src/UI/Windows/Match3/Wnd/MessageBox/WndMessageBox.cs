@@ -82,10 +82,10 @@ namespace UI.Windows.Match3.Wnd.MessageBox
         /// <summary>
         /// The player's press of the button at that index.
         /// </summary>
-        public void Press(int button)
+        public void Press(int index)
         {
             Close();
-            info.buttons[button].onPressButton.Fire();
+            info.buttons[index].onPressButton.Fire();
         }
     }
 }
