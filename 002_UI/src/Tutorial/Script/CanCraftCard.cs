@@ -95,20 +95,20 @@ namespace Tutorial.Script
                 
                 .ActivateBlackout()
                 
-                .AllocateHint("defaultHint")
-                .AllocateArrow("defaultArrow")
+                .AllocateHint(HINT)
+                .AllocateArrow(ARROW)
                 .WaitForSeconds(0.1f)
-                .SetHintTextAndShow("defaultHint", "ET_COLL_TAB_U_CAN_CRAFT")
-                .ShowHint("defaultHint", "collection.canCraft.hintAvoidScroll")
+                .SetHintTextAndShow(HINT, "ET_COLL_TAB_U_CAN_CRAFT")
+                .ShowHint(HINT, "collection.canCraft.hintAvoidScroll")
                 
                 .WaitForTrigger(new TriggerWindowOpened(EWindowType.CollectionCardCraft))
                 .DeactivateBlackout()
                 .AppendStep(new StopAllHighlights())
 
                 .WaitForSeconds(0.2f)
-                .SetHintTextAndShow("defaultHint", "ET_COLL_WND_CRAFT_NEW_CARD")
-                .ShowHint("defaultHint", "craftWnd.hint")
-                .ShowArrow("defaultArrow", "craftWnd.btnCreate.arrow", 70)
+                .SetHintTextAndShow(HINT, "ET_COLL_WND_CRAFT_NEW_CARD")
+                .ShowHint(HINT, "craftWnd.hint")
+                .ShowArrow(ARROW, "craftWnd.btnCreate.arrow", 70)
                 .StartHighlight("craftWnd.btnCreate")
             
                 .ActivateBlackout()
@@ -118,10 +118,10 @@ namespace Tutorial.Script
                 
                 .MarkAsCompletedTutorial(MOVE_TO_CORRECT_SCREEN)
                 .MarkAsCompletedTutorial(URGE_CRAFT_WND)
-                .HideArrow("defaultArrow")
-                .HideHint("defaultHint")
-                .FreeHint("defaultHint")
-                .FreeArrow("defaultArrow")
+                .HideArrow(ARROW)
+                .HideHint(HINT)
+                .FreeHint(HINT)
+                .FreeArrow(ARROW)
                 .WaitForSeconds(0.3f)
                 .DeactivateClickBlocker(),
             10)

@@ -100,7 +100,7 @@ namespace Tutorial.Script
                 .FreeHint(HINT)
                 .DeactivateClickBlocker()
                 .DeactivateBlackout()
-                .MarkAsCompletedTutorial("urgeLobbyBattle"),
+                .MarkAsCompletedTutorial(SECOND_BATTLE),
             3)
             {
                 // This uses the same gate as UrgeSelectAnotherDeck, so both prompts can become

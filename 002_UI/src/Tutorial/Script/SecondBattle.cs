@@ -41,7 +41,7 @@ namespace Tutorial.Script {
         .WaitForSeconds(0.5f)
         .AllocateArrow(ARROW)
         .AppendStep(new HiliteFirstCardToChoose("battle.characterSelect.1", "battle.characterSelect.2", "battle.characterSelect.3"))
-        .AppendStep(new PositionArrowOnFirstCardToChoose(90, "defaultArrow", "battle.arrow.selectCard1", "battle.arrow.selectCard2", "battle.arrow.selectCard3"))
+        .AppendStep(new PositionArrowOnFirstCardToChoose(90, ARROW, "battle.arrow.selectCard1", "battle.arrow.selectCard2", "battle.arrow.selectCard3"))
         .WaitForTrigger(new WhenCardSelected(), "b2.pickCard.{0}")
         .AppendStep(new StopAllHighlights())
         .HideArrow(ARROW)
