@@ -24,7 +24,7 @@ using static UI.Windows.WindowParts;
 namespace Host
 {
     /// <summary>
-    /// What the editor's scenes hold, made when the engine loads them: the first commit's scene components with their parts,
+    /// What the editor's scenes hold, made when the engine loads them: the game's scene components with their parts,
     /// and a TutorialObject on each object that a lesson of the scene names.
     /// </summary>
     public static class Scenes

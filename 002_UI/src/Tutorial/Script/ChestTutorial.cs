@@ -20,7 +20,7 @@ namespace Tutorial.Script
         private const string HINT     = "defaultHint";
         private const string ARROW    = "defaultArrow";
         /// <summary>
-        /// This constant is not read in the code shown here.
+        /// Nothing reads this constant.
         /// </summary>
         private const float DELAY     = 5;
         private const string OPEN_TUTOR = "explainFirstChest.startOpen";
