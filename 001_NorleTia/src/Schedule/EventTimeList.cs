@@ -31,11 +31,11 @@ namespace NorleTia.Schedule
             }
         }
 
-        private void addEventTime(EventScheduleWithList time)
+        private void addEventTime(EventScheduleWithList schedule)
         {
-            for (int i = 0; i != time.times.Count; ++i)
+            for (int i = 0; i != schedule.times.Count; ++i)
             {
-                _eventTimes.Add(new EventTime(time, i));
+                _eventTimes.Add(new EventTime(schedule, i));
             }
         }
 
